@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using TileEngineII;
 
 public class AppConfig {
 		
@@ -157,6 +156,17 @@ public class AppConfig {
 			PERFECT,
 			FULL,
 			MAX,
+		}
+
+		/// <summary>
+		/// Judge of one tap, 0 to 3 in the order NotesManager passes its grades to EffectBase._Init
+		/// (PERFECT, GOOD, BAD, NONE); TapEffect switches on these values.
+		/// </summary>
+		public enum TAP_JUDGE{
+			TAP_PERFECT,		//	Perfect
+			TAP_GOOD,			//	Good
+			TAP_MISS,			//	Bad
+			TAP_OUT,			//	判定なし
 		}
 
 	/// <summary>

@@ -136,7 +136,7 @@ public class AssetBundleControl : MonoBehaviour {
 					yield return null;
 				}
 				// 取得に失敗したらここで止める
-				if(con.errorType != Connect.ErrorTypeID.NONE){
+				if(con.errorType != Connect.ErrorTypeID.None){
 					// If fetching the version fails, this coroutine waits forever.
 					// IsAssetBundleDownload stays true, so no further downloads start.
 					while(true){

@@ -144,7 +144,7 @@ public class CommonDialog : MonoBehaviour {
 			SetOkBtn(DiaPurchaseDialog.self.OpenDiaPurchaseDialog);
 			string  title_blue = "[232323]ダイヤ不足[-]";
 			string  text1_blue = "[232323]虹色ダイヤが不足しているため、\n";
-			if( type == AppConfig.GameModeType.KARAOKE) {
+			if( type == AppConfig.GameModeType.RHYTHMGAME) {
 				text1_blue += "カラオケをはじめることが\n";
 			}
 			else if( type == AppConfig.GameModeType.ROULETTE) {

@@ -291,7 +291,7 @@ public class Connect : MonoBehaviour {
 							// ストアURLを設定する
 							string resText = www.text;
 							JsonData jsonData = JsonMapper.ToObject(resText);
-							if(jsonData.Contains("data") && jsonData["data"] != null && jsonData["data"].Contains("url") && jsonData["data"]["url"] != null) {
+							if(jsonData.ContainsKey("data") && jsonData["data"] != null && jsonData["data"].ContainsKey("url") && jsonData["data"]["url"] != null) {
 								ConnectConfig.m_StoreUrl = (string)jsonData["data"]["url"];
 							}
 						}
@@ -359,7 +359,7 @@ public class Connect : MonoBehaviour {
 	            // 更新理由を取り出す
 				string resText = www.text;
 				JsonData jsonData = JsonMapper.ToObject(resText);
-				if(jsonData.Contains("data") && jsonData["data"] != null && jsonData["data"].Contains("comment") && jsonData["data"]["comment"] != null) {
+				if(jsonData.ContainsKey("data") && jsonData["data"] != null && jsonData["data"].ContainsKey("comment") && jsonData["data"]["comment"] != null) {
 					ConnectConfig.m_MaintComment = (string)jsonData["data"]["comment"];
 				}
 

@@ -303,7 +303,7 @@ public class DebugControl : AppBaseControl
 			while (con.isActive)
 				yield return null;
 			//エラーがあったら抜ける
-			if (con.errorType != ConnectConfig.ErrorType.NONE) yield break;
+			if (con.errorType != Connect.ErrorTypeID.None) yield break;
 		}
 
 		if (text_ != string.Empty){

@@ -87,7 +87,7 @@ public class DiaPurchaseDialog : AppBaseControl
 
         // On error the callback has already loaded the Error scene, so the label is left as it
         // was.
-        if (con.errorType != ConnectContainer.ERROR_TYPE.NONE)
+        if (con.errorType != Connect.ErrorTypeID.None)
             yield break;
 
         string playerDiaNumText = jsonData["user_data"]["diamond"].ToString();
@@ -128,7 +128,7 @@ public class DiaPurchaseDialog : AppBaseControl
             yield return null;
 
         // On error the window stays at scale zero and the loading panel is not ended here.
-        if (con.errorType != ConnectContainer.ERROR_TYPE.NONE)
+        if (con.errorType != Connect.ErrorTypeID.None)
             yield break;
 
         string playerDiaNumText = jsonData["user_data"]["diamond"].ToString();

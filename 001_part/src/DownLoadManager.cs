@@ -325,7 +325,7 @@ public class DownLoadManager : MonoBehaviour {
     /// </param>
     public void SetResource(
                 string[] resName_, 
-                SIZE size_, int[] num_ = null)
+                SIZE size_ = SIZE.MAX, int[] num_ = null)
     {
         // When num_ is given, it must be at least as long as resName_.
         for (int i = 0; i < resName_.Length; i++)
@@ -966,7 +966,7 @@ public class DownLoadManager : MonoBehaviour {
     /// <param name="size_"></param>
     /// <returns>音データ</returns>
     public AudioClip GetAudioClip(
-                    string audioName_, SIZE size_)
+                    string audioName_, SIZE size_ = SIZE.MAX)
     {
 
         AudioClip resObj = null;

@@ -255,6 +255,20 @@ public class LoadTransition : MonoBehaviour
 		return lt;
 	}
 
+	/// <summary>
+	/// FADE_TIME の白フェードでシーンを切り替える.
+	/// </summary>
+	public static LoadTransition Load(string levelName) {
+		return Load(levelName, FADE_TIME, Color.white);
+	}
+
+	/// <summary>
+	/// 指定秒数の白フェードでシーンを切り替える.
+	/// </summary>
+	public static LoadTransition Load(string levelName, float secondsFade) {
+		return Load(levelName, secondsFade, Color.white);
+	}
+
 	public static LoadTransition Load(int levelIndex, float secondsFade, Color color, LoadingCallback callback=null, object obj=null) {
 		Debug.Log("LoadTransition Load: "+levelIndex+" ("+(!isLoadTransition)+")");
 

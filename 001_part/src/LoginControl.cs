@@ -231,7 +231,7 @@ public class LoginControl : AppBaseControl {
 		while (con.isActive) {
 			yield return null;
 		}
-		if (con.errorType != Connect.ErrorType.NONE) {
+		if (con.errorType != Connect.ErrorTypeID.None) {
 			yield break;
 		}
 		UserData response = JsonMapper.ToObject<UserData>(con.responseString);
@@ -269,7 +269,7 @@ public class LoginControl : AppBaseControl {
 			string read_Key_ = tutorial_Key_[list_Count_] + "_TUTORIAL";
 			// For a returning player, the MY_PAGE tutorial is always cleared, whatever is stored
 			// in PlayerPrefs.
-			if (!m_NewUser && key == AppConfig.TUTORIAL_ID.MY_PAGE)
+			if (!m_NewUser && key == AppConfig.TUTORIAL_ID.MYPAGE)
 			{
 				AppConfig.tutorialDic[key] = string.Empty;
 			}
@@ -414,7 +414,7 @@ public class LoginControl : AppBaseControl {
         while (con.isActive) {
             yield return null;
         }
-        if (con.errorType != Connect.ErrorType.NONE) {
+        if (con.errorType != Connect.ErrorTypeID.None) {
             yield break;
         }
         yield return null;
@@ -609,7 +609,7 @@ public class LoginControl : AppBaseControl {
 		JsonData jsonData = JsonMapper.ToObject (res);
 		// Only a non-empty "data" object is mapped to ResData. Otherwise data_ keeps its previous
 		// value.
-		if (jsonData.Contains ("data") && jsonData ["data"] != null && jsonData ["data"].Count != 0) {
+		if (jsonData.ContainsKey ("data") && jsonData ["data"] != null && jsonData ["data"].Count != 0) {
 			string str = JsonMapper.ToJson (jsonData ["data"]);
 			responce_data = JsonMapper.ToObject<ResData> (str);
 			data_ = responce_data;

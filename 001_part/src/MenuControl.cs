@@ -201,7 +201,7 @@ public class MenuControl : AppBaseControl
                 yield return null;
 
             // On a failed request Start ends here and no page is opened.
-            if (ConnectContainer.ERROR_TYPE.NONE != con.errorType)
+            if (Connect.ErrorTypeID.None != con.errorType)
                 yield break;
 
             ResSerialCodeData resData = JsonMapper.ToObject<ResSerialCodeData>(con.responseString);
@@ -250,7 +250,7 @@ public class MenuControl : AppBaseControl
         {
             case JS_CMD.GET_PARAM:
                 Debug.Log("****** WebViewCallback.JS GET_PARAM ******");
-                if (options.Contains("scene")) {
+                if (options.ContainsKey("scene")) {
                     string strScene = (string)options["scene"];
                     Debug.Log("****** WebViewCallback.CHECK SCENE ****** scene" + strScene);
                 }

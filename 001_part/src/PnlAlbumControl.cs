@@ -280,7 +280,7 @@ public class PnlAlbumControl : PageBaseControl
     private void jsondataload()
     {
         #region 値の取得
-        if (jsonDataCardList.Contains("data") 
+        if (jsonDataCardList.ContainsKey("data") 
             && jsonDataCardList["data"] != null 
             && jsonDataCardList["data"].Count != 0)
             {
@@ -291,7 +291,7 @@ public class PnlAlbumControl : PageBaseControl
         {
             //コネクトコンテナを介して受けっとたJSON形式のデータをバラして
             AlbumCardData aCD = new AlbumCardData();
-            if (jsonDataCardList.Contains("data") 
+            if (jsonDataCardList.ContainsKey("data") 
                 && jsonDataCardList["data"] != null 
                 && jsonDataCardList["data"].Count != 0)
             {
@@ -327,7 +327,7 @@ public class PnlAlbumControl : PageBaseControl
 
         bool viflag = true;
 
-        if (jsonDataVoiceList.Contains("data")
+        if (jsonDataVoiceList.ContainsKey("data")
             && jsonDataVoiceList["data"] != null
             && jsonDataVoiceList["data"].Count != 0)
         {
@@ -338,7 +338,7 @@ public class PnlAlbumControl : PageBaseControl
         {
             //コネクトコンテナを介して受けっとたJSON形式のデータをバラして
             AlbumVoiceData avd = new AlbumVoiceData();
-            if (jsonDataVoiceList.Contains("data")
+            if (jsonDataVoiceList.ContainsKey("data")
                 && jsonDataVoiceList["data"] != null
                 && jsonDataVoiceList["data"].Count != 0 )
             {

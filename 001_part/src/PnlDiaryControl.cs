@@ -2069,7 +2069,7 @@ public class PnlDiaryControl : PageBaseControl
 		while (con.isActive)
 			yield return null;
 		
-		if(con.errorType != Connect.ErrorType.NONE)
+		if(con.errorType != Connect.ErrorTypeID.None)
 		{
 			yield break;
 		}
@@ -2085,7 +2085,7 @@ public class PnlDiaryControl : PageBaseControl
 		while (con.isActive)
 			yield return null;
 
-		if(con.errorType != Connect.ErrorType.NONE)
+		if(con.errorType != Connect.ErrorTypeID.None)
 		{
 			yield break;
 		}
@@ -2098,7 +2098,7 @@ public class PnlDiaryControl : PageBaseControl
 		while (con.isActive)
 			yield return null;
 		
-		if(con.errorType != Connect.ErrorType.NONE)
+		if(con.errorType != Connect.ErrorTypeID.None)
 		{
 			yield break;
 		}
@@ -2162,7 +2162,7 @@ public class PnlDiaryControl : PageBaseControl
 		while (con.isActive)
 			yield return null;
 		
-		if(con.errorType != Connect.ErrorType.NONE)
+		if(con.errorType != Connect.ErrorTypeID.None)
 		{
 			yield break;
 		}
@@ -2195,7 +2195,7 @@ public class PnlDiaryControl : PageBaseControl
 		while (con.isActive)
 			yield return null;
 		
-		if(con.errorType != Connect.ErrorType.NONE)
+		if(con.errorType != Connect.ErrorTypeID.None)
 		{
 			yield break;
 		}
@@ -2212,7 +2212,7 @@ public class PnlDiaryControl : PageBaseControl
 		while (con.isActive)
 			yield return null;
 		
-		if(con.errorType != Connect.ErrorType.NONE)
+		if(con.errorType != Connect.ErrorTypeID.None)
 		{
 			yield break;
 		}
@@ -2237,7 +2237,7 @@ public class PnlDiaryControl : PageBaseControl
 		while (con.isActive)
 			yield return null;
 		
-		if(con.errorType != Connect.ErrorType.NONE)
+		if(con.errorType != Connect.ErrorTypeID.None)
 		{
 			yield break;
 		}
@@ -2254,7 +2254,7 @@ public class PnlDiaryControl : PageBaseControl
 		while (con.isActive)
 			yield return null;
 		
-		if(con.errorType != Connect.ErrorType.NONE)
+		if(con.errorType != Connect.ErrorTypeID.None)
 		{
 			yield break;
 		}

@@ -176,7 +176,7 @@ public class PnlMusicListControl : PageBaseControl {
         }
         // On failure the ERROR branch of CB_MUSICLIST_MANAGE has already started loading the Error
         // scene, so nothing further runs here.
-        if (con.errorType != Connect.ErrorType.SUCCSESS) { yield break; }
+        if (con.errorType != Connect.ErrorTypeID.None) { yield break; }
         //通信成功したらデータ取得
         listNum = int.Parse(jsonData["data"]["list_count"].ToString());
         //DL情報
@@ -279,7 +279,7 @@ public class PnlMusicListControl : PageBaseControl {
         if ( 0 <= afterDia) {//足りていれば曲開始処理
             con = GetConnect().Post(ConnectConfig.ApiType.RHYTHMGAME_START, Connect.ResultType.JSON, true, false, CB_SELECT_MUSICBANNER_MANAGE);
             while(con.isActive) { yield return null; }
-            if (con.errorType != Connect.ErrorType.SUCCSESS) { yield break; }
+            if (con.errorType != Connect.ErrorTypeID.None) { yield break; }
                 //通信成功した
             int response_code = int.Parse(goMusic_jsonData["response_code"].ToString());
             if (response_code == 4) {

@@ -64,7 +64,7 @@ public class PnlMyPageControl : PageBaseControl
 		while(con.isActive){
 			yield return null;
 		}
-		if(con.errorType != Connect.ErrorType.ERROR_NONE){
+		if(con.errorType != Connect.ErrorTypeID.None){
 			yield break;
 		}
 
@@ -105,7 +105,7 @@ public class PnlMyPageControl : PageBaseControl
 		while(con.isActive){
 			yield return null;
 		}
-		if(con.errorType != Connect.ErrorType.ERROR_NONE){
+		if(con.errorType != Connect.ErrorTypeID.None){
 			yield break;
 		}
 
@@ -133,7 +133,7 @@ public class PnlMyPageControl : PageBaseControl
 			while(con.isActive){
 				yield return null;
 			}
-			if(con.errorType != Connect.ErrorType.ERROR_NONE){
+			if(con.errorType != Connect.ErrorTypeID.None){
 				yield break;
 			}
 			int itemCnt = int.Parse(jsonData["data"]["item_count"].ToString());

@@ -1030,7 +1030,7 @@ public class PnlPieceControl : PageBaseControl
 			yield return null;
 		}
 
-		if (con.errorType != Connect.ErrorType.NONE) {
+		if (con.errorType != Connect.ErrorTypeID.None) {
 			yield break;
 		}
 		
@@ -1090,7 +1090,7 @@ public class PnlPieceControl : PageBaseControl
 			yield return null;
 		}
 		
-		if (con.errorType != Connect.ErrorType.NONE) {
+		if (con.errorType != Connect.ErrorTypeID.None) {
 			yield break;
 		}
 		

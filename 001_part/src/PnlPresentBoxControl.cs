@@ -479,7 +479,7 @@ public class PnlPresentBoxControl : MonoBehaviour
             );
         while (this.con.isActive)
         { yield return null; }
-        if (this.con.errorType != ConnectErrorType.NONE)
+        if (this.con.errorType != Connect.ErrorTypeID.None)
         {
             yield break;
         }
@@ -536,7 +536,7 @@ public class PnlPresentBoxControl : MonoBehaviour
                 );
             while (this.con.isActive)
             { yield return null; }
-            if (this.con.errorType != ConnectErrorType.NONE)
+            if (this.con.errorType != Connect.ErrorTypeID.None)
             {
                 yield break;
             }
@@ -565,7 +565,7 @@ public class PnlPresentBoxControl : MonoBehaviour
             );
         while (this.con.isActive)
         { yield return null; }
-        if (this.con.errorType != ConnectErrorType.NONE)
+        if (this.con.errorType != Connect.ErrorTypeID.None)
         {
             yield break;
         }

@@ -158,7 +158,7 @@ public class PnlQuizControl : PageBaseControl
 		{
 			yield return null;
 		}
-		if (con.errorType != Connect.ErrorType.FREE)
+		if (con.errorType != Connect.ErrorTypeID.None)
 		{
 			yield break;
 		}
@@ -768,7 +768,7 @@ public class PnlQuizControl : PageBaseControl
 		{
 			yield return null;
 		}
-		if (con.errorType != Connect.ErrorType.FREE)
+		if (con.errorType != Connect.ErrorTypeID.None)
 		{
 			yield break;
 		}

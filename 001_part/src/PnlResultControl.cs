@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UdonUtil;
 using LitJson;
 
 /// <summary>
@@ -96,7 +95,7 @@ public class PnlResultControl : PageBaseControl
         while (con.isActive)
             yield return null;
 
-        if (ConnectContainer.ErrorType.NONE != con.errorType)
+        if (Connect.ErrorTypeID.None != con.errorType)
             yield break;
 
         // Only a present, non-null ad_code is taken; otherwise unit stays empty and
@@ -589,7 +588,7 @@ public class PnlResultControl : PageBaseControl
             while (con.isActive)
                 yield return null;
 
-            if (ConnectContainer.ErrorType.NONE != con.errorType)
+            if (Connect.ErrorTypeID.None != con.errorType)
                 yield break;
 
             int response_code = int.Parse(jsonData["response_code"].ToString());

@@ -423,7 +423,7 @@ public class PnlRouletteControl : PageBaseControl
 
 		// On error the callback has already moved to the Error scene, so the panel is left as it
 		// was.
-		if(con.errorType != Connect.ErrorType.NONE) yield break;
+		if(con.errorType != Connect.ErrorTypeID.None) yield break;
 
 		//イベント
 		if (((IDictionary)jsonData["data"]["single"]).Contains("event") && jsonData["data"]["single"]["event"] != null) {
@@ -529,7 +529,7 @@ public class PnlRouletteControl : PageBaseControl
 		while (con.isActive) 
 			yield return null;
 
-		if(con.errorType != Connect.ErrorType.NONE) yield break;
+		if(con.errorType != Connect.ErrorTypeID.None) yield break;
 
 		//スクリーンタップ有効
 		MenuControl.self.TweenScreenIn();
@@ -611,7 +611,7 @@ public class PnlRouletteControl : PageBaseControl
 		while (con.isActive) 
 			yield return null;
 
-		if(con.errorType != Connect.ErrorType.NONE) yield break;
+		if(con.errorType != Connect.ErrorTypeID.None) yield break;
 
 		int[] nextID = new int[2];
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DG.Tweening;
 
 //実データ
 public class RainbowNotes : MonoBehaviour

@@ -156,7 +156,7 @@ public class RhythmGameManager : AppBaseControl
 			yield return null;
 		}
 		
-		if (con.errorType != Connect.ErrorType.NONE)
+		if (con.errorType != Connect.ErrorTypeID.None)
 			yield break;
 		
 		int response_Code_ = int.Parse(rhythGame_jsonData["response_code"].ToString());
@@ -294,7 +294,7 @@ public class RhythmGameManager : AppBaseControl
 		obj_LblSence.GetComponent<UILabel>().text = "LoadJson::START_3::SE_LOAD";
 		string[] base_ComboList_ = new string[comboCount_];
 		for (int i = 0; i < base_ComboList_.Length; i++) {
-			int setType_ =(int)(SoundConfig.VOICE_Type.RHYTHMGAME_COMBO_10 + i);
+			int setType_ =(int)(SoundConfig.VOICE_Type.RHYTHMGAME_10COMBO + i);
 			base_ComboList_[i] = SoundConfig.GetVoice(
 				(SoundConfig.VOICE_Type)setType_,
 				rhythmGameData.char_id);
@@ -427,7 +427,7 @@ public class RhythmGameManager : AppBaseControl
 			yield return null;
 		}
 		
-		if (con.errorType != Connect.ErrorType.NONE)
+		if (con.errorType != Connect.ErrorTypeID.None)
 			yield break;
 
 		AppConfig.gotoPageName = "MusicList";
@@ -452,7 +452,7 @@ public class RhythmGameManager : AppBaseControl
 			yield return null;
 		}
 		
-		if (con.errorType != Connect.ErrorType.NONE)
+		if (con.errorType != Connect.ErrorTypeID.None)
 			yield break;
 		
 		//ジャケット獲得--SS

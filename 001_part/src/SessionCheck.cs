@@ -87,7 +87,7 @@ public class SessionCheck : MonoBehaviour {
 			
 			Debug.Log("*** con errorType= " + con.errorType);
 
-			if (con.errorType != Connect.ErrorType.NON) {
+			if (con.errorType != Connect.ErrorTypeID.None) {
 	
 				//ログインシーンへ
 				while (LoadTransition.IsLoadTransition == true) {

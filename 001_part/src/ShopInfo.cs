@@ -39,7 +39,7 @@ public static class ShopInfo{
 				yield return null;
 			}
 
-			if (con.errorType != Connect.ErrorType.NON) {
+			if (con.errorType != Connect.ErrorTypeID.None) {
 				// On a failed request or a non-ok status the shop object is not created, so a
 				// later call retries.
 				yield break;				

@@ -1,5 +1,5 @@
 using UnityEngine;
-using AppConfig;
+using static AppConfig;
 
 /// <summary>
 /// Judgement popup for a tap; the fever, long-note and normal variants are chosen once in Start.

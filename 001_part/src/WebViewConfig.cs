@@ -12,9 +12,11 @@ public static class WebViewConfig
         MAINTENANCE,
         INFORMATION,
         DEBUG,
+        MAIN,
+        DEBUG_USER,
 
         /// <summary>
-        /// MAX equals the ID count (5) and has no entry here, so indexing webViewURL with it throws
+        /// MAX equals the ID count (7) and has no entry here, so indexing webViewURL with it throws
         /// KeyNotFoundException.
         /// </summary>
         MAX,
@@ -30,5 +32,7 @@ public static class WebViewConfig
         { URLID.MAINTENANCE, string.Empty },        // メンテナンス情報取得
         { URLID.INFORMATION, "Informations/index" },// お知らせインデックス
         { URLID.DEBUG, string.Empty },              // デバッグ用。任意のページを表示
+        { URLID.MAIN, string.Empty },               // メイン
+        { URLID.DEBUG_USER, string.Empty },         // デバッグ用。ページは読み込まない
     };
 }

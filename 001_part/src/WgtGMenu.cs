@@ -99,7 +99,7 @@ public class WgtGMenu : MonoBehaviour {
 		while( con.isActive )	yield return null;
 		// On a connection error, loadOk stays false and the loading indicator is not ended here;
 		// the ERROR callback leaves for the "Error" scene.
-		if( con.errorType != Connect.ErrorType.NONE )	yield break;
+		if( con.errorType != Connect.ErrorTypeID.None )	yield break;
 		
 		// jsonData is only set by the FINISH callback, which runs before con.isActive goes false.
 		int response_code = int.Parse( jsonData["response_code"].ToString() );

@@ -1,0 +1,4 @@
+/// <summary>
+/// メニューのダイアログ（お知らせ・チュートリアル）を閉じた時に呼ばれる.
+/// </summary>
+public delegate void MenuDiaLogCallBack();

@@ -1,0 +1,31 @@
+// Stand-in for the UnityEngine attributes the app's scripts carry (SerializeField, HideInInspector, ExecuteInEditMode,
+// RequireComponent, AddComponentMenu); there is no editor here, so they only mark the code.
+using System;
+
+namespace UnityEngine
+{
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class SerializeField : Attribute { }
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class HideInInspector : Attribute { }
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class ExecuteInEditMode : Attribute { }
+
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public Type m_Type0;
+
+		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+	}
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class AddComponentMenu : Attribute
+	{
+		public string componentMenu { get; private set; }
+
+		public AddComponentMenu(string menuName) { componentMenu = menuName; }
+	}
+}
