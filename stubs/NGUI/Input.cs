@@ -45,6 +45,7 @@ public class UIButtonColor : MonoBehaviour
 		set
 		{
 			if (!mInitDone) OnInit();
+			FindWidgetIfMissing();
 			mDefaultColor = value;
 			if (mState == State.Normal) ApplyColor();
 		}
@@ -75,10 +76,24 @@ public class UIButtonColor : MonoBehaviour
 		mDefaultColor = mWidget != null ? mWidget.color : Color.white;
 	}
 
+	/// <summary>Looks for the target widget again when there was none at start (it may be added later).</summary>
+	protected void FindWidgetIfMissing()
+	{
+		if (mWidget != null || tweenTarget == null) return;
+		mWidget = tweenTarget.GetComponent<UIWidget>();
+		if (mWidget != null) OnWidgetFound();
+	}
+
+	protected virtual void OnWidgetFound()
+	{
+		mDefaultColor = mWidget.color;
+	}
+
 	/// <summary>Changes the state and shows it (colour, and sprite for a UIButton).</summary>
 	public virtual void SetState(State state, bool instant)
 	{
 		if (!mInitDone) OnInit();
+		FindWidgetIfMissing();
 		mState = state;
 		ApplyColor();
 	}
@@ -132,6 +147,7 @@ public class UIButton : UIButtonColor
 		set
 		{
 			if (!mInitDone) OnInit();
+			FindWidgetIfMissing();
 			mNormalSprite = value;
 			if (mState == State.Normal) SetSprite(value);
 		}
@@ -162,6 +178,13 @@ public class UIButton : UIButtonColor
 	protected override void OnInit()
 	{
 		base.OnInit();
+		mSprite = mWidget as UISprite;
+		if (string.IsNullOrEmpty(mNormalSprite) && mSprite != null) mNormalSprite = mSprite.spriteName;
+	}
+
+	protected override void OnWidgetFound()
+	{
+		base.OnWidgetFound();
 		mSprite = mWidget as UISprite;
 		if (string.IsNullOrEmpty(mNormalSprite) && mSprite != null) mNormalSprite = mSprite.spriteName;
 	}

@@ -10,11 +10,13 @@ using UnityEngine;
 /// One handler: either a callback, or a method of a component named as in a scene (target and method name, with
 /// parameters filled from the parameters array). A handler whose component has been destroyed does not run.
 /// </summary>
+[Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
 
 	/// <summary>A value passed to a named method: the given value, else a field or property of obj, else obj.</summary>
+	[Serializable]
 	public class Parameter
 	{
 		public UnityEngine.Object obj;
@@ -49,8 +51,10 @@ public class EventDelegate
 	MonoBehaviour mTarget;
 	string mMethodName;
 	Parameter[] mParameters;
-	Callback mCallback;
-	MethodInfo mMethod;
+	// The callback and the method found are not part of what a scene keeps: a copy of the handler finds the method
+	// again by target and name.
+	[NonSerialized] Callback mCallback;
+	[NonSerialized] MethodInfo mMethod;
 
 	/// <summary>Removed from its list after it has run once.</summary>
 	public bool oneShot;

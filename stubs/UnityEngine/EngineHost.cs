@@ -58,6 +58,7 @@ namespace UnityEngine
 			s_PendingLevel = null;
 			Resources.ClearHostAssets();
 			Time.Reset();
+			Caching.CleanCache();
 			Application.loadedLevelName = BuildScenes[0];
 			RootPath = rootPath;
 		}
@@ -66,6 +67,7 @@ namespace UnityEngine
 		public static void RunFrame()
 		{
 			Time.Advance(FrameStep);
+			for (int i = 0; i < 20 && WWW.s_InFlight > 0; i++) System.Threading.Thread.Sleep(1);
 			FrameBegin?.Invoke();
 			var behaviours = LiveBehaviours();
 			foreach (MonoBehaviour mb in behaviours)
@@ -296,6 +298,13 @@ namespace UnityEngine
 			{
 				Array copy = (Array)arr.Clone();
 				for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(copy.GetValue(i), map), i);
+				return copy;
+			}
+			if (value != null && !(value is string) && !(value is Delegate) && value.GetType().IsClass && value.GetType().IsSerializable && !(value is IEnumerable))
+			{
+				object copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(value.GetType());
+				foreach (FieldInfo f in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+					f.SetValue(copy, f.IsNotSerialized ? null : Remap(f.GetValue(value), map));
 				return copy;
 			}
 			if (value is IList list && value.GetType().IsGenericType && list.GetType().GetGenericTypeDefinition() == typeof(List<>))

@@ -26,6 +26,8 @@ namespace UnityEngine
 		};
 
 		// LoadFromCacheOrDownload's cache: url + version -> bundle data.
+		/// <summary>Requests under way; the frame loop gives them a moment so the frame clock does not outrun loopback replies.</summary>
+		internal static int s_InFlight;
 		static readonly Dictionary<string, byte[]> s_BundleCache = new Dictionary<string, byte[]>();
 		static readonly object s_CacheLock = new object();
 
@@ -230,9 +232,11 @@ namespace UnityEngine
 			}
 			if (u.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || u.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
 			{
+				Interlocked.Increment(ref s_InFlight);
 				Task.Run(() => HttpAsync(u, body, hdr, ct));
 				return;
 			}
+			Interlocked.Increment(ref s_InFlight);
 			Task.Run(() => ReadFile(u));
 		}
 
@@ -337,6 +341,7 @@ namespace UnityEngine
 			lock (m_Lock)
 			{
 				if (m_IsDone) return;
+				if (m_Url != null && !m_Url.StartsWith("jar:", StringComparison.OrdinalIgnoreCase)) Interlocked.Decrement(ref s_InFlight);
 				m_Bytes = data ?? new byte[0];
 				m_Error = err;
 				if (headers != null) m_Headers = headers;
