@@ -71,6 +71,8 @@ namespace GameServerStub
 		readonly Dictionary<string, Override> overrides = new Dictionary<string, Override>(StringComparer.Ordinal);
 		readonly Dictionary<string, TimeSpan> delays = new Dictionary<string, TimeSpan>(StringComparer.Ordinal);
 		readonly Dictionary<string, Stall> stalls = new Dictionary<string, Stall>(StringComparer.Ordinal);
+		// Requests taken but not yet answered (read, held by a stall or a delay, or being written); Stop aborts them.
+		readonly HashSet<HttpListenerContext> open = new HashSet<HttpListenerContext>();
 		// Completed by ReleaseStalls/ClearOverrides (answer normally) or Stop (abort); replaced after each release.
 		TaskCompletionSource<bool> stallGate = NewGate();
 		CancellationTokenSource stopping;
@@ -141,11 +143,15 @@ namespace GameServerStub
 			CancellationTokenSource cts;
 			TaskCompletionSource<bool> gate;
 			Task t;
+			HttpListenerContext[] holding;
 			lock (sync) {
 				l = listener;
 				cts = stopping;
 				t = loop;
 				gate = stallGate;
+				holding = new HttpListenerContext[open.Count];
+				open.CopyTo(holding);
+				open.Clear();
 				listener = null;
 				stopping = null;
 				loop = null;
@@ -153,6 +159,9 @@ namespace GameServerStub
 			}
 			if (l == null) {
 				return;
+			}
+			foreach (HttpListenerContext c in holding) {
+				Abort(c);
 			}
 			cts.Cancel();
 			gate.TrySetResult(false);
@@ -461,13 +470,21 @@ namespace GameServerStub
 
 		async Task Handle(HttpListenerContext ctx, CancellationToken ct)
 		{
+			lock (sync) {
+				// Stopped (or restarted) since this request was taken.
+				if (stopping == null || stopping.Token != ct) {
+					Abort(ctx);
+					return;
+				}
+				open.Add(ctx);
+			}
 			try {
 				await HandleCore(ctx, ct).ConfigureAwait(false);
 			} catch (Exception) {
-				try {
-					ctx.Response.Abort();
-				} catch (Exception) {
+				lock (sync) {
+					open.Remove(ctx);
 				}
+				Abort(ctx);
 			}
 		}
 
@@ -557,22 +574,30 @@ namespace GameServerStub
 				}
 			}
 
-			if (gate != null) {
-				bool go = await gate.ConfigureAwait(false);
-				if (!go) {
-					ctx.Response.Abort();
-					return;
+			if (gate != null || delay > TimeSpan.Zero) {
+				bool go = true;
+				if (gate != null) {
+					go = await gate.ConfigureAwait(false);
 				}
-			}
-			if (delay > TimeSpan.Zero) {
-				try {
-					await Task.Delay(delay, ct).ConfigureAwait(false);
-				} catch (OperationCanceledException) {
-					ctx.Response.Abort();
+				if (go && delay > TimeSpan.Zero) {
+					try {
+						await Task.Delay(delay, ct).ConfigureAwait(false);
+					} catch (OperationCanceledException) {
+						go = false;
+					}
+				}
+				if (!go) {
+					Abort(ctx);
 					return;
 				}
 			}
 
+			lock (sync) {
+				// Taken out by Stop (already aborted): nothing more is sent.
+				if (!open.Remove(ctx)) {
+					return;
+				}
+			}
 			HttpListenerResponse res = ctx.Response;
 			res.StatusCode = status;
 			res.ContentType = contentType;
@@ -582,6 +607,21 @@ namespace GameServerStub
 				await res.OutputStream.WriteAsync(payload, 0, payload.Length, ct).ConfigureAwait(false);
 			}
 			res.Close();
+		}
+
+		/// <summary>Drops a request unanswered. HttpListener writes a status line when it closes a connection, so
+		/// it is made to promise one body byte that never comes: the client sees a broken reply, not an answer.</summary>
+		static void Abort(HttpListenerContext ctx)
+		{
+			try {
+				ctx.Response.StatusCode = 503;
+				ctx.Response.ContentLength64 = 1;
+			} catch (Exception) {
+			}
+			try {
+				ctx.Response.Abort();
+			} catch (Exception) {
+			}
 		}
 
 		static bool TryGet<T>(Dictionary<string, T> dict, string key, out T value)

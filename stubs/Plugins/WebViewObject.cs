@@ -1,8 +1,6 @@
-// Stand-in for the native web view plug-in's WebViewObject (no web view on this machine): it fetches the page over HTTP, keeps what the app sets (headers, margins, visibility, background), records the URLs loaded and the scripts run, and hands page messages to the Init callback. Nothing is drawn.
+// Stand-in for the native web view plug-in's WebViewObject (no web view on this machine): it fetches the page over HTTP (through the engine stand-in's WWW), keeps what the app sets (headers, margins, visibility, background), records the URLs loaded and the scripts run, and hands page messages to the Init callback. Nothing is drawn.
 using System;
 using System.Collections.Generic;
-using System.Net.Http;
-using System.Threading.Tasks;
 using UnityEngine;
 
 public class WebViewObject : MonoBehaviour
@@ -10,18 +8,10 @@ public class WebViewObject : MonoBehaviour
 	/// <summary>The user agent this web view reports.</summary>
 	public const string UserAgent = "Mozilla/5.0 (Linux; Android 8.1.0; StandIn Build/OPM1; wv) AppleWebKit/537.36 (KHTML, like Gecko) Version/4.0 Chrome/61.0.3163.98 Mobile Safari/537.36";
 
-	static readonly HttpClient http = new HttpClient(new HttpClientHandler { UseCookies = false }) { Timeout = TimeSpan.FromSeconds(30) };
-
-	sealed class PageResult
-	{
-		public int status;
-		public string text;
-	}
-
 	Action<string> callback;
 	bool initialized;
 	bool pageFinished;
-	Task<PageResult> pending;
+	WWW pending;
 
 	/// <summary>The transparent flag given to Init.</summary>
 	public bool Transparent { get; private set; }
@@ -90,41 +80,29 @@ public class WebViewObject : MonoBehaviour
 	/// <summary>Starts loading a page; IsPageFinished turns true when the answer (or a failure) is in. An empty URL or about:blank finishes at once.</summary>
 	public void LoadURL(string url)
 	{
+		if (pending != null) {
+			pending.Dispose();
+			pending = null;
+		}
 		Url = url;
 		LoadedUrls.Add(url);
 		PageText = null;
 		StatusCode = 0;
 		LoadError = null;
 		pageFinished = false;
-		pending = null;
 
 		if (string.IsNullOrEmpty(url) || url == "about:blank") {
 			PageText = string.Empty;
 			pageFinished = true;
 			return;
 		}
-		Uri uri;
-		if (!Uri.TryCreate(url, UriKind.Absolute, out uri) || (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps)) {
-			LoadError = "cannot load " + url;
-			pageFinished = true;
-			return;
-		}
 
-		HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, uri);
-		request.Headers.TryAddWithoutValidation("User-Agent", UserAgent);
+		Dictionary<string, string> headers = new Dictionary<string, string>();
+		headers["User-Agent"] = UserAgent;
 		foreach (KeyValuePair<string, string> h in Headers) {
-			request.Headers.TryAddWithoutValidation(h.Key, h.Value ?? string.Empty);
+			headers[h.Key] = h.Value ?? string.Empty;
 		}
-		pending = Task.Run(() => Fetch(request));
-	}
-
-	static async Task<PageResult> Fetch(HttpRequestMessage request)
-	{
-		using (request)
-		using (HttpResponseMessage response = await http.SendAsync(request).ConfigureAwait(false)) {
-			string text = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-			return new PageResult { status = (int)response.StatusCode, text = text };
-		}
+		pending = new WWW(url, null, headers);
 	}
 
 	public bool IsPageFinished()
@@ -158,20 +136,26 @@ public class WebViewObject : MonoBehaviour
 
 	void Poll()
 	{
-		if (pending == null || !pending.IsCompleted) {
+		if (pending == null || !pending.isDone) {
 			return;
 		}
-		Task<PageResult> done = pending;
+		WWW done = pending;
 		pending = null;
-		if (done.IsFaulted) {
-			Exception e = done.Exception.GetBaseException();
-			LoadError = e.Message;
-		} else if (done.IsCanceled) {
-			LoadError = "timed out";
+		string status;
+		if (done.responseHeaders.TryGetValue("STATUS", out status)) {
+			// An answer came (an HTTP error page is still a page).
+			string[] parts = status.Split(' ');
+			int code;
+			if (parts.Length > 1 && int.TryParse(parts[1], out code)) {
+				StatusCode = code;
+			}
+			PageText = done.text;
+		} else if (done.error != null) {
+			LoadError = done.error;
 		} else {
-			StatusCode = done.Result.status;
-			PageText = done.Result.text;
+			PageText = done.text;
 		}
+		done.Dispose();
 		pageFinished = true;
 	}
 }

@@ -178,8 +178,10 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		Material m_SharedMaterial;
-		// The renderer that made m_SharedMaterial its own copy; a clone sees another owner and copies again.
-		Renderer m_MaterialOwner;
+		// Marks the renderer that made m_SharedMaterial its own copy. Instantiate copies this field but not the
+		// read-only m_Identity, so a clone sees another owner and copies the material again.
+		object m_MaterialOwner;
+		readonly object m_Identity = new object();
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 
@@ -187,12 +189,12 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (!ReferenceEquals(m_MaterialOwner, this) || ReferenceEquals(m_SharedMaterial, null))
+				if (m_MaterialOwner != m_Identity || ReferenceEquals(m_SharedMaterial, null))
 				{
 					Material m = m_SharedMaterial != null ? new Material(m_SharedMaterial) : new Material((Shader)null);
 					if (m_SharedMaterial != null) m.name = m_SharedMaterial.name + " (Instance)";
 					m_SharedMaterial = m;
-					m_MaterialOwner = this;
+					m_MaterialOwner = m_Identity;
 				}
 				return m_SharedMaterial;
 			}
@@ -204,14 +206,15 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// World-space box around the mesh of the object's MeshFilter (or, for a skinned renderer, its shared mesh);
-		/// an empty box at the object's position when there is no mesh.
+		/// World-space box around the mesh of the object's MeshFilter; an empty box at the object's position when
+		/// there is no mesh.
 		/// </summary>
 		public Bounds bounds
 		{
 			get
 			{
-				Mesh mesh = BoundsMesh();
+				MeshFilter filter = GetComponent<MeshFilter>();
+				Mesh mesh = filter != null ? filter.sharedMesh : null;
 				Vector3[] v = mesh != null ? mesh.VertexData : null;
 				if (v == null || v.Length == 0) return new Bounds(transform.position, Vector3.zero);
 				Vector3 min = transform.TransformPoint(v[0]), max = min;
@@ -224,12 +227,6 @@ namespace UnityEngine
 				return new Bounds((min + max) * 0.5f, max - min);
 			}
 		}
-
-		internal virtual Mesh BoundsMesh()
-		{
-			MeshFilter f = GetComponent<MeshFilter>();
-			return f != null ? f.sharedMesh : null;
-		}
 	}
 
 	public class MeshRenderer : Renderer
@@ -238,10 +235,6 @@ namespace UnityEngine
 
 	public class SkinnedMeshRenderer : Renderer
 	{
-		// Not set by the app; a host building a skinned object may fill it.
-		internal Mesh m_SharedMesh;
-
-		internal override Mesh BoundsMesh() { return m_SharedMesh ?? base.BoundsMesh(); }
 	}
 
 	public class SpriteRenderer : Renderer
