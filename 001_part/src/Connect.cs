@@ -383,20 +383,20 @@ public class Connect : MonoBehaviour {
 		int resCode = 0;
 		if(!con.isError && con.isText && ! string.IsNullOrEmpty(www.text) && www.text.IndexOf("\"code\":") >= 0) {
 			// The body is wrapped in an array so LitJson can parse it as a list and return a
-			// dictionary. "code" can arrive either as a number or as a string.
+			// dictionary. Its values are JsonData; "code" can arrive either as a number or as a string.
 			string res = "{\"array\":[" + www.text + "]}";
 			IDictionary search = (IDictionary)JsonMapper.ToObject( WWW.UnEscapeURL(res));
 			IList list = (IList)search["array"];
 			IDictionary dict = (IDictionary)list[0];
 			// IntとStringが別れて返る可能性が高い
-			if(dict["code"].GetType().Name.CompareTo("Int64") == 0) {
-				resCode = (int)(Int64)dict["code"];
+			if(!((JsonData)dict["code"]).IsString) {
+				resCode = (int)(long)(JsonData)dict["code"];
 			} else {
-				resCode = Int32.Parse((string)dict["code"]);
+				resCode = Int32.Parse((string)(JsonData)dict["code"]);
 			}
 			if(resCode >= 400){
-				string errUrl = (string)dict["url"];
-				string errName = (string)dict["name"];
+				string errUrl = (string)(JsonData)dict["url"];
+				string errName = (string)(JsonData)dict["name"];
 				con.errorMessage = "error: " + resCode + ": " + errUrl + ": " + errName;
 				con.isError = true;
 				con.errorType = ErrorTypeID.Other;

@@ -624,6 +624,7 @@ public class LoginControl : AppBaseControl {
 		if (uuid_ != null && sid_ != null && mid_ != null) {
 			UserConfig.SetUUID (uuid_);
 			UserConfig.SetSID (sid_);
+			GameObject.Find ("Singleton").GetComponentInChildren<SessionCheck> ().StartSessionCheck ();
 			// MID is stored as an int.
 			UserConfig.SetMID (int.Parse (mid_));
 			Debug.Log ("Get Sid < UDID=" + UserConfig.GetUDID () + " >");
