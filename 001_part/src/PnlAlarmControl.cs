@@ -245,6 +245,10 @@ public class PnlAlarmControl : PageBaseControl
 
 		Debug.Log ("*** PnlAlarmControl.OnDestroy()");
 
+		// Clears earlier pushes, so an alarm switched off no longer rings and only the newly
+		// scheduled ones remain.
+		localNotify.cancelALlLocalPush ();
+
 		if (data.Flag == 1) {
 			
 			time = new DateTime(DateTime.Now.Year,DateTime.Now.Month, DateTime.Now.Day,data.Hour, data.Minute,0);
@@ -261,9 +265,6 @@ public class PnlAlarmControl : PageBaseControl
 					time = time.AddDays(1);
 				}
 			}
-			
-			// Clears earlier pushes so only the newly scheduled ones remain.
-			localNotify.cancelALlLocalPush ();
 			
 			SetAsset();
 			

@@ -136,7 +136,8 @@ namespace UnityEngine
 			var co = new Coroutine(owner, routine, name);
 			owner.m_Coroutines.Add(co);
 			co.Step();
-			return co;
+			// As in Unity, a coroutine that ends before its first yield gives no handle (null).
+			return co.m_Done ? null : co;
 		}
 
 		internal static void Register(GameObject go) { s_Objects.Add(go); }
