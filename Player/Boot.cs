@@ -24,6 +24,10 @@ public static class Boot
 		UserConfig.SetDebugBaseUrl(Server.BaseUrl);
 		Debug.Log("[Boot] base URL " + UserConfig.html_base);
 		Resources.SetAsset("Prefabs/Common/Singleton", BuildSingletonPrefab());
+		// The prefab AssetBundleControl.AddUnloadList instantiates for each scene's loaded bundles.
+		GameObject unloader = Resources.CreatePrefab("AssetBundleUnloader");
+		unloader.AddComponent<AssetBundleUnloader>();
+		Resources.SetAsset("Prefabs/AssetBundleUnloader", unloader);
 	}
 
 	/// <summary>The start scene (build index 0): LoadObject and InitPlatform.</summary>
