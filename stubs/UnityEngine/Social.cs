@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's Social API and UnityEngine.SocialPlatforms.ILocalUser (no game service here):
-// sign-in is refused, the achievements screen shows nothing, and reported progress is kept in a list and accepted.
+// sign-in is refused (each request is counted), the achievements screen shows nothing, and reported progress is kept in a list and accepted.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
@@ -23,6 +23,9 @@ namespace UnityEngine
 			if (callback != null) callback(true);
 		}
 
+		/// <summary>How many times sign-in has been asked for so far (host and tests).</summary>
+		public static int authenticateRequests { get; private set; }
+
 		/// <summary>Every ReportProgress call so far, oldest first (host and tests).</summary>
 		public static IReadOnlyList<KeyValuePair<string, double>> reportedProgress { get { return s_Reported; } }
 
@@ -31,6 +34,7 @@ namespace UnityEngine
 			/// <summary>Sign-in is refused: the callback gets false at once.</summary>
 			public void Authenticate(Action<bool> callback)
 			{
+				authenticateRequests++;
 				if (callback != null) callback(false);
 			}
 		}
