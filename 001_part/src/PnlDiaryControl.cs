@@ -972,7 +972,7 @@ public class PnlDiaryControl : PageBaseControl
 		}
 		else
 		{
-			weeklyMonth = weeklyMonth + 12;
+			weeklyMonth = weeklyMonth + (weeklyYear - nowYear) * 12;
 		}
 
 		//--weeklyMonthのKeyで登録--
@@ -1010,7 +1010,8 @@ public class PnlDiaryControl : PageBaseControl
 			break;
 		case ACTION.DAY_BOUNUS :
 			//--アクション開始前に必要な処理--
-			obj_DiaryManager[GetManagerCenter()].GetComponent<DiaryBlockManager>().UpdataManager();
+			// On opening, CheckEvent runs before CreateManager; the blocks are then built with this state.
+			if(obj_DiaryManager[GetManagerCenter()] != null) obj_DiaryManager[GetManagerCenter()].GetComponent<DiaryBlockManager>().UpdataManager();
 			break;
 		}
 	}
@@ -1464,7 +1465,7 @@ public class PnlDiaryControl : PageBaseControl
 		//--数比較--
 		if(nowYear != weeklyYear)
 		{
-			weeklyMonth = weeklyMonth + 12;
+			weeklyMonth = weeklyMonth + (weeklyYear - nowYear) * 12;
 		}
 				
 		//--weeklyMonthのKeyでdicから探し返す--
@@ -1491,7 +1492,7 @@ public class PnlDiaryControl : PageBaseControl
 		}
 		else
 		{
-			weeklyMonth = weeklyMonth + 12;
+			weeklyMonth = weeklyMonth + (weeklyYear - nowYear) * 12;
 		}
 		
 		//--Json中に大本_monthがkeyにあり返って来た値を返す(無ければ0を返す)--
@@ -1548,7 +1549,7 @@ public class PnlDiaryControl : PageBaseControl
 		}
 		else
 		{
-			weeklyMonth = weeklyMonth + 12;
+			weeklyMonth = weeklyMonth + (weeklyYear - nowYear) * 12;
 		}
 		
 		//--Json中に大本_monthがkeyにあり返って来た値を返す(無ければ-1を返す)--

@@ -728,8 +728,8 @@ public class PnlQuizControl : PageBaseControl
 		PnlLoadingShort.self.LoadEnd();
 		
 		int code = int.Parse(jsonData["response_code"].ToString());
-		// Code 1 starts or retries the quiz and frees the buttons. Code 2 only clears startFlag.
-		// Code 3 also opens the purchase dialog.
+		// Code 1 starts or retries the quiz and frees the buttons. Code 2 frees the buttons and
+		// clears startFlag. Code 3 also opens the purchase dialog.
 		if (code == 1)
 		{
 			BtnManager.self.SetUsedBtn(false);
@@ -748,6 +748,7 @@ public class PnlQuizControl : PageBaseControl
 		}
 		else if (code == 2)
 		{
+			BtnManager.self.SetUsedBtn(false);
 			startFlag = false;
 			yield break;
 		}
@@ -1003,8 +1004,7 @@ public class PnlQuizControl : PageBaseControl
 			string responseStr = container.www.text;
 			result_jsonData = JsonMapper.ToObject(responseStr);
 
-			// Reads response_code from jsonData, not from result_jsonData.
-			int code = int.Parse(jsonData["response_code"].ToString());
+			int code = int.Parse(result_jsonData["response_code"].ToString());
 			Debug.Log("*** PnlQuizControl.CB_QUIZ_DATA() code = " + code);
 			break;
 		case ConnectStatus.ERROR:
