@@ -331,7 +331,7 @@ public class RhythmGameManager : AppBaseControl
 		if (se_ == SoundConfig.SE_Type.LONG_TAP) {
 			soundManager.PlayRhythmSE (seDic_ [SoundConfig.SE_ID [se_]], null, 0.54f, 0.94f, end_);
 		} else {
-			soundManager.PlayRhythmSE (seDic_ [SoundConfig.SE_ID [se_]], -1);// ゲーム用並列処理
+			soundManager.PlayRhythmSE (seDic_ [SoundConfig.SE_ID [se_]], 1f, false);// ゲーム用並列処理
 		}
 	}
 	

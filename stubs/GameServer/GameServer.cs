@@ -69,6 +69,7 @@ namespace GameServerStub
 		readonly object sync = new object();
 		readonly List<RecordedRequest> requests = new List<RecordedRequest>();
 		readonly Dictionary<string, Override> overrides = new Dictionary<string, Override>(StringComparer.Ordinal);
+		readonly Dictionary<string, byte[]> assets = new Dictionary<string, byte[]>(StringComparer.Ordinal);
 		readonly Dictionary<string, TimeSpan> delays = new Dictionary<string, TimeSpan>(StringComparer.Ordinal);
 		readonly Dictionary<string, Stall> stalls = new Dictionary<string, Stall>(StringComparer.Ordinal);
 		// Requests taken but not yet answered (read, held by a stall or a delay, or being written); Stop aborts them.
@@ -193,6 +194,15 @@ namespace GameServerStub
 			}
 		}
 
+		/// <summary>Serves these bytes for one asset-bundle key (the file name without ".unitydata", e.g. "m_001_l")
+		/// until ClearOverrides.</summary>
+		public void SetAsset(string key, byte[] data)
+		{
+			lock (sync) {
+				assets[key] = data;
+			}
+		}
+
 		/// <summary>Holds every answer on this path for the given time before sending anything (TimeSpan.Zero removes it).</summary>
 		public void SetDelay(string path, TimeSpan delay)
 		{
@@ -234,6 +244,7 @@ namespace GameServerStub
 		{
 			lock (sync) {
 				overrides.Clear();
+				assets.Clear();
 				delays.Clear();
 				stalls.Clear();
 			}
@@ -301,6 +312,8 @@ namespace GameServerStub
 		public static byte[] PlaceholderPng { get { return (byte[])png.Clone(); } }
 		/// <summary>One second of silence, 22050 Hz mono 16-bit PCM WAV (what sound and alarm bundles carry).</summary>
 		public static byte[] PlaceholderWav { get { return (byte[])wav.Clone(); } }
+		/// <summary>Silence of the given length, 22050 Hz mono 16-bit PCM WAV (a song for SetAsset).</summary>
+		public static byte[] SilentWav(float seconds) { return MakeWav(22050, (int)(seconds * 22050)); }
 		/// <summary>Bytes that are neither PNG nor WAV (a bundle whose main asset is a GameObject).</summary>
 		public static byte[] PlaceholderObject { get { return (byte[])obj.Clone(); } }
 
@@ -530,7 +543,11 @@ namespace GameServerStub
 			if (assetAt >= 0) {
 				rec.Path = fullPath.Substring(assetAt);
 				status = 200;
-				payload = AssetFor(rec.Path);
+				byte[] set;
+				lock (sync) {
+					assets.TryGetValue(System.IO.Path.GetFileNameWithoutExtension(rec.Path), out set);
+				}
+				payload = set ?? AssetFor(rec.Path);
 				contentType = "application/octet-stream";
 			} else {
 				Override ov;

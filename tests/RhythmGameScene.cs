@@ -1,0 +1,274 @@
+// The "RhythmGame" scene and the prefabs it loads, built from the objects the serialized fields of its
+// controllers need (the scene and prefabs are Unity assets, not in this repository), and a small "Menu" scene
+// that opens the rhythm-game pages (MusicList, Result) as MenuControl.gotoPage does.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+public static class RhythmGameScene
+{
+	static Action s_OldGame, s_OldMenu;
+
+	/// <summary>Registers the scene builders and puts the prefabs the scenes load at their Resources paths.</summary>
+	public static void Register()
+	{
+		EngineHost.SceneBuilders.TryGetValue("RhythmGame", out s_OldGame);
+		EngineHost.SceneBuilders.TryGetValue("Menu", out s_OldMenu);
+		Resources.SetAsset("Prefabs/Common/PnlLoading_Long", LoadingPrefab());
+		GameObject unloader = Resources.CreatePrefab("AssetBundleUnloader");
+		unloader.AddComponent<AssetBundleUnloader>();
+		Resources.SetAsset("Prefabs/AssetBundleUnloader", unloader);
+		Resources.SetAsset("Prefabs/SceneRhythmGame/Effect/TapEffect", EffectPrefab<TapEffect>("TapEffect"));
+		GameObject lane = EffectPrefab<EffectLine>("EffectLane", ("lineObj", typeof(UITexture)));
+		Resources.SetAsset("Prefabs/SceneRhythmGame/Effect/EffectLane", lane);
+		Resources.SetAsset("Prefabs/SceneRhythmGame/Effect/EffectGameStart", EffectPrefab<EffectGameStart>("EffectGameStart"));
+		Resources.SetAsset("Prefabs/SceneRhythmGame/Effect/EffectGameEnd", EffectPrefab<EffectGameEnd>("EffectGameEnd"));
+		EngineHost.SceneBuilders["RhythmGame"] = BuildGame;
+		EngineHost.SceneBuilders["Menu"] = BuildMenu;
+		MenuPrefabs();
+	}
+
+	// ------------------------------------------------------------------ RhythmGame
+
+	static void BuildGame()
+	{
+		GameObject root = new GameObject("UI Root");
+		root.SetActive(false);
+
+		Add<BtnManager>(root, "BtnManager");
+		Dialog(root);
+		Add<RhythmGameResultData>(root, "RhythmGameResultData");
+
+		RhythmGameManager manager = Add<RhythmGameManager>(root, "RhythmGameManager");
+		Wire(manager, ("timeLineObj", typeof(TimeLine)), ("GameStartObj", typeof(GameStart)), ("GameEndObj", typeof(GameEnd)), ("obj_LblSence", typeof(UILabel)));
+		Wire(Child(manager.gameObject, "timeLineObj").GetComponent<TimeLine>());
+		Boot.SetField(manager, "obj_LoadChar", null);	// the downloaded character
+
+		Wire(Add<ScoreManager>(root, "ScoreManager"));
+		ComboManager combo = Add<ComboManager>(root, "ComboManager");
+		combo.gameObject.AddComponent<UIWidget>();
+		Wire(combo);
+		Wire(Add<TensionManager>(root, "TensionManager"));
+		Wire(Add<ThreeBackManager>(root, "ThreeBackManager"));
+		Wire(Add<CenterChar3D>(root, "CenterChar3D"));
+		Wire(Add<LightManager>(root, "LightManager"));
+		BackManager back = Add<BackManager>(root, "BackManager");
+		back.gameObject.AddComponent<UIPanel>();
+		Wire(back);
+
+		NotesManager notes = Add<NotesManager>(root, "NotesManager");
+		EffectFever fever = Add<EffectFever>(notes.gameObject, "eff_Fever");
+		Wire(fever);
+		Boot.SetField(notes, "eff_Fever", fever);
+		Boot.SetField(notes, "notesObj", NotePrefab());
+		Wire(notes);
+		string[] taps = { "OnClickTapPoint_TopButton", "OnClickTapPoint_CenterButton", "OnClickTapPoint_BottomButton" };
+		UISprite[] buttons = (UISprite[])AppTest_GetField(notes, "sprTapBtn");
+		for (int i = 0; i < buttons.Length; i++)
+		{
+			buttons[i].gameObject.name = "TapButton" + i;
+			buttons[i].gameObject.AddComponent<BoxCollider>();
+			UIEventTrigger trigger = buttons[i].gameObject.AddComponent<UIEventTrigger>();
+			trigger.onPress.Add(new EventDelegate(notes, taps[i]));
+			trigger.onRelease.Add(new EventDelegate(notes, "OnReleaseTapPoint"));
+		}
+
+		root.SetActive(true);
+	}
+
+	/// <summary>Puts back the builders that were registered before Register.</summary>
+	public static void Unregister()
+	{
+		EngineHost.SceneBuilders.Remove("RhythmGame");
+		EngineHost.SceneBuilders.Remove("Menu");
+		if (s_OldGame != null) EngineHost.SceneBuilders["RhythmGame"] = s_OldGame;
+		if (s_OldMenu != null) EngineHost.SceneBuilders["Menu"] = s_OldMenu;
+	}
+
+	/// <summary>A lane's tap button (0 top, 1 center, 2 bottom).</summary>
+	public static GameObject LaneButton(int lane) { return GameObject.Find("TapButton" + lane); }
+
+	static GameObject NotePrefab()
+	{
+		// Prefab assets, made once per scene load.
+		GameObject mesh = Resources.CreatePrefab("LongTapMesh");
+		mesh.AddComponent<MeshFilter>();
+		mesh.AddComponent<MeshRenderer>();
+		mesh.AddComponent<MeshLongTap>();
+		GameObject note = Resources.CreatePrefab("Notes");
+		note.AddComponent<UISprite>();
+		RainbowNotes rn = note.AddComponent<RainbowNotes>();
+		Boot.SetField(rn, "meshObg", mesh);
+		return note;
+	}
+
+	static GameObject LoadingPrefab()
+	{
+		s_Asset = true;
+		GameObject go = Resources.CreatePrefab("PnlLoading_Long");
+		Wire(go.AddComponent<PnlLoading>(), ("alphaObg", typeof(TweenAlpha)), ("alphaObg", typeof(UIWidget)));
+		s_Asset = false;
+		return go;
+	}
+
+	static GameObject EffectPrefab<T>(string name, params (string, Type)[] extra) where T : Component
+	{
+		s_Asset = true;
+		GameObject go = Resources.CreatePrefab(name);
+		Wire(go.AddComponent<T>(), extra);
+		s_Asset = false;
+		return go;
+	}
+
+	static void Dialog(GameObject root)
+	{
+		CommonDialog dialog = Add<CommonDialog>(root, "CommonDialog");
+		Wire(dialog, ("dialogWindow", typeof(UISprite)));
+	}
+
+	// ------------------------------------------------------------------ Menu (pages of this area)
+
+	/// <summary>The Menu scene as far as the rhythm-game pages need it: MenuControl (header, footer, tutorial,
+	/// loading panels, the diamond purchase dialog), CommonDialog, BtnManager and RhythmGameResultData under
+	/// "UI Root"; MenuControl.Start opens AppConfig.gotoPageName through gotoPage.</summary>
+	static void BuildMenu()
+	{
+		GameObject root = new GameObject("UI Root");
+		root.SetActive(false);
+		root.AddComponent<UIRoot>();
+		root.AddComponent<NGUIUtilScalableUIRoot>();
+		Add<BtnManager>(root, "BtnManager");
+		Dialog(root);
+		Add<RhythmGameResultData>(root, "RhythmGameResultData");
+		Wire(Add<PnlLoadingShort>(root, "PnlLoadingShort"), ("alphaObg", typeof(TweenAlpha)), ("alphaObg", typeof(UIWidget)));
+
+		MenuControl menu = Add<MenuControl>(root, "Controller");
+		Boot.SetField(menu, "m_InfoWebView", GameObject.Find("Singleton").GetComponentInChildren<MainWebView>());
+		Wire(menu, ("m_Header", typeof(HeaderControl)), ("m_Footer", typeof(FooterControl)), ("wgtHeader", typeof(TweenPosition)),
+			("wgtFooter", typeof(TweenPosition)), ("obj_TutorialDialog", typeof(TutorialControl)), ("spr_InfoBg", typeof(TweenScale)));
+		Child(menu.gameObject, "m_Header").name = "Header";
+		Wire(menu.GetComponentsInChildren<HeaderControl>(true)[0]);
+		Wire(menu.GetComponentsInChildren<FooterControl>(true)[0]);
+		Wire(menu.GetComponentsInChildren<TutorialControl>(true)[0]);
+		root.SetActive(true);
+	}
+
+	static void MenuPrefabs()
+	{
+		s_Asset = true;
+		GameObject dia = Resources.CreatePrefab("DiaPurchaseDialog");
+		Wire(dia.AddComponent<DiaPurchaseDialog>());
+		Resources.SetAsset("Prefabs/SceneMenu/Common/DiaPurchaseDialog", dia);
+
+		// MusicList
+		GameObject banner = Resources.CreatePrefab("WgtMusicBanner");
+		banner.AddComponent<TweenPosition>().enabled = false;
+		Wire(banner.AddComponent<WgtMusicBanner>());
+		GameObject list = Resources.CreatePrefab("PnlMusicList");
+		PnlMusicListControl music = list.AddComponent<PnlMusicListControl>();
+		Boot.SetField(music, "musicBanner", banner);
+		Type[] button = { typeof(BoxCollider), typeof(TweenAlpha), typeof(TweenPosition), typeof(UISprite), typeof(UIButton) };
+		var extra = new List<(string, Type)>();
+		foreach (string f in new[] { "btnDifficultyObj", "backBtnObj", "calibrationBtnObj" })
+			foreach (Type t in button) extra.Add((f, t));
+		extra.Add(("wgtSelectMusicObj", typeof(TweenPosition)));
+		extra.Add(("wgtFirstRewardItemObj", typeof(WgtRewardItemInfo)));
+		Wire(music, extra.ToArray());
+		foreach (WgtRewardItemInfo info in list.GetComponentsInChildren<WgtRewardItemInfo>(true)) Wire(info);
+		PnlCalibration calibration = Add<PnlCalibration>(list, "PnlCalibration");
+		Boot.SetField(calibration, "calibrationDialogObj", Child(list, "calibrationDialogObj"));
+		Wire(calibration);
+		Resources.SetAsset("Prefabs/SceneMenu/MusicList/PnlMusicList", list);
+
+		// Result
+		GameObject result = Resources.CreatePrefab("PnlResult");
+		PnlResultControl control = result.AddComponent<PnlResultControl>();
+		Wire(control, ("scoreObj", typeof(WgtScore)), ("newRecordBright", typeof(UISprite)), ("newRecordBright", typeof(TweenAlpha)),
+			("comboStatusBright", typeof(TweenPosition)));
+		Child(result, "scoreObj4").AddComponent<TweenPosition>().duration = 0.2f;
+		foreach (GameObject go in (GameObject[])AppTest_GetField(control, "scoreObj")) go.SetActive(false);
+		foreach (string hidden in new[] { "BtnNext", "sprNewRecord", "sprComboStatus" }) Child(result, hidden).SetActive(false);
+		Wire(Add<WgtLevelPage>(result, "WgtLevelPage"), ("levelObj", typeof(UITexture)), ("levelObj", typeof(TweenPosition)), ("levelObj", typeof(TweenAlpha)),
+			("levelObj", typeof(WgtScore)));
+		foreach (WgtScore score in result.GetComponentsInChildren<WgtScore>(true)) Wire(score);
+		PnlRePlayDialog replay = Add<PnlRePlayDialog>(result, "PnlRePlayDialog");
+		Wire(replay, ("sprRePlayDialogObj", typeof(TweenScale)));
+		Resources.SetAsset("Prefabs/SceneMenu/Result/PnlResult", result);
+		s_Asset = false;
+	}
+
+	// ------------------------------------------------------------------ helpers
+
+	static bool s_Asset;
+
+	public static T Add<T>(GameObject parent, string name) where T : Component
+	{
+		GameObject go = s_Asset ? Resources.CreatePrefab(name) : new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		return go.AddComponent<T>();
+	}
+
+	public static GameObject Child(GameObject parent, string name)
+	{
+		Transform t = parent.transform.Find(name);
+		return t == null ? null : t.gameObject;
+	}
+
+	static object AppTest_GetField(object target, string field)
+	{
+		for (Type t = target.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null) return f.GetValue(target);
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// Gives every empty serialized object field of the app's component a child object, as the scene's saved
+	/// data does: a GameObject, or an object with the field's component (arrays: one per slot). extra names
+	/// components to add to a field's object (e.g. a GameObject the code reads a UILabel from).
+	/// </summary>
+	public static void Wire(Component c, params (string field, Type comp)[] extra)
+	{
+		for (Type t = c.GetType(); t != null && t.Assembly != typeof(MonoBehaviour).Assembly; t = t.BaseType)
+		{
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+				if (f.GetCustomAttribute<HideInInspector>() != null || typeof(AppBaseControl).IsAssignableFrom(f.FieldType)) continue;
+				List<Type> adds = new List<Type>();
+				foreach (var e in extra) if (e.field == f.Name) adds.Add(e.comp);
+				Type ft = f.FieldType;
+				if (ft.IsArray)
+				{
+					Array arr = (Array)f.GetValue(c);
+					if (arr == null || !Makeable(ft.GetElementType())) continue;
+					for (int i = 0; i < arr.Length; i++)
+						if (arr.GetValue(i) == null) arr.SetValue(Make(c.gameObject, f.Name + i, ft.GetElementType(), adds), i);
+				}
+				else if (Makeable(ft) && f.GetValue(c) as UnityEngine.Object == null)
+				{
+					f.SetValue(c, Make(c.gameObject, f.Name, ft, adds));
+				}
+			}
+		}
+	}
+
+	static bool Makeable(Type t)
+	{
+		return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
+	}
+
+	static object Make(GameObject parent, string name, Type t, List<Type> adds)
+	{
+		GameObject go = s_Asset ? Resources.CreatePrefab(name) : new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		foreach (Type a in adds) go.AddComponent(a);
+		if (t == typeof(GameObject)) return go;
+		if (t == typeof(Transform)) return go.transform;
+		if (t == typeof(Renderer)) t = typeof(MeshRenderer);
+		return go.GetComponent(t) ?? go.AddComponent(t);
+	}
+}
