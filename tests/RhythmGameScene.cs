@@ -150,7 +150,7 @@ public static class RhythmGameScene
 		Child(menu.gameObject, "m_Header").name = "Header";
 		Wire(menu.GetComponentsInChildren<HeaderControl>(true)[0]);
 		Wire(menu.GetComponentsInChildren<FooterControl>(true)[0]);
-		Wire(menu.GetComponentsInChildren<TutorialControl>(true)[0]);
+		Wire(menu.GetComponentsInChildren<TutorialControl>(true)[0], ("spr_TutorialBg", typeof(TweenScale)));
 		root.SetActive(true);
 	}
 
@@ -176,6 +176,7 @@ public static class RhythmGameScene
 		extra.Add(("wgtFirstRewardItemObj", typeof(WgtRewardItemInfo)));
 		Wire(music, extra.ToArray());
 		foreach (WgtRewardItemInfo info in list.GetComponentsInChildren<WgtRewardItemInfo>(true)) Wire(info);
+		Child(list, "wgtSelectMusicObj").GetComponent<TweenPosition>().onFinished.Add(new EventDelegate(music, "OnFinishedTweenMusicInfo"));
 		PnlCalibration calibration = Add<PnlCalibration>(list, "PnlCalibration");
 		Boot.SetField(calibration, "calibrationDialogObj", Child(list, "calibrationDialogObj"));
 		Wire(calibration);

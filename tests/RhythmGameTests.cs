@@ -66,6 +66,121 @@ public class RhythmGameTests : AppTest, IDisposable
 			+ "\"user_data\":{\"piece\":30,\"star\":5,\"diamond\":100,\"ndate\":\"2016-01-15 12:00:00\"}}";
 	}
 
+	/// <summary>Boots and opens a page of "Menu" as the game does (AppConfig.gotoPageName, then the scene).</summary>
+	GameObject OpenPage(string page)
+	{
+		BootApp();
+		AppConfig.gotoPageName = page;
+		Application.LoadLevel("Menu");
+		Assert.True(RunUntil(() => GameObject.Find("Pnl" + page) != null, 10f), "no page " + page);
+		return GameObject.Find("Pnl" + page);
+	}
+
+	string Reply(string path) { return File.ReadAllText(Path.Combine(Server.RepliesDirectory, path + ".json")); }
+
+	static WgtMusicBanner[] Banners(GameObject list)
+	{
+		return list.GetComponentsInChildren<WgtMusicBanner>(true);
+	}
+
+	static string Text(object owner, string label) { return ((UILabel)GetField(owner, label)).text; }
+
+	static string Sprite(object owner, string sprite) { return ((UISprite)GetField(owner, sprite)).spriteName; }
+
+	// ------------------------------------------------------------------ jobs: the pages
+
+	[Fact]
+	public void MusicListShowsBannersAndCyclesDifficulty()
+	{
+		GameObject list = OpenPage("MusicList");
+		PnlMusicListControl control = list.GetComponent<PnlMusicListControl>();
+		Assert.Equal("0", RunUntilRequest("RhythmGames/get_music_list").Form["difficulty"]);
+		Assert.True(RunUntil(() => ((GameObject)GetField(control, "calibrationBtnObj")).activeSelf && !BtnManager.self.GetUsedBtn(), 15f));
+
+		WgtMusicBanner[] b = Banners(list);
+		Assert.Equal("はじまりのメロディ", Text(b[0], "lblTitle"));
+		Assert.Equal("消費     フリー", Text(b[0], "lblUseLife"));
+		Assert.Equal("消費     5", Text(b[1], "lblUseLife"));
+		Assert.Equal("HighScore 0,085,000", Text(b[0], "lblHighScore"));
+		Assert.Equal(new[] { "level_A_01", "hyphen" }, new[] { Sprite(b[0], "sprLevel"), Sprite(b[1], "sprLevel") });
+		Assert.Equal("full", Sprite(b[0], "sprComboStatus"));
+		Assert.True(((GameObject)GetField(b[2], "lockCoverObj")).activeSelf);
+
+		foreach (string expected in new[] { "1", "2", "0" })
+		{
+			// Each difficulty's songs with their own jackets and sounds (a list whose assets are all loaded
+			// already never ends loading: DownLoadManager.LoadStart, see the report).
+			Server.SetReply("RhythmGames/get_music_list", Reply("RhythmGames/get_music_list").Replace("j_00", "j_" + expected + "9").Replace("m_00", "m_" + expected + "9"));
+			Server.ClearRequests();
+			control.OnClickChangeDiffculty();
+			Assert.Equal(expected, RunUntilRequest("RhythmGames/get_music_list").Form["difficulty"]);
+			Assert.True(RunUntil(() => !BtnManager.self.GetUsedBtn(), 10f));
+		}
+	}
+
+	/// <summary>Opens MusicList and waits until it takes taps.</summary>
+	PnlMusicListControl MusicList()
+	{
+		GameObject list = OpenPage("MusicList");
+		PnlMusicListControl control = list.GetComponent<PnlMusicListControl>();
+		RunUntilRequest("RhythmGames/get_music_list");
+		Assert.True(RunUntil(() => ((GameObject)GetField(control, "calibrationBtnObj")).activeSelf && !BtnManager.self.GetUsedBtn(), 15f));
+		return control;
+	}
+
+	/// <summary>Taps a song's banner and waits until its details are in.</summary>
+	static void SelectSong(PnlMusicListControl control, int index)
+	{
+		Banners(control.gameObject)[index].OnClickMusicSelect();
+		Assert.True(RunUntil(() => !BtnManager.self.GetUsedBtn(), 10f));
+		Frames(10);
+	}
+
+	[Fact]
+	public void SongDetailsShowJacketRewardsByScoreAndDemo()
+	{
+		// The first song's first-play rewards come lowest score first.
+		Server.SetReply("RhythmGames/get_music_list", Reply("RhythmGames/get_music_list").Replace(
+			"\"item_num\":15,\"item_get\":0,\"target_score\":90000", "\"item_num\":15,\"item_get\":0,\"target_score\":1000").Replace(
+			"\"item_num\":5,\"item_get\":0,\"target_score\":0}", "\"item_num\":7,\"item_get\":0,\"target_score\":95000}"));
+		PnlMusicListControl control = MusicList();
+
+		SelectSong(control, 0);
+
+		Assert.Equal("j_001_l", ((UITexture)GetField(control, "texJacketImage")).mainTexture.name);
+		Assert.Equal("難易度 1", Text(control, "lblDifficultNum"));
+		GameObject[] rows = (GameObject[])GetField(control, "wgtFirstRewardItemObj");
+		string[] nums = Array.ConvertAll(rows, r => ((UILabel[])GetField(r.GetComponent<WgtRewardItemInfo>(), "lblItmeNum"))[0].text);
+		Assert.Equal(new[] { "×7", "×10", "×5", "×15" }, nums);
+		Assert.Equal("level_S_02", Sprite(rows[0].GetComponent<WgtRewardItemInfo>(), "sprLevelIcon"));
+		Assert.True(RunUntil(() => Bgm.clip != null && Bgm.clip.name == "m_001_s", 3f), "the demo did not play");
+	}
+
+	[Fact]
+	public void StartSongPostsGamePlayAndLoadsRhythmGame()
+	{
+		PnlMusicListControl control = MusicList();
+		SelectSong(control, 1);
+
+		control.OnClickGameStart();
+
+		Assert.Equal("102", RunUntilRequest("RhythmGames/set_game_play").Form["mid"]);
+		Assert.True(RunUntil(() => Application.loadedLevelName == "RhythmGame", 5f));
+	}
+
+	[Fact]
+	public void StartSongRefusedForDiamondsOpensPurchase()
+	{
+		Server.SetReply("RhythmGames/set_game_play", Reply("RhythmGames/set_game_play").Replace("\"response_code\":1", "\"response_code\":4"));
+		PnlMusicListControl control = MusicList();
+		SelectSong(control, 1);
+		control.OnClickGameStart();
+		RunUntilRequest("RhythmGames/set_game_play");
+		Assert.True(RunUntil(() => ((UISprite)GetField(DiaPurchaseDialog.self, "sprWindow")).gameObject.activeSelf, 5f));
+		Frames(30);
+		Assert.Equal("Menu", Application.loadedLevelName);
+	}
+
 	// ------------------------------------------------------------------ jobs: the game
 
 	[Fact]
@@ -117,7 +232,7 @@ public class RhythmGameTests : AppTest, IDisposable
 		for (int i = 0; i < rest.Length; i++) Tap(restLanes[i], rest[i]);
 		Frames(2);
 		int score = ScoreManager.self.GetScore();
-		Server.SetReply("RhythmGames/set_game_result", File.ReadAllText(Path.Combine(Server.RepliesDirectory, "RhythmGames", "set_game_result.json"))
+		Server.SetReply("RhythmGames/set_game_result", Reply("RhythmGames/set_game_result")
 			.Replace("\"high_score\":85000", "\"high_score\":" + score));
 
 		Assert.Equal(11, NotesManager.self.GetPefectCnt());
