@@ -218,10 +218,9 @@ public class RhythmGameTests : AppTest, IDisposable
 		Assert.True(game.GetMusicTime() > before);
 	}
 
-	[Fact]
-	public void WholeRunEndsWithPerfectClearPostsResultAndOpensResultPage()
+	/// <summary>Taps every note of the default chart on time (the long note held from 4.5 to 5.5).</summary>
+	static void PlayDefaultChartPerfectly()
 	{
-		StartGame();
 		float[] hits = { 2.5f, 3.0f, 3.5f, 4.0f };
 		int[] lanes = { 0, 1, 2, 0 };
 		for (int i = 0; i < hits.Length; i++) Tap(lanes[i], hits[i]);
@@ -231,9 +230,26 @@ public class RhythmGameTests : AppTest, IDisposable
 		int[] restLanes = { 2, 0, 1, 2, 0 };
 		for (int i = 0; i < rest.Length; i++) Tap(restLanes[i], rest[i]);
 		Frames(2);
+	}
+
+	/// <summary>A perfect run of the default chart through to the Result page.</summary>
+	PnlResultControl ResultPage()
+	{
+		StartGame();
+		PlayDefaultChartPerfectly();
+		Assert.True(RunUntil(() => Application.loadedLevelName == "Menu" && GameObject.Find("PnlResult") != null, 20f));
+		PnlResultControl page = GameObject.Find("PnlResult").GetComponent<PnlResultControl>();
+		Assert.True(RunUntil(() => ((GameObject)GetField(page, "BtnNext")).activeSelf && !BtnManager.self.GetUsedBtn(), 15f));
+		return page;
+	}
+
+	[Fact]
+	public void WholeRunEndsWithPerfectClearPostsResultAndOpensResultPage()
+	{
+		StartGame();
+		PlayDefaultChartPerfectly();
 		int score = ScoreManager.self.GetScore();
-		Server.SetReply("RhythmGames/set_game_result", Reply("RhythmGames/set_game_result")
-			.Replace("\"high_score\":85000", "\"high_score\":" + score));
+		Server.SetReply("RhythmGames/set_game_result", Reply("RhythmGames/set_game_result").Replace("\"high_score\":85000", "\"high_score\":" + score));
 
 		Assert.Equal(11, NotesManager.self.GetPefectCnt());
 		Assert.Equal(11, ComboManager.self.GetBestCombo());
@@ -245,16 +261,98 @@ public class RhythmGameTests : AppTest, IDisposable
 		Assert.True(RunUntil(() => Application.loadedLevelName == "Menu" && GameObject.Find("PnlResult") != null, 10f));
 		Assert.Equal("Result", AppConfig.gotoPageName);
 		PnlResultControl page = GameObject.Find("PnlResult").GetComponent<PnlResultControl>();
+		Assert.NotNull(RunUntilRequest("Ads/get_admob_id"));
 		Assert.True(RunUntil(() => ((GameObject)GetField(page, "BtnNext")).activeSelf, 15f), "the scores were not counted up");
-		Assert.Equal("はじまりのメロディ", ((UILabel)GetField(page, "lblTitle")).text);
-		Assert.Equal("[6f6f6f]0[-][e2aa00]11[-]", ((UILabel)GetField(page, "lblPerfectNum")).text);
-		Assert.Equal("[6f6f6f]0[-][ff3366]11[-]", ((UILabel)GetField(page, "lblComboNum")).text);
+		Assert.Equal("はじまりのメロディ", Text(page, "lblTitle"));
+		Assert.Equal("[6f6f6f]0[-][e2aa00]11[-]", Text(page, "lblPerfectNum"));
+		Assert.Equal("[6f6f6f]0[-][ff3366]11[-]", Text(page, "lblComboNum"));
 		Assert.True(((UISprite)GetField(page, "sprNewRecord")).gameObject.activeSelf);
-		Assert.Equal("perfect", ((UISprite)GetField(page, "sprComboStatus")).spriteName);
+		Assert.Equal("perfect", Sprite(page, "sprComboStatus"));
 		UISprite[] digits = (UISprite[])GetField(((GameObject[])GetField(page, "scoreObj"))[5].GetComponent<WgtScore>(), "sprScore");
 		// 9 perfects in the fever window (13636) and 2 after it (9090); a leading zero is the blank digit 10.
 		Assert.Equal(140904, score);
 		Assert.Equal("10,1,4,0,9,0,4", string.Join(",", Array.ConvertAll(digits, d => d.spriteName.Substring("number_s_".Length))));
-		Assert.Equal("s", ((UISprite)GetField(WgtLevelPage.self, "sprLevel")).spriteName);
+		Assert.Equal("s", Sprite(WgtLevelPage.self, "sprLevel"));
+	}
+
+	[Fact]
+	public void CalibrationSliderSavesOnOkRestoresOnCancelAndShiftsTheClock()
+	{
+		PnlMusicListControl control = MusicList();
+		PnlCalibration calibration = control.GetComponentInChildren<PnlCalibration>();
+		control.OnClickCalibrationButton();
+		Assert.True(((GameObject)GetField(calibration, "calibrationDialogObj")).activeSelf);
+
+		for (int i = 0; i < 3; i++) calibration.OnClickCalibration_PlusButton();
+		Frames(1);
+		Assert.Equal("+3", Text(calibration, "lblCalibrationCount"));
+		calibration.OnClickCalibration_OKButton();
+		Assert.Equal(3, PlayerPrefs.GetInt("CALIBRATION_ID"));
+		Assert.False(((GameObject)GetField(calibration, "calibrationDialogObj")).activeSelf);
+
+		((UISlider)GetField(calibration, "slider")).value = 0f;
+		Frames(1);
+		Assert.Equal("-5", Text(calibration, "lblCalibrationCount"));
+		calibration.OnClickCalibration_CancelButton();
+		Frames(1);
+		Assert.Equal("+3", Text(calibration, "lblCalibrationCount"));
+		Assert.Equal(3, PlayerPrefs.GetInt("CALIBRATION_ID"));
+
+		Server.SetAsset("m_001_l", GameServer.SilentWav(10f));
+		Application.LoadLevel("RhythmGame");
+		Assert.True(RunUntil(() => NotesManager.self != null && NotesManager.self.GetPlayBGM(), 30f));
+		Assert.Equal(0.3f, RhythmGameManager.self.GetMusicTime() - Bgm.timeSamples / 22050f, 3);
+	}
+
+	[Fact]
+	public void PausePausesTheMusicOkResumesCancelRetiresToMusicList()
+	{
+		RhythmGameManager game = StartGame();
+		Tap(0, 1.0f);
+
+		game.OnClickStopBgm();
+		Assert.False(Bgm.isPlaying);
+		Assert.Equal("ポーズ", Text(CommonDialog.self, "lblTitle"));
+		Assert.Equal("はじまりのメロディ\nEASY\nCV:テスト", Text(CommonDialog.self, "lblText"));
+		float paused = game.GetMusicTime();
+		Frames(10);
+		Assert.Equal(paused, game.GetMusicTime());
+		CommonDialog.self.OnClickOk();
+		Frames(2);
+		Assert.True(Bgm.isPlaying);
+
+		game.OnClickStopBgm();
+		CommonDialog.self.OnClickCancel();
+		Assert.NotNull(RunUntilRequest("RhythmGames/set_game_retire", 10f));
+		Assert.True(RunUntil(() => Application.loadedLevelName == "Menu" && GameObject.Find("PnlMusicList") != null, 10f));
+		Assert.Equal("MusicList", AppConfig.gotoPageName);
+	}
+
+	[Fact]
+	public void ReplayOkPostsGamePlayWithResultMsidAndLoadsRhythmGame()
+	{
+		PnlResultControl page = ResultPage();
+		Server.ClearRequests();
+
+		page.OpenRePlayDialog();
+		Assert.True(RunUntil(() => !BtnManager.self.GetUsedBtn(), 2f));
+		page.GetComponentInChildren<PnlRePlayDialog>().OnClickRePlayOK();
+
+		Assert.Equal("101", RunUntilRequest("RhythmGames/set_game_play").Form["mid"]);
+		Assert.True(RunUntil(() => Application.loadedLevelName == "RhythmGame", 5f));
+	}
+
+	[Fact]
+	public void ReplayCancelShowsTheAdThenMusicList()
+	{
+		PnlResultControl page = ResultPage();
+
+		page.OpenRePlayDialog();
+		Assert.True(RunUntil(() => !BtnManager.self.GetUsedBtn(), 2f));
+		page.GetComponentInChildren<PnlRePlayDialog>().OnClickRePlayCancel();
+
+		Assert.NotNull(GetField(Service<AdMob>(), "interstitial"));
+		Assert.True(RunUntil(() => GameObject.Find("PnlMusicList") != null, 5f));
+		Assert.Null(Server.Last("RhythmGames/set_game_play"));
 	}
 }
