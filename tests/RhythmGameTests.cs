@@ -216,6 +216,8 @@ public class RhythmGameTests : AppTest, IDisposable
 		float before = game.GetMusicTime();
 		Frames(10);
 		Assert.True(game.GetMusicTime() > before);
+		UISprite bar = (UISprite)GetField(GameObject.Find("timeLineObj").GetComponent<TimeLine>(), "sprTimeLine");
+		Assert.Equal(Bgm.time / 10f, bar.fillAmount, 2);
 	}
 
 	/// <summary>Taps every note of the default chart on time (the long note held from 4.5 to 5.5).</summary>
@@ -354,5 +356,130 @@ public class RhythmGameTests : AppTest, IDisposable
 		Assert.NotNull(GetField(Service<AdMob>(), "interstitial"));
 		Assert.True(RunUntil(() => GameObject.Find("PnlMusicList") != null, 5f));
 		Assert.Null(Server.Last("RhythmGames/set_game_play"));
+	}
+
+	/// <summary>Boots, answers get_game_data with the chart and starts the game on a 10 s song.</summary>
+	RhythmGameManager StartChart(string chart)
+	{
+		Server.SetReply("RhythmGames/get_game_data", chart);
+		return StartGame();
+	}
+
+	static EffectFever Fever { get { return (EffectFever)GetField(NotesManager.self, "eff_Fever"); } }
+
+	static string Voice { get { AudioSource v = (AudioSource)GetField(Service<SoundManager>(), "voiceSrc"); return v.clip == null ? null : v.clip.name; } }
+
+	[Fact]
+	public void ScoreComboAndFeverFollowTheTapsAndTheComboVoicePlays()
+	{
+		// 10 notes: the first due at 2.0 before the fever window (3.0 to 30.0), the rest due 3.5 to 7.5 in it.
+		string[] notes = new string[10];
+		notes[0] = "0,0.0,0";
+		for (int i = 1; i < 10; i++) notes[i] = (i % 3) + "," + (1.0f + 0.5f * i) + ",0";
+		StartChart(Chart(notes, 3.0f, 30.0f));
+
+		Tap(0, 2.0f);
+		Assert.False(NotesManager.self.GetFeverMode());
+		for (int i = 1; i < 10; i++) Tap(i % 3, 3.0f + 0.5f * i);
+		Frames(2);
+
+		Assert.True(NotesManager.self.GetFeverMode());
+		Assert.Equal(10000 + 9 * 15000, ScoreManager.self.GetScore());
+		Assert.Equal(10, ComboManager.self.GetCombo());
+		Assert.Equal(10, ComboManager.self.GetBestCombo());
+		Assert.Equal("s_089_1", Voice);
+	}
+
+	[Fact]
+	public void JudgingWindowsGradeTapsAndMisses()
+	{
+		// Due at 2.5, 3.0, 3.5, 4.0 and a long note 4.5 to 5.5; no fever.
+		RhythmGameManager game = StartChart(Chart(new[] { "0,0.5,0", "1,1.0,0", "2,1.5,0", "0,2.0,0", "1,2.5,1", "1,3.5,2" }, 50f, 60f));
+
+		Tap(0, 2.5f);                 // on time: Perfect
+		Assert.Equal(0f, TensionManager.self.GetTension());
+		Tap(1, 3.0f - 0.14f);         // 0.11..0.14 early: Good
+		Assert.Equal(0.02f, TensionManager.self.GetTension(), 4);
+		Tap(2, 3.5f - 0.30f);         // too early: nothing
+		Assert.Equal(new[] { 1, 1, 0 }, new[] { NotesManager.self.GetPefectCnt(), NotesManager.self.GetGoodCnt(), NotesManager.self.GetMissCnt() });
+		Frames(2);
+		Assert.Equal(2, ComboManager.self.GetBestCombo());
+		Tap(2, 3.5f + 0.17f);         // 0.17..0.2 late: Bad
+		Frames(2);
+		Assert.Equal(0, ComboManager.self.GetCombo());
+		Assert.Equal(1, NotesManager.self.GetMissCnt());
+		Assert.Equal(0f, TensionManager.self.GetTension(), 4);
+
+		// The note due at 4.0 and the long note's head pass by untapped: 1 + 2 misses.
+		Assert.True(RunUntil(() => game.GetMusicTime() > 6.0f, 10f));
+		Assert.Equal(4, NotesManager.self.GetMissCnt());
+		Assert.Equal(2, ComboManager.self.GetBestCombo());
+		// (int)(100000 x 100|70|10 / 100 / 6)
+		Assert.Equal(16666 + 11666 + 1666, ScoreManager.self.GetScore());
+	}
+
+	[Fact]
+	public void ClearTypeIsFullWhenAllGoodAndPlainWithAMiss()
+	{
+		StartChart(Chart(new[] { "0,0.5,0", "1,1.0,0" }, 50f, 60f));
+		Tap(0, 2.5f - 0.14f);
+		Tap(1, 3.0f - 0.14f);
+		Assert.True(RunUntil(() => EndEffect() != null, 15f));
+		Assert.Contains(EndEffect().GetComponentsInChildren<UISprite>(true), s => s.spriteName == "14_full_f");
+		Assert.True(RunUntil(() => GameObject.Find("PnlResult") != null, 15f));
+
+		Server.SetReply("RhythmGames/get_game_data", Chart(new[] { "0,0.5,0", "1,1.0,0" }, 50f, 60f));
+		Application.LoadLevel("RhythmGame");
+		Assert.True(RunUntil(() => NotesManager.self != null && NotesManager.self.GetPlayBGM(), 30f));
+		Tap(1, 3.0f);
+		Assert.True(RunUntil(() => EndEffect() != null, 15f));
+		Assert.Contains(EndEffect().GetComponentsInChildren<UISprite>(true), s => s.spriteName == "13_clear_c");
+		Assert.DoesNotContain(EndEffect().GetComponentsInChildren<UISprite>(true), s => s.spriteName.StartsWith("14_full_"));
+	}
+
+	[Fact]
+	public void FeverCountsDownBeforeTurnsOnCountsDownAfterAndTurnsOff()
+	{
+		RhythmGameManager game = StartChart(Chart(new[] { "0,9.5,0" }, 2.0f, 8.0f));
+		UISprite label = (UISprite)GetField(Fever, "SprFever_Label");
+		GameObject counter = ((UISprite)GetField(Fever, "SprFever")).gameObject;
+
+		Assert.True(RunUntil(() => game.GetMusicTime() >= 1.0f, 5f));
+		Assert.False(NotesManager.self.GetFeverMode());
+		Assert.Equal("ui_fever_01", label.spriteName);
+		Assert.True(counter.activeSelf);
+
+		Assert.True(RunUntil(() => game.GetMusicTime() >= 2.5f, 5f));
+		Assert.True(NotesManager.self.GetFeverMode());
+		Assert.False(counter.activeSelf);
+
+		Assert.True(RunUntil(() => game.GetMusicTime() >= 4.0f, 5f));
+		Assert.True(NotesManager.self.GetFeverMode());
+		Assert.Equal("ui_fever_02", label.spriteName);
+		Assert.True(counter.activeSelf);
+
+		Assert.True(RunUntil(() => game.GetMusicTime() >= 8.5f, 10f));
+		Assert.False(NotesManager.self.GetFeverMode());
+		Assert.False(counter.activeSelf);
+		Assert.Equal(1, Fever.GetCount());
+	}
+
+	[Fact]
+	public void ComboVoiceAt500PlaysOnce()
+	{
+		// 501 notes that come after the song: every combo voice is loaded, no note interferes.
+		string[] notes = new string[501];
+		for (int i = 0; i < notes.Length; i++) notes[i] = (i % 3) + ",100.0,0";
+		StartChart(Chart(notes, 50f, 60f));
+		AudioSource voice = (AudioSource)GetField(Service<SoundManager>(), "voiceSrc");
+
+		while (ComboManager.self.GetCombo() < 500)
+		{
+			ComboManager.self.AddCombo();
+			Frames(1);
+		}
+		Assert.Equal("s_095_1", Voice);
+		Frames(9);
+		Assert.True(voice.time > 0.25f, "the 500-combo voice restarts every frame");
 	}
 }

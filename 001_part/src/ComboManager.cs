@@ -122,10 +122,10 @@ public class ComboManager : MonoBehaviour {
 		
 		// Voice type is 10 plus the cue index, so VOICE_Type must keep these seven combo cues
 		// consecutive from 10 in the order of comboVoice_.
-		if (newCombo == comboVoice_[voiceNum_]) {
+		if (voiceNum_ < comboVoice_.Length && newCombo == comboVoice_[voiceNum_]) {
 			int num_ = 10 + voiceNum_;
 			RhythmGameManager.self.PlayVoice ((SoundConfig.VOICE_Type)num_);
-			voiceNum_ = Mathf.Min(comboVoice_.Length - 1, voiceNum_ + 1);
+			voiceNum_++;
 		}
 
 		// 90 degrees per beat folded by PingPong into 0..45, so the cosine swings between 1 and

@@ -284,7 +284,7 @@ public class RhythmGameManager : AppBaseControl
 		int[] comboVoice_ = ComboManager.self.GetComboVoice();
 		int comboCount_ = 0;
 		for (int i = 0; i < comboVoice_.Length; i++) {
-			if (int.Parse (rhythmGameData.maxComboNum.ToString()) > comboVoice_ [i]) {
+			if (int.Parse (rhythmGameData.maxComboNum.ToString()) >= comboVoice_ [i]) {
 				comboCount_++;
 			} else {
 				break;
