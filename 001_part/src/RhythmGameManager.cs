@@ -284,7 +284,7 @@ public class RhythmGameManager : AppBaseControl
 		int[] comboVoice_ = ComboManager.self.GetComboVoice();
 		int comboCount_ = 0;
 		for (int i = 0; i < comboVoice_.Length; i++) {
-			if (int.Parse (rhythmGameData.maxComboNum.ToString()) > comboVoice_ [i]) {
+			if (int.Parse (rhythmGameData.maxComboNum.ToString()) >= comboVoice_ [i]) {
 				comboCount_++;
 			} else {
 				break;
@@ -331,7 +331,7 @@ public class RhythmGameManager : AppBaseControl
 		if (se_ == SoundConfig.SE_Type.LONG_TAP) {
 			soundManager.PlayRhythmSE (seDic_ [SoundConfig.SE_ID [se_]], null, 0.54f, 0.94f, end_);
 		} else {
-			soundManager.PlayRhythmSE (seDic_ [SoundConfig.SE_ID [se_]], -1);// ゲーム用並列処理
+			soundManager.PlayRhythmSE (seDic_ [SoundConfig.SE_ID [se_]], 1f, false);// ゲーム用並列処理
 		}
 	}
 	
