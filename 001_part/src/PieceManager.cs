@@ -345,8 +345,6 @@ public class PieceManager : MonoBehaviour {
 		
 		if(actionCalcTime>0.05f + firstTime)
 		{
-			AddPieceNum(Gpiece_Count,true);
-			
 			pieceBase[ Gpiece_Result[Gpiece_Count] ].GetComponent<PieceBase>().ChangePiece(true);
 			
 			Gpiece_Count++;

@@ -187,6 +187,7 @@ public class PnlRouletteControl : PageBaseControl
 						if (wgtRouletteControl[i].GetComponent<WgtRoulleteControl>().GetSpecialMode() == true) {
 							//スペシャルモードは終了する
 							wgtRouletteControl[i].GetComponent<WgtRoulleteControl>().SetSpecialMode(false);
+							feverModeFlg[i] = false;
 							//カートンが落ちて無ければ落とす
 							if (PnlCurtainManager.self.GetPlayCurtain() == false) PnlCurtainManager.self.StartCurtainEffect(1);
 						}
@@ -219,7 +220,8 @@ public class PnlRouletteControl : PageBaseControl
 		//キャラクター移動が終わってからエフェクトを再生する
 		yield return new WaitForSeconds(1.0f);
 
-		// The result sound depends on feverModeFlg, which ChangeRoulette sets after a spin.
+		// The result sound depends on feverModeFlg, which ChangeRoulette sets after a spin and the end of
+		// special time clears.
 		if ( wgtRouletteControl[0].GetComponent<WgtRoulleteControl>().GetPlayRoulette() == true) {
 			if ( feverModeFlg[0] == false )
 				soundManager.PlaySE(seDic_[SoundConfig.SE_ID[SoundConfig.SE_Type.ROULETTE_RESULT]], 1.0f, false);
