@@ -110,6 +110,9 @@ public class RoulettePieceTests : AppTest, IDisposable
 		Assert.True(RunUntil(() => (bool)GetField(Ring(w, 1), "rollStop"), 30f));
 		Assert.InRange(rings[1].transform.localEulerAngles.z, 90f, 100f);
 		Assert.True(RunUntil(() => Phase(w) == "RESULT", 30f));
+		// Braking from the stop angle, each ring comes to rest on its prize's segment (id*45).
+		Assert.InRange(rings[0].transform.localEulerAngles.z, 80f, 100f);
+		Assert.InRange(rings[1].transform.localEulerAngles.z, 35f, 55f);
 		Assert.Null(Server.Last("Gachas/get_next_gacha_data"));
 	}
 
