@@ -55,4 +55,296 @@ public class MenuTests : AppTest
 		Assert.Equal("アイテムGET!", Lbl(CommonDialog.self.gameObject, "LblText").text.Trim());
 		Assert.Equal(new[] { "ach_a", "ach_b" }, Social.reportedProgress.Skip(reported).Select(p => p.Key));
 	}
+
+	static void Click(GameObject root, string path) { Obj(root, path).SendMessage("OnClick"); }
+
+	[Fact]
+	public void FooterTabOpensItsPageHighlightsItAndIgnoresTheSameTab()
+	{
+		BootApp();
+		MenuScene.SetPage("MusicList", go => go.AddComponent<PageBaseControl>());
+		MenuScene.Enter();
+
+		Click(MenuScene.Footer, "BtnKaraoke");
+		Assert.True(RunUntil(() => MenuControl.self.GetPnlActive().name == "PnlMusicList"));
+		GameObject page = MenuControl.self.GetPnlActive();
+
+		Assert.True(Obj(MenuScene.Footer, "BtnKaraoke/FrontIcon").activeSelf);
+		Assert.False(Obj(MenuScene.Footer, "BtnMypage/FrontIcon").activeSelf);
+		Assert.Equal(7, Obj(MenuScene.Footer, "BtnKaraoke").GetComponent<UISprite>().depth);
+		Assert.Equal("tab_shadow_01", Obj(MenuScene.Footer, "SprShadowPillar2").GetComponent<UISprite>().spriteName);
+		Click(MenuScene.Footer, "BtnKaraoke");
+		Frames(3);
+		Assert.True(page);
+		Assert.Same(page, MenuControl.self.GetPnlActive());
+	}
+
+	/// <summary>Opens the global menu and waits for its account data.</summary>
+	WgtGMenu OpenGMenu()
+	{
+		BootApp();
+		MenuScene.Enter();
+		WgtGMenu.self.Open();
+		Assert.True(RunUntil(() => (bool)GetField(WgtGMenu.self, "loadOk")));
+		return WgtGMenu.self;
+	}
+
+	[Fact]
+	public void GlobalMenuLoadsAccountDataAndOpensOneSubWindowAtATime()
+	{
+		WgtGMenu g = OpenGMenu();
+
+		Assert.Equal("2", Server.Last("Stores/getUserData").Form["type"]);
+		Click(g.gameObject, "BtnUserData");
+		GameObject user = Obj(g.gameObject, "WgtUserData");
+		Assert.True(user.activeSelf);
+		Assert.Equal("100001", Lbl(user, "LblUserID").text);
+		Assert.Equal("0個", Lbl(user, "LblDiaBuy").text);
+		Assert.Equal("100個", Lbl(user, "LblDiaFree").text);
+		Click(g.gameObject, "BtnHelp");
+		Assert.False(Obj(g.gameObject, "WgtHelpWin").activeSelf);
+		Click(user, "BtnClose");
+		Click(g.gameObject, "BtnHelp");
+		Assert.True(Obj(g.gameObject, "WgtHelpWin").activeSelf);
+	}
+
+	[Fact]
+	public void SettingsSlidersSaveAndApplyAtOnceAndCloseRestoresOpeningValues()
+	{
+		WgtGMenu g = OpenGMenu();
+		SoundManager.self.SaveSoundVol(0.8f, 0.6f, 0.4f);
+		Click(g.gameObject, "BtnConfig");
+		GameObject win = Obj(g.gameObject, "WgtSettingWin");
+
+		Obj(win, "sldBGM").GetComponent<UISlider>().value = 0.25f;
+		Obj(win, "sldVoice").GetComponent<UISlider>().value = 1f;
+
+		Assert.Equal(0.25f, PlayerPrefs.GetFloat("SoundManager_bgm"));
+		Assert.Equal(1f, PlayerPrefs.GetFloat("SoundManager_voice"));
+		Assert.Equal(0.25f, SoundManager.self.bgmSrc.volume);
+		Click(win, "BtnClose");
+		Assert.Equal(0.8f, PlayerPrefs.GetFloat("SoundManager_bgm"));
+		Assert.Equal(0.6f, PlayerPrefs.GetFloat("SoundManager_se"));
+		Assert.Equal(0.4f, PlayerPrefs.GetFloat("SoundManager_voice"));
+		Assert.Equal(0.8f, SoundManager.self.bgmSrc.volume);
+		Assert.False(win.activeSelf);
+	}
+
+	[Fact]
+	public void HelpShowsTextsSupportMailCarriesIdsAndTransferCodeIsShownAndMailed()
+	{
+		WgtGMenu g = OpenGMenu();
+		Click(g.gameObject, "BtnHelp");
+		GameObject help = Obj(g.gameObject, "WgtHelpWin");
+		Click(help, "BtnHelp10");
+		GameObject text = Obj(g.gameObject, "WgtGMenuTextWin");
+
+		Assert.Equal("ＦＡＱ", Obj(text, "LblTitle").GetComponent<UILabel>().text);
+		Assert.Contains(text.GetComponentsInChildren<UILabel>(), l => l.text == "support@help-desk.example");
+		text.SendMessage("OnClickButton");
+		string mail = Application.OpenedURLs.Last();
+		Assert.StartsWith("mailto:support@help-desk.example?subject=", mail);
+		Assert.Contains(Uri.EscapeDataString("お客様のユーザーID：100001\n"), mail);
+		Assert.Contains("INFO-0001", mail);
+
+		Click(help, "BtnClose");
+		Click(g.gameObject, "BtnCode");
+		Click(Obj(g.gameObject, "WgtMenuCode1"), "BtnCode");
+		GameObject code2 = Obj(g.gameObject, "WgtMenuCode2");
+		Assert.True(code2.activeSelf);
+		Assert.Contains(code2.GetComponentsInChildren<UILabel>(), l => l.text.Contains("ABCD1234EF"));
+		Click(code2, "BtnCode");
+		Assert.StartsWith("mailto:?subject=", Application.OpenedURLs.Last());
+		Assert.Contains(Uri.EscapeDataString("引き継ぎコード：ABCD1234EF\n"), Application.OpenedURLs.Last());
+	}
+
+	[Fact]
+	public void InformationPageOpensInWebViewWithDesignMarginsAndCloseRunsCallbackOnce()
+	{
+		Screen.SetResolution(750, 1334, true);
+		try
+		{
+			BootApp();
+			MenuControl menu = MenuScene.Enter();
+			int calls = 0;
+
+			menu.OpenInfoDialog(() => calls++);
+
+			Assert.True(MenuScene.InfoDialog.activeSelf);
+			WebViewObject view = GameObject.Find("WebViewObject").GetComponent<WebViewObject>();
+			Assert.Equal((79, 224, 79, 135), view.Margins);
+			Assert.True(RunUntil(() => view.LoadedUrls.Any(u => u.Contains("Informations/index"))));
+			Click(MenuScene.InfoDialog, "BtnClose");
+			Assert.False(MenuScene.InfoDialog.activeSelf);
+			menu.OnClick_CloseInfoDialog();
+			Assert.Equal(1, calls);
+		}
+		finally { Screen.SetResolution(640, 1136, true); }
+	}
+
+	/// <summary>Enters the menu with a My page answer that has no login bonus, and waits until My page is done.</summary>
+	GameObject EnterMyPageWithoutBonus()
+	{
+		BootApp();
+		Server.SetReply("Mytops/get_data", "{\"response_code\":1,\"data\":{\"is_login\":0,\"present_count\":3,\"unread_count\":0,\"asset_name\":\"t_001\",\"mypage_char_id\":1,"
+			+ "\"achievement_list\":[],\"achievement_count\":0},\"user_data\":{\"piece\":30,\"star\":5,\"diamond\":100,\"ndate\":\"2016-01-15 12:00:00\"}}");
+		MenuScene.Enter();
+		Assert.True(RunUntil(() => PnlLoading.self.GetLoadEnd()));
+		return MenuControl.self.GetPnlActive();
+	}
+
+	/// <summary>Enters the menu and opens the present box from My page; returns the box once its list is shown.</summary>
+	GameObject OpenPresentBox()
+	{
+		GameObject page = EnterMyPageWithoutBonus();
+		Click(page, "BtnPresentBox");
+		Assert.True(RunUntil(() => Server.Last("Presents/present_list") != null && page.GetComponentInChildren<PnlPresentBoxControl>().GetLoadEnd()));
+		return page.GetComponentInChildren<PnlPresentBoxControl>().gameObject;
+	}
+
+	static wgtPresentHolder[] Rows(GameObject box) { return box.GetComponentsInChildren<wgtPresentHolder>(); }
+
+	static void DialogOk() { Click(CommonDialog.self.gameObject, "DialogWindow/WgtOneButton/BtnOk"); }
+
+	static string DialogText() { return Lbl(CommonDialog.self.gameObject, "LblText").text; }
+
+	[Fact]
+	public void PresentBoxListsRowsAndClaimingOneShowsItemAndUpdatesCountAndBadge()
+	{
+		GameObject box = OpenPresentBox();
+		GameObject page = MenuControl.self.GetPnlActive();
+
+		Assert.False(Server.Last("Presents/present_list").Form.ContainsKey("offset"));
+		wgtPresentHolder[] rows = Rows(box);
+		Assert.Equal(3, rows.Length);
+		Assert.Equal("ログインボーナス", Lbl(rows[0].gameObject, "LblTitle").text);
+		Assert.Equal("メンテナンスのお詫びです。", Lbl(rows[1].gameObject, "LblContent").text);
+		Assert.Equal(new[] { "30分前", "1日前", "1ヶ月前" }, rows.Select(r => Lbl(r.gameObject, "LblTime").text));
+		Assert.Equal("1/1", Lbl(box, "LblPageNate").text);
+
+		Server.SetReply("Presents/present_list", "{\"response_code\":1,\"data\":{\"all_count\":2,\"item_list\":[]},\"user_data\":{\"piece\":30,\"star\":5,\"diamond\":105,\"ndate\":\"2016-01-15 12:00:00\"}}");
+		Click(rows[0].gameObject, "BtnGet");
+		var claim = RunUntilRequest("Presents/get_present");
+		Assert.Equal(("0", "1", "3"), (claim.Form["a"], claim.Form["p"], claim.Form["i"]));
+		Assert.True(RunUntil(() => DialogText().Contains("アイテムGet!")));
+		Assert.Equal("ログインボーナス\nダイヤ×5", CommonDialog.self.GetComponentInChildren<WgtDialogGetItem>().GetComponentInChildren<UILabel>().text);
+		DialogOk();
+		Assert.True(RunUntil(() => Server.RequestsTo("Presents/present_list").Count == 2));
+		Assert.Equal("2", Lbl(page, "LblPresentNum").text);
+	}
+
+	[Fact]
+	public void PresentBoxPageClaimMergesItemsByAsset()
+	{
+		Server.SetReply("Presents/present_list", "{\"response_code\":1,\"data\":{\"all_count\":3,\"item_list\":["
+			+ "{\"id\":3,\"title\":\"a\",\"message\":\"m\",\"item_name\":\"ピース\",\"item_asset_name\":\"i_00001\",\"item_num\":2,\"get_date\":\"2016-01-15 11:59:30\"},"
+			+ "{\"id\":2,\"title\":\"b\",\"message\":\"m\",\"item_name\":\"ピース\",\"item_asset_name\":\"i_00001\",\"item_num\":3,\"get_date\":\"2016-01-15 11:00:00\"},"
+			+ "{\"id\":1,\"title\":\"c\",\"message\":\"m\",\"item_name\":\"朝\",\"item_asset_name\":\"c_01001_0\",\"item_num\":1,\"get_date\":\"2016-01-15 11:00:00\"}]},"
+			+ "\"user_data\":{\"piece\":30,\"star\":5,\"diamond\":100,\"ndate\":\"2016-01-15 12:00:00\"}}");
+		GameObject box = OpenPresentBox();
+
+		Click(box, "BtnAll");
+		var claim = RunUntilRequest("Presents/get_present");
+		Assert.Equal(("1", "1", "0"), (claim.Form["a"], claim.Form["p"], claim.Form["i"]));
+		Assert.True(RunUntil(() => DialogText().Contains("アイテムGet!") && CommonDialog.self.GetComponentsInChildren<UILabel>().All(l => l.text != "")));
+		Assert.Equal(new[] { "一括受け取り\nピース×5", "一括受け取り\n「朝」×1" },
+			CommonDialog.self.GetComponentsInChildren<WgtDialogGetItem>().Select(w => w.GetComponentInChildren<UILabel>().text));
+		DialogOk();
+		Frames(2);
+		Assert.False(box);
+		Assert.False(Obj(MenuControl.self.GetPnlActive(), "BtnPresentBox").activeSelf);
+	}
+
+	[Fact]
+	public void PresentListCodeTwoShowsNothingToReceiveAndClosesTheBox()
+	{
+		Server.SetReply("Presents/present_list", "{\"response_code\":2,\"data\":{},\"user_data\":{\"piece\":30,\"star\":5,\"diamond\":100,\"ndate\":\"2016-01-15 12:00:00\"}}");
+		GameObject box = OpenPresentBox();
+
+		Assert.Contains("受け取れるアイテムがありません", DialogText());
+		DialogOk();
+		Frames(1);
+		Assert.False(box);
+	}
+
+	[Fact]
+	public void PresentClaimAnswerCodesAreReadFromTheClaimReply()
+	{
+		GameObject box = OpenPresentBox();
+		Server.SetReply("Presents/get_present", "{\"response_code\":3,\"data\":{},\"user_data\":{\"piece\":30,\"star\":5,\"diamond\":100,\"ndate\":\"2016-01-15 12:00:00\"}}");
+
+		Click(Rows(box)[1].gameObject, "BtnGet");
+		Assert.True(RunUntil(() => DialogText().Length > 0));
+		Assert.Contains("このアイテムはすでに受け取っています", DialogText());
+		DialogOk();
+		Assert.True(RunUntil(() => box.GetComponent<PnlPresentBoxControl>().GetLoadEnd() && Server.RequestsTo("Presents/present_list").Count == 2));
+
+		Server.SetReply("Presents/get_present", "{\"response_code\":2,\"data\":{},\"user_data\":{\"piece\":30,\"star\":5,\"diamond\":100,\"ndate\":\"2016-01-15 12:00:00\"}}");
+		Click(Rows(box)[1].gameObject, "BtnGet");
+		Assert.True(RunUntil(() => Application.loadedLevelName == "Error"));
+	}
+
+	[Fact]
+	public void DiamondPurchaseListsShopItemsAndUnpaidBuyLeavesBalance()
+	{
+		EnterMyPageWithoutBonus();
+
+		DiaPurchaseDialog.self.OpenDiaPurchaseDialog();
+		Assert.True(RunUntil(() => DiaPurchaseDialog.self.GetComponentsInChildren<WgtDiaPurchase>().Length == 3));
+		GameObject dlg = DiaPurchaseDialog.self.gameObject;
+		Assert.Equal("所持数：100", Lbl(dlg, "LblPlayerDiaNum").text);
+		WgtDiaPurchase[] rows = dlg.GetComponentsInChildren<WgtDiaPurchase>();
+		Assert.Equal("[232323]ダイヤ100個[-]", Lbl(rows[2].gameObject, "LblItemNum").text);
+		Assert.Equal("￥1,200", Lbl(rows[2].gameObject, "LblPriceNum").text);
+		Assert.Equal("お得", Lbl(rows[2].gameObject, "LblItemDesc").text);
+		Assert.False(Lbl(rows[0].gameObject, "LblItemDesc").gameObject.activeSelf);
+		Assert.Equal(220 + 3 * 153, Obj(dlg, "SprWindow").GetComponent<UISprite>().height);
+
+		Server.SetReply("Users/status", "{\"response_code\":1,\"data\":{},\"user_data\":{\"piece\":30,\"star\":5,\"diamond\":200,\"ndate\":\"2016-01-15 12:00:00\"}}");
+		Click(rows[1].gameObject, "BtnPurchase");
+		Frames(5);
+
+		Assert.Equal(new[] { "dia_0050" }, Service<ShopObject>().BuyRequests);
+		Assert.Equal(0, ShopInfo.active);
+		Assert.Single(Server.RequestsTo("Users/status"));
+		Assert.Equal("所持数：100", Lbl(dlg, "LblPlayerDiaNum").text);
+		Assert.Equal("100", Lbl(MenuScene.Header, "LblDiaNum").text);
+		Assert.False(BtnManager.self.GetUsedBtn());
+	}
+
+	[Fact]
+	public void ShopPageShowsBackNumbersPerCharacterAndGoesBackToMyPage()
+	{
+		BootApp();
+		MenuScene.SetPage("Shop", MenuScene.Shop);
+		MenuScene.Enter();
+		GameObject shop = MenuScene.Open("Shop");
+		Assert.False(MenuScene.FooterBg.activeSelf);
+
+		Click(shop, "BtnBackNumber_H");
+		Frames(2);
+		Assert.Equal("バックナンバー：なっちゃん", Lbl(shop, "LblBackNumberCharName").text);
+		WgtShopCardInfo[] cards = shop.GetComponentsInChildren<WgtShopCardInfo>();
+		Assert.Equal(5, cards.Length);
+		Assert.Equal("Card Id:4", Lbl(cards[4].gameObject, "LblCardName").text);
+		Assert.False(Obj(cards[1].gameObject, "BtnBuy").activeSelf);
+		Assert.True(Obj(shop, "WgtBackNumberPage").activeSelf);
+
+		Click(shop, "BtnBack");
+		Assert.True(RunUntil(() => MenuControl.self.GetPnlActive().name == "PnlMyPage"));
+	}
+
+	[Fact]
+	public void DebugItemCommandPostsSetItemAndRefreshesHeader()
+	{
+		EnterMyPageWithoutBonus();
+		Server.SetReply("Develops/set_item", "{\"response_code\":1,\"data\":{},\"user_data\":{\"piece\":30,\"star\":5,\"diamond\":200,\"ndate\":\"2016-01-15 12:00:00\"}}");
+
+		Click(MenuScene.DebugObj, "DebugPanel/DebugMenu/DiaUp");
+		var req = RunUntilRequest("Develops/set_item");
+
+		Assert.Equal(("0", "2", "100"), (req.Form["i"], req.Form["c"], req.Form["n"]));
+		Assert.True(RunUntil(() => DialogText().Contains("ダイヤを100個増やしました")));
+		Assert.Equal("200", Lbl(MenuScene.Header, "LblDiaNum").text);
+	}
 }

@@ -570,9 +570,8 @@ public class PnlPresentBoxControl : MonoBehaviour
             yield break;
         }
 
-        // This reads the list response still held in jsonData, because CB_GET_PRESENT does not
-        // store its own response.
-        int checkResponse_code_ = int.Parse(this.jsonData["response_code"].ToString());
+        // The claim's own answer; jsonData keeps the list answer that the counts come from.
+        int checkResponse_code_ = int.Parse(JsonMapper.ToObject(this.con.responseString)["response_code"].ToString());
         switch (checkResponse_code_)
         {
             // メンテナンス
