@@ -347,4 +347,75 @@ public class MenuTests : AppTest
 		Assert.True(RunUntil(() => DialogText().Contains("ダイヤを100個増やしました")));
 		Assert.Equal("200", Lbl(MenuScene.Header, "LblDiaNum").text);
 	}
+
+	// ---- rules ----
+
+	[Theory]
+	[InlineData("app://?a=1?b=2", "/URL_Schemes/index", "", "a,b")]
+	[InlineData("app://serial/code?c=9&d&e=1=2", "/URL_Schemes/index/serial/code", "c", "d,e")]
+	public void LaunchLinkAppendsItsPathAndSendsOnlyKeyValuePairsOfASingleQuery(string link, string path, string sent, string dropped)
+	{
+		BootApp();
+		Platform.PlatformUtil.launchURL = link;
+
+		MenuControl menu = MenuScene.Enter(false);
+
+		var req = RunUntilRequest("URL_Schemes/index");
+		Assert.EndsWith(path, req.FullPath);
+		Assert.All(sent.Split(',', StringSplitOptions.RemoveEmptyEntries), k => Assert.True(req.Form.ContainsKey(k)));
+		Assert.All(dropped.Split(','), k => Assert.False(req.Form.ContainsKey(k)));
+	}
+
+	[Fact]
+	public void PresentAgeLabelCountsSecondsToYears()
+	{
+		DateTime now = new DateTime(2016, 1, 15, 12, 0, 0);
+		var cases = new (TimeSpan age, string label)[] {
+			(TimeSpan.FromSeconds(-5), "0秒前"), (TimeSpan.FromSeconds(30), "30秒前"), (TimeSpan.FromMinutes(59.5), "59分前"),
+			(TimeSpan.FromHours(5), "5時間前"), (TimeSpan.FromDays(29.9), "29日前"), (TimeSpan.FromDays(45), "1ヶ月前"),
+			(TimeSpan.FromDays(364), "12ヶ月前"), (TimeSpan.FromDays(800), "2年前") };
+		foreach (var c in cases)
+		{
+			var data = new PresentBoxData();
+			data.SetBoxData(0, "t", "m", "n", "a", 1, 1, now - c.age, now);
+			Assert.Equal(c.label, data.GetCalcTime());
+		}
+	}
+
+	static string ListReply(int all, int count, int firstId)
+	{
+		string items = string.Join(",", Enumerable.Range(0, count).Select(i => "{\"id\":" + (firstId - i) + ",\"title\":\"t" + (firstId - i)
+			+ "\",\"message\":\"m\",\"item_name\":\"ピース\",\"item_asset_name\":\"i_00001\",\"item_num\":1,\"get_date\":\"2016-01-15 11:00:00\"}"));
+		return "{\"response_code\":1,\"data\":{\"all_count\":" + all + ",\"item_list\":[" + items + "]},\"user_data\":{\"piece\":30,\"star\":5,\"diamond\":100,\"ndate\":\"2016-01-15 12:00:00\"}}";
+	}
+
+	[Fact]
+	public void PresentPagingFetchesByOffsetCachesPagesAndStepsBackWhenTheLastPageEmpties()
+	{
+		Server.SetReply("Presents/present_list", ListReply(11, 10, 11));
+		GameObject box = OpenPresentBox();
+		Assert.Equal("1/2", Lbl(box, "LblPageNate").text);
+		Assert.False(Obj(box, "BtnLeft").GetComponent<UIButton>().enabled);
+
+		Server.SetReply("Presents/present_list", ListReply(11, 1, 1));
+		Click(box, "BtnRight");
+		Assert.True(RunUntil(() => Lbl(box, "LblPageNate").text == "2/2"));
+		Assert.Equal("1", Server.Last("Presents/present_list").Form["offset"]);
+		Assert.False(Obj(box, "BtnRight").GetComponent<UIButton>().enabled);
+		Assert.Equal("t1", Lbl(Rows(box)[0].gameObject, "LblTitle").text);
+		Assert.Single(Rows(box));
+		Click(box, "BtnLeft");
+		Assert.True(RunUntil(() => Lbl(box, "LblPageNate").text == "1/2" && box.GetComponent<PnlPresentBoxControl>().GetLoadEnd()));
+		Assert.Equal(2, Server.RequestsTo("Presents/present_list").Count);
+
+		Click(box, "BtnRight");
+		Assert.True(RunUntil(() => Lbl(box, "LblPageNate").text == "2/2" && box.GetComponent<PnlPresentBoxControl>().GetLoadEnd()));
+		Server.SetReply("Presents/present_list", ListReply(10, 10, 11));
+		Click(Rows(box)[0].gameObject, "BtnGet");
+		Assert.True(RunUntil(() => DialogText().Contains("アイテムGet!")));
+		DialogOk();
+		Assert.True(RunUntil(() => Lbl(box, "LblPageNate").text == "1/1"));
+		Assert.False(Server.Last("Presents/present_list").Form.ContainsKey("offset"));
+		Assert.Equal("9", Lbl(MenuControl.self.GetPnlActive(), "LblPresentNum").text);
+	}
 }

@@ -524,6 +524,8 @@ public class PnlPresentBoxControl : MonoBehaviour
         if(GetJsonData(pageNateNum) != null)
         {
             UpdataHolder();
+            // One frame, so that MoveData has stored loadCoroutine before it is cleared below.
+            yield return null;
         }
         else
         {
@@ -795,12 +797,12 @@ public class PnlPresentBoxControl : MonoBehaviour
             int maxPage = GetMaxPage();
             int m = GetMaxPage(pageCorrection);
             // Items left on the last page after the claim. For example, 21 items minus 1 leaves
-            // 20, remainder 0, so the page stays.
+            // 20, remainder 0: the third page is gone, so step back one page.
             int modulo = (GetDataMaxSize() - pageCorrection) % pageNateMax;
             
             if (modulo <= 0)
             {
-                n = 0;
+                n = (maxPage != m) ? -1 : 0;
 
                 // Nothing left, so the panel closes.
                 if ((GetDataMaxSize() - pageCorrection) <= 0)
