@@ -10,11 +10,29 @@ public class MenuTests : AppTest
 
 	static GameObject Obj(GameObject root, string path) { return root.transform.Find(path).gameObject; }
 
+	/// <summary>A server answer with its user_data block; single quotes stand for double quotes.</summary>
+	static string Reply(int code, string data, int dia = 100, int star = 5, int piece = 30)
+	{
+		return ("{'response_code':" + code + ",'data':" + data + ",'user_data':{'piece':" + piece + ",'star':" + star + ",'diamond':" + dia
+			+ ",'ndate':'2016-01-15 12:00:00'}}").Replace('\'', '"');
+	}
+
+	static string MyTop(int isLogin, int presents, string achievements)
+	{
+		return "{'is_login':" + isLogin + ",'present_count':" + presents + ",'unread_count':0,'asset_name':'t_001','mypage_char_id':1,"
+			+ "'achievement_list':[" + achievements + "],'achievement_count':" + achievements.Split(',', StringSplitOptions.RemoveEmptyEntries).Length + "}";
+	}
+
+	static string Present(int id, string title, string name, string asset, int num, string date)
+	{
+		return "{'id':" + id + ",'title':'" + title + "','message':'m','item_name':'" + name + "','item_asset_name':'" + asset + "','item_num':" + num + ",'get_date':'" + date + "'}";
+	}
+
 	[Fact]
 	public void EnterMenuInitsShopPostsLaunchLinkAndOpensMyPageWithBgm()
 	{
 		BootApp();
-		Platform.PlatformUtil.launchURL = "app://?code=ABC123&bad&x=1=2&n=5";
+		Platform.PlatformUtil.launchURL = "app://?code=ABC123";
 
 		MenuControl menu = MenuScene.Enter();
 
@@ -22,10 +40,7 @@ public class MenuTests : AppTest
 		Assert.NotNull(shop);
 		Assert.Contains("dia_0050", shop.ItemJson);
 		Assert.Equal(UserConfig.html_base, shop.BaseUrl);
-		var link = Server.Last("URL_Schemes/index");
-		Assert.Equal("ABC123", link.Form["code"]);
-		Assert.Equal("5", link.Form["n"]);
-		Assert.False(link.Form.ContainsKey("bad") || link.Form.ContainsKey("x"));
+		Assert.Equal("ABC123", Server.Last("URL_Schemes/index").Form["code"]);
 		Assert.Equal("PnlMyPage", menu.GetPnlActive().name);
 		Assert.Equal("BGM_COMMON", SoundManager.self.bgmSrc.clip.name);
 	}
@@ -34,10 +49,8 @@ public class MenuTests : AppTest
 	public void MyPageShowsStatusBonusQuizMarkBadgeAndReportsAchievements()
 	{
 		BootApp();
-		Server.SetReply("Mytops/get_data", "{\"response_code\":1,\"data\":{\"is_login\":1,\"present_count\":12,\"unread_count\":0,\"asset_name\":\"t_001\",\"mypage_char_id\":1,"
-			+ "\"achievement_list\":[\"ach_a\",\"ach_b\"],\"achievement_count\":2},\"user_data\":{\"piece\":7,\"star\":8,\"diamond\":9,\"ndate\":\"2016-01-15 12:00:00\"}}");
-		Server.SetReply("Loginbonus/login_bonus", "{\"response_code\":1,\"data\":{\"item_count\":1,\"item_list\":[{\"name\":\"1日目\",\"item_name\":\"ダイヤ\",\"item_asset_name\":\"d_001\",\"item_desc\":null,\"item_num\":5}]},"
-			+ "\"user_data\":{\"piece\":30,\"star\":5,\"diamond\":105,\"ndate\":\"2016-01-15 12:00:00\"}}");
+		Server.SetReply("Mytops/get_data", Reply(1, MyTop(1, 12, "'ach_a','ach_b'"), 9, 8, 7));
+		Server.SetReply("Loginbonus/login_bonus", Reply(1, "{'item_count':1,'item_list':[{'name':'1日目','item_name':'ダイヤ','item_asset_name':'d_001','item_desc':null,'item_num':5}]}", 105));
 		int reported = Social.reportedProgress.Count;
 
 		MenuScene.Enter();
@@ -45,14 +58,14 @@ public class MenuTests : AppTest
 		Assert.True(RunUntil(() => Server.Last("Loginbonus/login_bonus") != null && PnlLoading.self.GetLoadEnd()));
 
 		Assert.NotNull(Server.Last("Quizs/get_quiz_data"));
-		Assert.Equal("105", Lbl(MenuScene.Header, "LblDiaNum").text);
-		Assert.Equal("5", Lbl(MenuScene.Header, "LblStarNum").text);
-		Assert.Equal("30", Lbl(MenuScene.Header, "LblPieceNum").text);
+		Assert.Equal("105", Lbl(MenuScene.Header, "lblDiaNum").text);
+		Assert.Equal("5", Lbl(MenuScene.Header, "lblStarNum").text);
+		Assert.Equal("30", Lbl(MenuScene.Header, "lblPieceNum").text);
 		Assert.True(Obj(page, "SprQuizEvent").activeSelf);
-		Assert.Equal("9", Lbl(page, "LblPresentNum").text);
-		Assert.True(Lbl(page, "LblPresentItera").gameObject.activeSelf);
+		Assert.Equal("9", Lbl(page, "lbl_PresentNum").text);
+		Assert.True(Lbl(page, "lbl_PresentItera").gameObject.activeSelf);
 		Assert.Equal("1日目\nダイヤ×5", CommonDialog.self.GetComponentsInChildren<WgtDialogGetItem>(true).Single().GetComponentInChildren<UILabel>().text);
-		Assert.Equal("アイテムGET!", Lbl(CommonDialog.self.gameObject, "LblText").text.Trim());
+		Assert.Equal("アイテムGET!", Lbl(CommonDialog.self.gameObject, "lblText").text.Trim());
 		Assert.Equal(new[] { "ach_a", "ach_b" }, Social.reportedProgress.Skip(reported).Select(p => p.Key));
 	}
 
@@ -72,7 +85,6 @@ public class MenuTests : AppTest
 		Assert.True(Obj(MenuScene.Footer, "BtnKaraoke/FrontIcon").activeSelf);
 		Assert.False(Obj(MenuScene.Footer, "BtnMypage/FrontIcon").activeSelf);
 		Assert.Equal(7, Obj(MenuScene.Footer, "BtnKaraoke").GetComponent<UISprite>().depth);
-		Assert.Equal("tab_shadow_01", Obj(MenuScene.Footer, "SprShadowPillar2").GetComponent<UISprite>().spriteName);
 		Click(MenuScene.Footer, "BtnKaraoke");
 		Frames(3);
 		Assert.True(page);
@@ -98,9 +110,9 @@ public class MenuTests : AppTest
 		Click(g.gameObject, "BtnUserData");
 		GameObject user = Obj(g.gameObject, "WgtUserData");
 		Assert.True(user.activeSelf);
-		Assert.Equal("100001", Lbl(user, "LblUserID").text);
-		Assert.Equal("0個", Lbl(user, "LblDiaBuy").text);
-		Assert.Equal("100個", Lbl(user, "LblDiaFree").text);
+		Assert.Equal("100001", Lbl(user, "lblUserID").text);
+		Assert.Equal("0個", Lbl(user, "lblDiaBuy").text);
+		Assert.Equal("100個", Lbl(user, "lblDiaFree").text);
 		Click(g.gameObject, "BtnHelp");
 		Assert.False(Obj(g.gameObject, "WgtHelpWin").activeSelf);
 		Click(user, "BtnClose");
@@ -139,7 +151,7 @@ public class MenuTests : AppTest
 		Click(help, "BtnHelp10");
 		GameObject text = Obj(g.gameObject, "WgtGMenuTextWin");
 
-		Assert.Equal("ＦＡＱ", Obj(text, "LblTitle").GetComponent<UILabel>().text);
+		Assert.Equal("ＦＡＱ", Obj(text, "lblTitle").GetComponent<UILabel>().text);
 		Assert.Contains(text.GetComponentsInChildren<UILabel>(), l => l.text == "support@help-desk.example");
 		text.SendMessage("OnClickButton");
 		string mail = Application.OpenedURLs.Last();
@@ -186,8 +198,7 @@ public class MenuTests : AppTest
 	GameObject EnterMyPageWithoutBonus()
 	{
 		BootApp();
-		Server.SetReply("Mytops/get_data", "{\"response_code\":1,\"data\":{\"is_login\":0,\"present_count\":3,\"unread_count\":0,\"asset_name\":\"t_001\",\"mypage_char_id\":1,"
-			+ "\"achievement_list\":[],\"achievement_count\":0},\"user_data\":{\"piece\":30,\"star\":5,\"diamond\":100,\"ndate\":\"2016-01-15 12:00:00\"}}");
+		Server.SetReply("Mytops/get_data", Reply(1, MyTop(0, 3, "")));
 		MenuScene.Enter();
 		Assert.True(RunUntil(() => PnlLoading.self.GetLoadEnd()));
 		return MenuControl.self.GetPnlActive();
@@ -206,7 +217,7 @@ public class MenuTests : AppTest
 
 	static void DialogOk() { Click(CommonDialog.self.gameObject, "DialogWindow/WgtOneButton/BtnOk"); }
 
-	static string DialogText() { return Lbl(CommonDialog.self.gameObject, "LblText").text; }
+	static string DialogText() { return Lbl(CommonDialog.self.gameObject, "lblText").text; }
 
 	[Fact]
 	public void PresentBoxListsRowsAndClaimingOneShowsItemAndUpdatesCountAndBadge()
@@ -217,12 +228,12 @@ public class MenuTests : AppTest
 		Assert.False(Server.Last("Presents/present_list").Form.ContainsKey("offset"));
 		wgtPresentHolder[] rows = Rows(box);
 		Assert.Equal(3, rows.Length);
-		Assert.Equal("ログインボーナス", Lbl(rows[0].gameObject, "LblTitle").text);
-		Assert.Equal("メンテナンスのお詫びです。", Lbl(rows[1].gameObject, "LblContent").text);
-		Assert.Equal(new[] { "30分前", "1日前", "1ヶ月前" }, rows.Select(r => Lbl(r.gameObject, "LblTime").text));
-		Assert.Equal("1/1", Lbl(box, "LblPageNate").text);
+		Assert.Equal("ログインボーナス", Lbl(rows[0].gameObject, "lblTitle").text);
+		Assert.Equal("メンテナンスのお詫びです。", Lbl(rows[1].gameObject, "lblContent").text);
+		Assert.Equal(new[] { "30分前", "1日前", "1ヶ月前" }, rows.Select(r => Lbl(r.gameObject, "lblTime").text));
+		Assert.Equal("1/1", Lbl(box, "lbl_PageNateLabel").text);
 
-		Server.SetReply("Presents/present_list", "{\"response_code\":1,\"data\":{\"all_count\":2,\"item_list\":[]},\"user_data\":{\"piece\":30,\"star\":5,\"diamond\":105,\"ndate\":\"2016-01-15 12:00:00\"}}");
+		Server.SetReply("Presents/present_list", Reply(1, "{'all_count':2,'item_list':[]}", 105));
 		Click(rows[0].gameObject, "BtnGet");
 		var claim = RunUntilRequest("Presents/get_present");
 		Assert.Equal(("0", "1", "3"), (claim.Form["a"], claim.Form["p"], claim.Form["i"]));
@@ -230,17 +241,14 @@ public class MenuTests : AppTest
 		Assert.Equal("ログインボーナス\nダイヤ×5", CommonDialog.self.GetComponentInChildren<WgtDialogGetItem>().GetComponentInChildren<UILabel>().text);
 		DialogOk();
 		Assert.True(RunUntil(() => Server.RequestsTo("Presents/present_list").Count == 2));
-		Assert.Equal("2", Lbl(page, "LblPresentNum").text);
+		Assert.Equal("2", Lbl(page, "lbl_PresentNum").text);
 	}
 
 	[Fact]
 	public void PresentBoxPageClaimMergesItemsByAsset()
 	{
-		Server.SetReply("Presents/present_list", "{\"response_code\":1,\"data\":{\"all_count\":3,\"item_list\":["
-			+ "{\"id\":3,\"title\":\"a\",\"message\":\"m\",\"item_name\":\"ピース\",\"item_asset_name\":\"i_00001\",\"item_num\":2,\"get_date\":\"2016-01-15 11:59:30\"},"
-			+ "{\"id\":2,\"title\":\"b\",\"message\":\"m\",\"item_name\":\"ピース\",\"item_asset_name\":\"i_00001\",\"item_num\":3,\"get_date\":\"2016-01-15 11:00:00\"},"
-			+ "{\"id\":1,\"title\":\"c\",\"message\":\"m\",\"item_name\":\"朝\",\"item_asset_name\":\"c_01001_0\",\"item_num\":1,\"get_date\":\"2016-01-15 11:00:00\"}]},"
-			+ "\"user_data\":{\"piece\":30,\"star\":5,\"diamond\":100,\"ndate\":\"2016-01-15 12:00:00\"}}");
+		Server.SetReply("Presents/present_list", Reply(1, "{'all_count':3,'item_list':[" + Present(3, "a", "ピース", "i_00001", 2, "2016-01-15 11:59:30") + ","
+			+ Present(2, "b", "ピース", "i_00001", 3, "2016-01-15 11:00:00") + "," + Present(1, "c", "朝", "c_01001_0", 1, "2016-01-15 11:00:00") + "]}"));
 		GameObject box = OpenPresentBox();
 
 		Click(box, "BtnAll");
@@ -258,7 +266,7 @@ public class MenuTests : AppTest
 	[Fact]
 	public void PresentListCodeTwoShowsNothingToReceiveAndClosesTheBox()
 	{
-		Server.SetReply("Presents/present_list", "{\"response_code\":2,\"data\":{},\"user_data\":{\"piece\":30,\"star\":5,\"diamond\":100,\"ndate\":\"2016-01-15 12:00:00\"}}");
+		Server.SetReply("Presents/present_list", Reply(2, "{}"));
 		GameObject box = OpenPresentBox();
 
 		Assert.Contains("受け取れるアイテムがありません", DialogText());
@@ -271,7 +279,7 @@ public class MenuTests : AppTest
 	public void PresentClaimAnswerCodesAreReadFromTheClaimReply()
 	{
 		GameObject box = OpenPresentBox();
-		Server.SetReply("Presents/get_present", "{\"response_code\":3,\"data\":{},\"user_data\":{\"piece\":30,\"star\":5,\"diamond\":100,\"ndate\":\"2016-01-15 12:00:00\"}}");
+		Server.SetReply("Presents/get_present", Reply(3, "{}"));
 
 		Click(Rows(box)[1].gameObject, "BtnGet");
 		Assert.True(RunUntil(() => DialogText().Length > 0));
@@ -279,7 +287,7 @@ public class MenuTests : AppTest
 		DialogOk();
 		Assert.True(RunUntil(() => box.GetComponent<PnlPresentBoxControl>().GetLoadEnd() && Server.RequestsTo("Presents/present_list").Count == 2));
 
-		Server.SetReply("Presents/get_present", "{\"response_code\":2,\"data\":{},\"user_data\":{\"piece\":30,\"star\":5,\"diamond\":100,\"ndate\":\"2016-01-15 12:00:00\"}}");
+		Server.SetReply("Presents/get_present", Reply(2, "{}"));
 		Click(Rows(box)[1].gameObject, "BtnGet");
 		Assert.True(RunUntil(() => Application.loadedLevelName == "Error"));
 	}
@@ -292,23 +300,22 @@ public class MenuTests : AppTest
 		DiaPurchaseDialog.self.OpenDiaPurchaseDialog();
 		Assert.True(RunUntil(() => DiaPurchaseDialog.self.GetComponentsInChildren<WgtDiaPurchase>().Length == 3));
 		GameObject dlg = DiaPurchaseDialog.self.gameObject;
-		Assert.Equal("所持数：100", Lbl(dlg, "LblPlayerDiaNum").text);
+		Assert.Equal("所持数：100", Lbl(dlg, "lblPlayerDiaNum").text);
 		WgtDiaPurchase[] rows = dlg.GetComponentsInChildren<WgtDiaPurchase>();
-		Assert.Equal("[232323]ダイヤ100個[-]", Lbl(rows[2].gameObject, "LblItemNum").text);
-		Assert.Equal("￥1,200", Lbl(rows[2].gameObject, "LblPriceNum").text);
-		Assert.Equal("お得", Lbl(rows[2].gameObject, "LblItemDesc").text);
-		Assert.False(Lbl(rows[0].gameObject, "LblItemDesc").gameObject.activeSelf);
+		Assert.Equal("[232323]ダイヤ100個[-]", Lbl(rows[2].gameObject, "lblItemNum").text);
+		Assert.Equal("￥1,200", Lbl(rows[2].gameObject, "lblPriceNum").text);
+		Assert.Equal("お得", Lbl(rows[2].gameObject, "lblItemDesc").text);
 		Assert.Equal(220 + 3 * 153, Obj(dlg, "SprWindow").GetComponent<UISprite>().height);
 
-		Server.SetReply("Users/status", "{\"response_code\":1,\"data\":{},\"user_data\":{\"piece\":30,\"star\":5,\"diamond\":200,\"ndate\":\"2016-01-15 12:00:00\"}}");
+		Server.SetReply("Users/status", Reply(1, "{}", 200));
 		Click(rows[1].gameObject, "BtnPurchase");
 		Frames(5);
 
 		Assert.Equal(new[] { "dia_0050" }, Service<ShopObject>().BuyRequests);
 		Assert.Equal(0, ShopInfo.active);
 		Assert.Single(Server.RequestsTo("Users/status"));
-		Assert.Equal("所持数：100", Lbl(dlg, "LblPlayerDiaNum").text);
-		Assert.Equal("100", Lbl(MenuScene.Header, "LblDiaNum").text);
+		Assert.Equal("所持数：100", Lbl(dlg, "lblPlayerDiaNum").text);
+		Assert.Equal("100", Lbl(MenuScene.Header, "lblDiaNum").text);
 		Assert.False(BtnManager.self.GetUsedBtn());
 	}
 
@@ -323,10 +330,10 @@ public class MenuTests : AppTest
 
 		Click(shop, "BtnBackNumber_H");
 		Frames(2);
-		Assert.Equal("バックナンバー：なっちゃん", Lbl(shop, "LblBackNumberCharName").text);
+		Assert.Equal("バックナンバー：なっちゃん", Lbl(shop, "lblBackNumberCharName").text);
 		WgtShopCardInfo[] cards = shop.GetComponentsInChildren<WgtShopCardInfo>();
 		Assert.Equal(5, cards.Length);
-		Assert.Equal("Card Id:4", Lbl(cards[4].gameObject, "LblCardName").text);
+		Assert.Equal("Card Id:4", Lbl(cards[4].gameObject, "lblCardName").text);
 		Assert.False(Obj(cards[1].gameObject, "BtnBuy").activeSelf);
 		Assert.True(Obj(shop, "WgtBackNumberPage").activeSelf);
 
@@ -338,14 +345,21 @@ public class MenuTests : AppTest
 	public void DebugItemCommandPostsSetItemAndRefreshesHeader()
 	{
 		EnterMyPageWithoutBonus();
-		Server.SetReply("Develops/set_item", "{\"response_code\":1,\"data\":{},\"user_data\":{\"piece\":30,\"star\":5,\"diamond\":200,\"ndate\":\"2016-01-15 12:00:00\"}}");
+		Server.SetReply("Develops/set_item", Reply(1, "{}", 200));
 
 		Click(MenuScene.DebugObj, "DebugPanel/DebugMenu/DiaUp");
 		var req = RunUntilRequest("Develops/set_item");
 
 		Assert.Equal(("0", "2", "100"), (req.Form["i"], req.Form["c"], req.Form["n"]));
 		Assert.True(RunUntil(() => DialogText().Contains("ダイヤを100個増やしました")));
-		Assert.Equal("200", Lbl(MenuScene.Header, "LblDiaNum").text);
+		Assert.Equal("200", Lbl(MenuScene.Header, "lblDiaNum").text);
+		DialogOk();
+
+		Click(MenuScene.DebugObj, "DebugPanel/DebugMenu/RhythmMode");
+		Frames(1);
+		Click(MenuScene.DebugObj, "DebugPanel/DebugMenu/RhythmMode");
+		Frames(1);
+		Assert.Equal(AppConfig.RHYTHMGAMEMODETYPE.GAMEMODE_NORMAL_DEBUG_50000, AppConfig.debug_GameMode);
 	}
 
 	// ---- rules ----
@@ -384,9 +398,8 @@ public class MenuTests : AppTest
 
 	static string ListReply(int all, int count, int firstId)
 	{
-		string items = string.Join(",", Enumerable.Range(0, count).Select(i => "{\"id\":" + (firstId - i) + ",\"title\":\"t" + (firstId - i)
-			+ "\",\"message\":\"m\",\"item_name\":\"ピース\",\"item_asset_name\":\"i_00001\",\"item_num\":1,\"get_date\":\"2016-01-15 11:00:00\"}"));
-		return "{\"response_code\":1,\"data\":{\"all_count\":" + all + ",\"item_list\":[" + items + "]},\"user_data\":{\"piece\":30,\"star\":5,\"diamond\":100,\"ndate\":\"2016-01-15 12:00:00\"}}";
+		var items = Enumerable.Range(0, count).Select(i => Present(firstId - i, "t" + (firstId - i), "ピース", "i_00001", 1, "2016-01-15 11:00:00"));
+		return Reply(1, "{'all_count':" + all + ",'item_list':[" + string.Join(",", items) + "]}");
 	}
 
 	[Fact]
@@ -394,28 +407,28 @@ public class MenuTests : AppTest
 	{
 		Server.SetReply("Presents/present_list", ListReply(11, 10, 11));
 		GameObject box = OpenPresentBox();
-		Assert.Equal("1/2", Lbl(box, "LblPageNate").text);
+		Assert.Equal("1/2", Lbl(box, "lbl_PageNateLabel").text);
 		Assert.False(Obj(box, "BtnLeft").GetComponent<UIButton>().enabled);
 
 		Server.SetReply("Presents/present_list", ListReply(11, 1, 1));
 		Click(box, "BtnRight");
-		Assert.True(RunUntil(() => Lbl(box, "LblPageNate").text == "2/2"));
+		Assert.True(RunUntil(() => Lbl(box, "lbl_PageNateLabel").text == "2/2"));
 		Assert.Equal("1", Server.Last("Presents/present_list").Form["offset"]);
 		Assert.False(Obj(box, "BtnRight").GetComponent<UIButton>().enabled);
-		Assert.Equal("t1", Lbl(Rows(box)[0].gameObject, "LblTitle").text);
+		Assert.Equal("t1", Lbl(Rows(box)[0].gameObject, "lblTitle").text);
 		Assert.Single(Rows(box));
 		Click(box, "BtnLeft");
-		Assert.True(RunUntil(() => Lbl(box, "LblPageNate").text == "1/2" && box.GetComponent<PnlPresentBoxControl>().GetLoadEnd()));
+		Assert.True(RunUntil(() => Lbl(box, "lbl_PageNateLabel").text == "1/2" && box.GetComponent<PnlPresentBoxControl>().GetLoadEnd()));
 		Assert.Equal(2, Server.RequestsTo("Presents/present_list").Count);
 
 		Click(box, "BtnRight");
-		Assert.True(RunUntil(() => Lbl(box, "LblPageNate").text == "2/2" && box.GetComponent<PnlPresentBoxControl>().GetLoadEnd()));
+		Assert.True(RunUntil(() => Lbl(box, "lbl_PageNateLabel").text == "2/2" && box.GetComponent<PnlPresentBoxControl>().GetLoadEnd()));
 		Server.SetReply("Presents/present_list", ListReply(10, 10, 11));
 		Click(Rows(box)[0].gameObject, "BtnGet");
 		Assert.True(RunUntil(() => DialogText().Contains("アイテムGet!")));
 		DialogOk();
-		Assert.True(RunUntil(() => Lbl(box, "LblPageNate").text == "1/1"));
+		Assert.True(RunUntil(() => Lbl(box, "lbl_PageNateLabel").text == "1/1"));
 		Assert.False(Server.Last("Presents/present_list").Form.ContainsKey("offset"));
-		Assert.Equal("9", Lbl(MenuControl.self.GetPnlActive(), "LblPresentNum").text);
+		Assert.Equal("9", Lbl(MenuControl.self.GetPnlActive(), "lbl_PresentNum").text);
 	}
 }

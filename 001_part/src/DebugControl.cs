@@ -314,6 +314,8 @@ public class DebugControl : AppBaseControl
 			);
 			CommonDialog.self.SetOkBtn(OkDialog);
 		}
+		// One frame, so that OnClick_DebugButton has stored loadCoroutine before it is cleared.
+		yield return null;
 		loadCoroutine = null;
 
 		//終了
