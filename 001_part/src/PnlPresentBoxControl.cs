@@ -812,8 +812,8 @@ public class PnlPresentBoxControl : MonoBehaviour
             }
             else if (maxPage != m)
             {
-                // The last page has disappeared, so step back one page. For example, 11 items
-                // minus 1 gives 1 page instead of 2.
+                // The last page has disappeared, so step back one page. For example, 21 items
+                // minus 10 gives 2 pages instead of 3.
                 n = -1;
             }
 
