@@ -570,9 +570,8 @@ public class PnlPresentBoxControl : MonoBehaviour
             yield break;
         }
 
-        // This reads the list response still held in jsonData, because CB_GET_PRESENT does not
-        // store its own response.
-        int checkResponse_code_ = int.Parse(this.jsonData["response_code"].ToString());
+        // The claim's own answer; jsonData keeps the list answer that the counts come from.
+        int checkResponse_code_ = int.Parse(JsonMapper.ToObject(this.con.responseString)["response_code"].ToString());
         switch (checkResponse_code_)
         {
             // メンテナンス
@@ -796,12 +795,12 @@ public class PnlPresentBoxControl : MonoBehaviour
             int maxPage = GetMaxPage();
             int m = GetMaxPage(pageCorrection);
             // Items left on the last page after the claim. For example, 21 items minus 1 leaves
-            // 20, remainder 0, so the page stays.
+            // 20, remainder 0: the third page is gone, so step back one page.
             int modulo = (GetDataMaxSize() - pageCorrection) % pageNateMax;
             
             if (modulo <= 0)
             {
-                n = 0;
+                n = (maxPage != m) ? -1 : 0;
 
                 // Nothing left, so the panel closes.
                 if ((GetDataMaxSize() - pageCorrection) <= 0)
@@ -811,8 +810,8 @@ public class PnlPresentBoxControl : MonoBehaviour
             }
             else if (maxPage != m)
             {
-                // The last page has disappeared, so step back one page. For example, 11 items
-                // minus 1 gives 1 page instead of 2.
+                // The last page has disappeared, so step back one page. For example, 21 items
+                // minus 10 gives 2 pages instead of 3.
                 n = -1;
             }
 
