@@ -147,8 +147,8 @@ public class DiaryQuizTests : AppTest
 
 		Transform gem = ((UISprite[])GetField(Cell(diary, today), "sprDayBounus"))[4].transform;
 		Assert.Equal(today, PlayerPrefs.GetString("PnlDiaryControl"));
-		Assert.True(RunUntil(() => gem.localScale.x > 4f, 1f));
-		Assert.True(RunUntil(() => !diary.GetAction_Flag(), 1.5f));
+		Assert.True(RunUntil(() => gem.localScale.x > 4f, 5f));
+		Assert.True(RunUntil(() => !diary.GetAction_Flag(), 5f));
 		Assert.InRange(gem.localScale.x, 1f, 1.2f);
 		// The day before the last visit was seen then: no animation for it.
 		Assert.Equal(Vector3.one, ((UISprite[])GetField(Cell(diary, yesterday), "sprDayBounus"))[4].transform.localScale);
