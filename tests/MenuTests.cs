@@ -194,20 +194,20 @@ public class MenuTests : AppTest
 		finally { Screen.SetResolution(640, 1136, true); }
 	}
 
-	/// <summary>Enters the menu with a My page answer that has no login bonus, and waits until My page is done.</summary>
-	GameObject EnterMyPageWithoutBonus()
+	/// <summary>Enters the menu, waits until My page is done and closes its login bonus dialog.</summary>
+	GameObject EnterMyPage()
 	{
 		BootApp();
-		Server.SetReply("Mytops/get_data", Reply(1, MyTop(0, 3, "")));
 		MenuScene.Enter();
-		Assert.True(RunUntil(() => PnlLoading.self.GetLoadEnd()));
+		Assert.True(RunUntil(() => PnlLoading.self.GetLoadEnd() && CommonDialog.self.GetComponentInChildren<WgtDialogGetItem>().GetComponentInChildren<UILabel>().text != ""));
+		DialogOk();
 		return MenuControl.self.GetPnlActive();
 	}
 
 	/// <summary>Enters the menu and opens the present box from My page; returns the box once its list is shown.</summary>
 	GameObject OpenPresentBox()
 	{
-		GameObject page = EnterMyPageWithoutBonus();
+		GameObject page = EnterMyPage();
 		Click(page, "BtnPresentBox");
 		Assert.True(RunUntil(() => Server.Last("Presents/present_list") != null && page.GetComponentInChildren<PnlPresentBoxControl>().GetLoadEnd()));
 		return page.GetComponentInChildren<PnlPresentBoxControl>().gameObject;
@@ -295,7 +295,7 @@ public class MenuTests : AppTest
 	[Fact]
 	public void DiamondPurchaseListsShopItemsAndUnpaidBuyLeavesBalance()
 	{
-		EnterMyPageWithoutBonus();
+		EnterMyPage();
 
 		DiaPurchaseDialog.self.OpenDiaPurchaseDialog();
 		Assert.True(RunUntil(() => DiaPurchaseDialog.self.GetComponentsInChildren<WgtDiaPurchase>().Length == 3));
@@ -344,7 +344,7 @@ public class MenuTests : AppTest
 	[Fact]
 	public void DebugItemCommandPostsSetItemAndRefreshesHeader()
 	{
-		EnterMyPageWithoutBonus();
+		EnterMyPage();
 		Server.SetReply("Develops/set_item", Reply(1, "{}", 200));
 
 		Click(MenuScene.DebugObj, "DebugPanel/DebugMenu/DiaUp");

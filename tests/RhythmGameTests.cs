@@ -108,9 +108,6 @@ public class RhythmGameTests : AppTest, IDisposable
 
 		foreach (string expected in new[] { "1", "2", "0" })
 		{
-			// Each difficulty's songs with their own jackets and sounds (a list whose assets are all loaded
-			// already never ends loading: DownLoadManager.LoadStart, see the report).
-			Server.SetReply("RhythmGames/get_music_list", Reply("RhythmGames/get_music_list").Replace("j_00", "j_" + expected + "9").Replace("m_00", "m_" + expected + "9"));
 			Server.ClearRequests();
 			control.OnClickChangeDiffculty();
 			Assert.Equal(expected, RunUntilRequest("RhythmGames/get_music_list").Form["difficulty"]);

@@ -224,7 +224,7 @@ public class RoulettePieceTests : AppTest, IDisposable
 		SpinNormal();
 
 		var se = (Dictionary<string, AudioClip>)GetField(roulette, "seDic_");
-		Assert.True(RunUntil(() => DialogText("lblTitle") == "ルーレット結果", 10f));
+		WaitForResult();
 		Assert.Contains(se["s_073"], seSrc.oneShotLog);
 		Assert.DoesNotContain(se["s_075"], seSrc.oneShotLog);
 	}
@@ -351,13 +351,11 @@ public class RoulettePieceTests : AppTest, IDisposable
 		Assert.True(RunUntil(() => GameObject.Find("EffectGetR(Clone)") != null, 4f));
 		Assert.False(card);
 		Assert.Equal("CLEAREFFECT", GetField(piece, "action").ToString());
-		Assert.True(RunUntil(() => GetField(piece, "action").ToString() == "CLEARSTART", 10f));
+		Assert.True(RunUntil(() => DialogText("lblTitle") == "レアカード獲得", 10f));
 		Assert.Null(GameObject.Find("EffectGetR(Clone)"));
-		Assert.Equal(new[] { "ピースコンプリート\n「ひだまりの午後」" }, F<List<string>>(Dialog, "itemTextList"));
+		WgtDialogGetItem row = F<UIGrid>(Dialog, "gridDialog").GetComponentInChildren<WgtDialogGetItem>();
+		Assert.True(RunUntil(() => F<UILabel>(row, "lblText").text == "ピースコンプリート\n「ひだまりの午後」"));
 		Assert.Equal("5", F<UILabel>(piece, "LblResultNow").text);
-		// The "レアカード獲得" dialog then waits for DownLoadManager.GetLoadEnd, which stays false here: the piece use's
-		// LoadStart had nothing to load, so its coroutine ended before StartCoroutine returned its handle
-		// (DownLoadManager.cs:275-278, outside this issue).
 	}
 
 	// ---------------------------------------------------------------- piece rules
