@@ -99,7 +99,6 @@ namespace GameServerStub
 		public string RootUrl { get; private set; }
 		/// <summary>The app's base URL on this server, "http://127.0.0.1:PORT/1.0.0/", once started.</summary>
 		public string BaseUrl { get; private set; }
-		public bool IsRunning { get { lock (sync) { return listener != null; } } }
 
 		/// <summary>Starts listening on a free loopback port.</summary>
 		public void Start()
@@ -291,19 +290,6 @@ namespace GameServerStub
 				}
 			}
 			return null;
-		}
-
-		/// <summary>Waits (blocking, real time) until a request for the path has been recorded; returns it or null.</summary>
-		public RecordedRequest WaitForRequest(string path, TimeSpan timeout)
-		{
-			DateTime end = DateTime.UtcNow + timeout;
-			while (true) {
-				RecordedRequest r = Last(path);
-				if (r != null || DateTime.UtcNow >= end) {
-					return r;
-				}
-				Thread.Sleep(10);
-			}
 		}
 
 		// ------------------------------------------------------------------ placeholder data

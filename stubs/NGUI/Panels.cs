@@ -240,8 +240,6 @@ public class UICenterOnChild : MonoBehaviour
 
 	[NonSerialized] GameObject mCenteredObject;
 
-	public GameObject centeredObject { get { return mCenteredObject; } }
-
 	/// <summary>
 	/// Moves the panel above this object so the target is in the middle of its view (along the scroll view's
 	/// axis), then calls onCenter with the target.

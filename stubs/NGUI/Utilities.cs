@@ -25,12 +25,6 @@ public class EventDelegate
 
 		public Parameter() { }
 
-		public Parameter(UnityEngine.Object obj, string field)
-		{
-			this.obj = obj;
-			this.field = field;
-		}
-
 		public object value
 		{
 			get
@@ -64,10 +58,6 @@ public class EventDelegate
 	public EventDelegate(Callback call) { Set(call); }
 
 	public EventDelegate(MonoBehaviour target, string methodName) { Set(target, methodName); }
-
-	public MonoBehaviour target { get { return mTarget; } }
-
-	public string methodName { get { return mMethodName; } }
 
 	/// <summary>The named method's parameters, one per parameter of the method.</summary>
 	public Parameter[] parameters
@@ -171,17 +161,6 @@ public class EventDelegate
 		if (list == null) return null;
 		var del = new EventDelegate(callback);
 		list.Clear();
-		list.Add(del);
-		return del;
-	}
-
-	/// <summary>Adds the callback to the list unless it is there already.</summary>
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot = false)
-	{
-		if (list == null) return null;
-		foreach (EventDelegate d in list)
-			if (d != null && d.mCallback != null && d.mCallback.Equals(callback)) return d;
-		var del = new EventDelegate(callback) { oneShot = oneShot };
 		list.Add(del);
 		return del;
 	}

@@ -44,11 +44,6 @@ public abstract class UIRect : MonoBehaviour
 		SetEdges(t, 0, 0, 0, 0);
 	}
 
-	public void SetAnchor(GameObject go)
-	{
-		SetEdges(go != null ? go.transform : null, 0, 0, 0, 0);
-	}
-
 	/// <summary>Anchors the edges to the target's edges, each moved by the given pixels.</summary>
 	public void SetAnchor(GameObject go, int left, int bottom, int right, int top)
 	{

@@ -8,32 +8,19 @@ namespace UnityEngine
 {
 	public sealed class AudioClip : Object
 	{
-		/// <summary>Sample rate of a blank clip.</summary>
-		internal const int DefaultFrequency = 22050;
-
 		float m_Length;
-		int m_Samples;
-		int m_Frequency = DefaultFrequency;
-		int m_Channels = 1;
 
 		AudioClip() { }
 
 		/// <summary>Length in seconds.</summary>
 		public float length { get { return m_Length; } }
 
-		public int samples { get { return m_Samples; } }
-
-		public int frequency { get { return m_Frequency; } }
-
-		public int channels { get { return m_Channels; } }
-
-		/// <summary>A blank clip of the given length (22050 Hz, mono).</summary>
+		/// <summary>A blank clip of the given length.</summary>
 		internal static AudioClip Create(string name, float lengthSeconds)
 		{
 			AudioClip c = new AudioClip();
 			c.name = name ?? string.Empty;
 			if (lengthSeconds < 0f) lengthSeconds = 0f;
-			c.m_Samples = (int)Math.Round(lengthSeconds * (double)DefaultFrequency);
 			c.m_Length = lengthSeconds;
 			return c;
 		}
@@ -78,10 +65,7 @@ namespace UnityEngine
 				i += 8 + (int)Math.Min(size + (size & 1), (uint)(d.Length));
 			}
 			if (channels <= 0 || rate <= 0 || blockAlign <= 0 || dataSize < 0) return false;
-			m_Channels = channels;
-			m_Frequency = rate;
-			m_Samples = (int)(dataSize / blockAlign);
-			m_Length = (float)((double)m_Samples / rate);
+			m_Length = (float)((double)(int)(dataSize / blockAlign) / rate);
 			return true;
 		}
 
@@ -108,11 +92,7 @@ namespace UnityEngine
 				if (version == 1 || layer != 1 || s_Mp3Rates[srIndex] == 0) continue;
 				int kbps = version == 3 ? s_Mp3Bitrates1[brIndex] : s_Mp3Bitrates2[brIndex];
 				if (kbps == 0) continue;
-				int rate = s_Mp3Rates[srIndex] >> (version == 3 ? 0 : version == 2 ? 1 : 2);
 				double seconds = (d.Length - i) * 8.0 / (kbps * 1000.0);
-				m_Channels = ((d[i + 3] >> 6) & 3) == 3 ? 1 : 2;
-				m_Frequency = rate;
-				m_Samples = (int)(seconds * rate);
 				m_Length = (float)seconds;
 				return true;
 			}

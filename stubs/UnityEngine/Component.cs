@@ -15,10 +15,8 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return m_GameObject; } }
 		public Transform transform { get { return m_GameObject?.transform; } }
-		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
 
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
@@ -40,8 +38,6 @@ namespace UnityEngine
 					EngineHost.Call(mb, value ? "OnEnable" : "OnDisable", null, false);
 			}
 		}
-
-		public bool isActiveAndEnabled { get { return m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -67,19 +63,9 @@ namespace UnityEngine
 
 		public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in m_Coroutines.ToArray()) if (c.m_Root == routine) c.Stop();
-		}
-
 		public void StopCoroutine(string methodName)
 		{
 			foreach (Coroutine c in m_Coroutines.ToArray()) if (c.m_Name == methodName) c.Stop();
-		}
-
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine c in m_Coroutines.ToArray()) c.Stop();
 		}
 
 	}

@@ -24,7 +24,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour m_Owner;
-		internal readonly IEnumerator m_Root;
 		internal readonly string m_Name;
 		readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 		object m_Wait;
@@ -35,7 +34,6 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string name)
 		{
 			m_Owner = owner;
-			m_Root = routine;
 			m_Name = name ?? NameOf(routine);
 			m_Stack.Push(routine);
 		}
@@ -52,8 +50,6 @@ namespace UnityEngine
 			m_Done = true;
 			m_Owner.m_Coroutines.Remove(this);
 		}
-
-		internal bool WaitsForEndOfFrame { get { return m_Wait is WaitForEndOfFrame; } }
 
 		/// <summary>True when whatever the coroutine last yielded no longer holds it.</summary>
 		internal bool Ready(bool endOfFrame)

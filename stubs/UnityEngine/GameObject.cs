@@ -43,7 +43,6 @@ namespace UnityEngine
 		public int layer { get; set; }
 
 		public bool activeSelf { get { return m_ActiveSelf; } }
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
 		public bool activeInHierarchy
 		{

@@ -102,19 +102,8 @@ namespace UnityEngine
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-		public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-
-		/// <summary>Approximate equality as in Unity (squared distance below 1e-10).</summary>
-		public static bool operator ==(Vector3 a, Vector3 b)
-		{
-			float dx = a.x - b.x, dy = a.y - b.y, dz = a.z - b.z;
-			return dx * dx + dy * dy + dz * dz < 9.99999944E-11f;
-		}
-
-		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 
 		public override bool Equals(object other) { return other is Vector3 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z); }
 		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
@@ -247,15 +236,6 @@ namespace UnityEngine
 			return v + t * q.w + Vector3.Cross(u, t);
 		}
 
-		/// <summary>Equal when the two rotations are the same within Unity's tolerance.</summary>
-		public static bool operator ==(Quaternion a, Quaternion b)
-		{
-			float dot = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-			return dot > 0.999999f;
-		}
-
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-
 		public override bool Equals(object other) { return other is Quaternion q && x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w); }
 		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
 		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
@@ -322,9 +302,6 @@ namespace UnityEngine
 
 		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
 
-		public Vector3 center { get { return m_Center; } }
-		public Vector3 size { get { return m_Extents * 2f; } }
-
 		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "Center: {0}, Extents: {1}", m_Center, m_Extents); }
 	}
 
@@ -381,13 +358,10 @@ namespace UnityEngine
 		internal static float Clamp01(float v) { return v < 0f ? 0f : (v > 1f ? 1f : v); }
 	}
 
-	/// <summary>Random numbers from one shared generator; InitState makes a run repeatable.</summary>
+	/// <summary>Random numbers from one shared generator.</summary>
 	public static class Random
 	{
 		static System.Random s_Rng = new System.Random();
-
-		/// <summary>Re-seeds the generator (for repeatable tests).</summary>
-		public static void InitState(int seed) { s_Rng = new System.Random(seed); }
 
 		/// <summary>An int from min up to but not including max; min when max is not above it.</summary>
 		public static int Range(int min, int max)

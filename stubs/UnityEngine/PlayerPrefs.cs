@@ -86,28 +86,11 @@ namespace UnityEngine
 			}
 		}
 
-		public static void DeleteKey(string key)
-		{
-			lock (s_Lock)
-			{
-				if (key != null && Data().Remove(key)) Write();
-			}
-		}
-
 		public static void DeleteAll()
 		{
 			lock (s_Lock)
 			{
 				Data().Clear();
-				Write();
-			}
-		}
-
-		public static void Save()
-		{
-			lock (s_Lock)
-			{
-				Data();
 				Write();
 			}
 		}

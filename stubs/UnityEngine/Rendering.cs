@@ -150,9 +150,6 @@ namespace UnityEngine
 			m_Normals = n;
 		}
 
-		/// <summary>The vertex normals from the last RecalculateNormals (empty before it).</summary>
-		internal Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } }
-
 		internal Vector3[] VertexData { get { return m_Vertices; } }
 
 		static int MaxIndex(int[] t)

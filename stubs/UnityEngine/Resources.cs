@@ -12,7 +12,6 @@ namespace UnityEngine
 		readonly byte[] m_Bytes;
 		internal TextAsset(string name, byte[] bytes) { this.name = name; m_Bytes = bytes; }
 		public string text { get { return Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF'); } }
-		public byte[] bytes { get { return m_Bytes; } }
 	}
 
 	public static class Resources

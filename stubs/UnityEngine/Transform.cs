@@ -76,16 +76,6 @@ namespace UnityEngine
 			set { localRotation = Quaternion.Euler(value); }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 forward { get { return rotation * new Vector3(0f, 0f, 1f); } }
-		public Vector3 up { get { return rotation * new Vector3(0f, 1f, 0f); } }
-		public Vector3 right { get { return rotation * new Vector3(1f, 0f, 0f); } }
-
 		public Vector3 TransformPoint(Vector3 p)
 		{
 			Vector3 s = localScale;
