@@ -262,7 +262,6 @@ public class DiaryQuizTests : AppTest
 	{
 		PnlQuizControl quiz = OpenQuiz();
 		GameObject retry = (GameObject)GetField(quiz, "objRetry");
-		DiaryQuizScene.Prefab<PageBaseControl>("Prefabs/SceneMenu/MyPage/PnlMyPage");
 		quiz.OnClick_QuizStartButton();
 		Play(quiz, 2, 2, 2, 2, 2);
 		CloseRewards();

@@ -1,6 +1,6 @@
 // The "RhythmGame" scene and the prefabs it loads, built from the objects the serialized fields of its
-// controllers need (the scene and prefabs are Unity assets, not in this repository), and a small "Menu" scene
-// that opens the rhythm-game pages (MusicList, Result) as MenuControl.gotoPage does.
+// controllers need (the scene and prefabs are Unity assets, not in this repository), and the rhythm-game pages
+// (MusicList, Result) of the Menu scene (MenuScene).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -15,17 +15,14 @@ public static class RhythmGameScene
 	{
 		EngineHost.SceneBuilders.TryGetValue("RhythmGame", out s_OldGame);
 		EngineHost.SceneBuilders.TryGetValue("Menu", out s_OldMenu);
-		Resources.SetAsset("Prefabs/Common/PnlLoading_Long", LoadingPrefab());
-		GameObject unloader = Resources.CreatePrefab("AssetBundleUnloader");
-		unloader.AddComponent<AssetBundleUnloader>();
-		Resources.SetAsset("Prefabs/AssetBundleUnloader", unloader);
+		MenuScene.BuildPrefabs();
 		Resources.SetAsset("Prefabs/SceneRhythmGame/Effect/TapEffect", EffectPrefab<TapEffect>("TapEffect"));
 		GameObject lane = EffectPrefab<EffectLine>("EffectLane", ("lineObj", typeof(UITexture)));
 		Resources.SetAsset("Prefabs/SceneRhythmGame/Effect/EffectLane", lane);
 		Resources.SetAsset("Prefabs/SceneRhythmGame/Effect/EffectGameStart", EffectPrefab<EffectGameStart>("EffectGameStart"));
 		Resources.SetAsset("Prefabs/SceneRhythmGame/Effect/EffectGameEnd", EffectPrefab<EffectGameEnd>("EffectGameEnd"));
 		EngineHost.SceneBuilders["RhythmGame"] = BuildGame;
-		EngineHost.SceneBuilders["Menu"] = BuildMenu;
+		EngineHost.SceneBuilders["Menu"] = () => MenuScene.Build();
 		MenuPrefabs();
 	}
 
@@ -33,11 +30,9 @@ public static class RhythmGameScene
 
 	static void BuildGame()
 	{
-		GameObject root = new GameObject("UI Root");
-		root.SetActive(false);
-
+		GameObject root = Resources.CreatePrefab("UI Root");
 		Add<BtnManager>(root, "BtnManager");
-		Dialog(root);
+		MenuScene.BuildCommonDialog(root);
 		Add<RhythmGameResultData>(root, "RhythmGameResultData");
 
 		RhythmGameManager manager = Add<RhythmGameManager>(root, "RhythmGameManager");
@@ -64,7 +59,7 @@ public static class RhythmGameScene
 		Boot.SetField(notes, "notesObj", NotePrefab());
 		Wire(notes);
 		string[] taps = { "OnClickTapPoint_TopButton", "OnClickTapPoint_CenterButton", "OnClickTapPoint_BottomButton" };
-		UISprite[] buttons = (UISprite[])AppTest_GetField(notes, "sprTapBtn");
+		UISprite[] buttons = (UISprite[])AppTest.GetField(notes, "sprTapBtn");
 		for (int i = 0; i < buttons.Length; i++)
 		{
 			buttons[i].gameObject.name = "TapButton" + i;
@@ -73,8 +68,7 @@ public static class RhythmGameScene
 			trigger.onPress.Add(new EventDelegate(notes, taps[i]));
 			trigger.onRelease.Add(new EventDelegate(notes, "OnReleaseTapPoint"));
 		}
-
-		root.SetActive(true);
+		UnityEngine.Object.Instantiate(root).name = "UI Root";
 	}
 
 	/// <summary>Puts back the builders that were registered before Register.</summary>
@@ -103,64 +97,17 @@ public static class RhythmGameScene
 		return note;
 	}
 
-	static GameObject LoadingPrefab()
-	{
-		s_Asset = true;
-		GameObject go = Resources.CreatePrefab("PnlLoading_Long");
-		Wire(go.AddComponent<PnlLoading>(), ("alphaObg", typeof(TweenAlpha)), ("alphaObg", typeof(UIWidget)));
-		s_Asset = false;
-		return go;
-	}
-
 	static GameObject EffectPrefab<T>(string name, params (string, Type)[] extra) where T : Component
 	{
-		s_Asset = true;
 		GameObject go = Resources.CreatePrefab(name);
 		Wire(go.AddComponent<T>(), extra);
-		s_Asset = false;
 		return go;
-	}
-
-	static void Dialog(GameObject root)
-	{
-		CommonDialog dialog = Add<CommonDialog>(root, "CommonDialog");
-		Wire(dialog, ("dialogWindow", typeof(UISprite)));
 	}
 
 	// ------------------------------------------------------------------ Menu (pages of this area)
 
-	/// <summary>The Menu scene as far as the rhythm-game pages need it: MenuControl (header, footer, tutorial,
-	/// loading panels, the diamond purchase dialog), CommonDialog, BtnManager and RhythmGameResultData under
-	/// "UI Root"; MenuControl.Start opens AppConfig.gotoPageName through gotoPage.</summary>
-	static void BuildMenu()
-	{
-		GameObject root = new GameObject("UI Root");
-		root.SetActive(false);
-		root.AddComponent<UIRoot>();
-		root.AddComponent<NGUIUtilScalableUIRoot>();
-		Add<BtnManager>(root, "BtnManager");
-		Dialog(root);
-		Add<RhythmGameResultData>(root, "RhythmGameResultData");
-		Wire(Add<PnlLoadingShort>(root, "PnlLoadingShort"), ("alphaObg", typeof(TweenAlpha)), ("alphaObg", typeof(UIWidget)));
-
-		MenuControl menu = Add<MenuControl>(root, "Controller");
-		Boot.SetField(menu, "m_InfoWebView", GameObject.Find("Singleton").GetComponentInChildren<MainWebView>());
-		Wire(menu, ("m_Header", typeof(HeaderControl)), ("m_Footer", typeof(FooterControl)), ("wgtHeader", typeof(TweenPosition)),
-			("wgtFooter", typeof(TweenPosition)), ("obj_TutorialDialog", typeof(TutorialControl)), ("spr_InfoBg", typeof(TweenScale)));
-		Child(menu.gameObject, "m_Header").name = "Header";
-		Wire(menu.GetComponentsInChildren<HeaderControl>(true)[0]);
-		Wire(menu.GetComponentsInChildren<FooterControl>(true)[0]);
-		Wire(menu.GetComponentsInChildren<TutorialControl>(true)[0], ("spr_TutorialBg", typeof(TweenScale)));
-		root.SetActive(true);
-	}
-
 	static void MenuPrefabs()
 	{
-		s_Asset = true;
-		GameObject dia = Resources.CreatePrefab("DiaPurchaseDialog");
-		Wire(dia.AddComponent<DiaPurchaseDialog>());
-		Resources.SetAsset("Prefabs/SceneMenu/Common/DiaPurchaseDialog", dia);
-
 		// MusicList
 		GameObject banner = Resources.CreatePrefab("WgtMusicBanner");
 		banner.AddComponent<TweenPosition>().enabled = false;
@@ -188,7 +135,7 @@ public static class RhythmGameScene
 		Wire(control, ("scoreObj", typeof(WgtScore)), ("newRecordBright", typeof(UISprite)), ("newRecordBright", typeof(TweenAlpha)),
 			("comboStatusBright", typeof(TweenPosition)));
 		Child(result, "scoreObj4").AddComponent<TweenPosition>().duration = 0.2f;
-		foreach (GameObject go in (GameObject[])AppTest_GetField(control, "scoreObj")) go.SetActive(false);
+		foreach (GameObject go in (GameObject[])AppTest.GetField(control, "scoreObj")) go.SetActive(false);
 		foreach (string hidden in new[] { "BtnNext", "sprNewRecord", "sprComboStatus" }) Child(result, hidden).SetActive(false);
 		Wire(Add<WgtLevelPage>(result, "WgtLevelPage"), ("levelObj", typeof(UITexture)), ("levelObj", typeof(TweenPosition)), ("levelObj", typeof(TweenAlpha)),
 			("levelObj", typeof(WgtScore)));
@@ -196,34 +143,16 @@ public static class RhythmGameScene
 		PnlRePlayDialog replay = Add<PnlRePlayDialog>(result, "PnlRePlayDialog");
 		Wire(replay, ("sprRePlayDialogObj", typeof(TweenScale)));
 		Resources.SetAsset("Prefabs/SceneMenu/Result/PnlResult", result);
-		s_Asset = false;
 	}
 
 	// ------------------------------------------------------------------ helpers
 
-	static bool s_Asset;
+	static T Add<T>(GameObject parent, string name) where T : Component { return MenuScene.Add<T>(parent, name); }
 
-	public static T Add<T>(GameObject parent, string name) where T : Component
-	{
-		GameObject go = s_Asset ? Resources.CreatePrefab(name) : new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go.AddComponent<T>();
-	}
-
-	public static GameObject Child(GameObject parent, string name)
+	static GameObject Child(GameObject parent, string name)
 	{
 		Transform t = parent.transform.Find(name);
 		return t == null ? null : t.gameObject;
-	}
-
-	static object AppTest_GetField(object target, string field)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) return f.GetValue(target);
-		}
-		return null;
 	}
 
 	/// <summary>
@@ -264,8 +193,7 @@ public static class RhythmGameScene
 
 	static object Make(GameObject parent, string name, Type t, List<Type> adds)
 	{
-		GameObject go = s_Asset ? Resources.CreatePrefab(name) : new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
+		GameObject go = MenuScene.Child(parent, name);
 		foreach (Type a in adds) go.AddComponent(a);
 		if (t == typeof(GameObject)) return go;
 		if (t == typeof(Transform)) return go.transform;

@@ -71,9 +71,7 @@ public class RhythmGameTests : AppTest, IDisposable
 	{
 		BootApp();
 		AppConfig.gotoPageName = page;
-		Application.LoadLevel("Menu");
-		Assert.True(RunUntil(() => GameObject.Find("Pnl" + page) != null, 10f), "no page " + page);
-		return GameObject.Find("Pnl" + page);
+		return MenuScene.Enter(true, AppConfig.TUTORIAL_ID.MUSICLIST).GetPnlActive();
 	}
 
 	string Reply(string path) { return File.ReadAllText(Path.Combine(Server.RepliesDirectory, path + ".json")); }

@@ -1,4 +1,4 @@
-// The Menu scene as far as the Roulette and Piece pages need it, and the prefabs those pages load, stood in at their
+// The Roulette and Piece pages of the Menu scene (MenuScene) and the prefabs those pages load, stood in at their
 // Resources paths. Each serialized object field is filled with a child object carrying its type, as the saved
 // prefab does; the few fields whose objects need more components or a tween's handler get them by name.
 using System;
@@ -10,44 +10,6 @@ using UnityEngine;
 public static class RoulettePieceScene
 {
 	static readonly Assembly App = typeof(MenuControl).Assembly;
-
-	/// <summary>
-	/// Builds the Menu scene when it loads: MenuControl on "Controller" with the objects its fields name (its Start opens
-	/// AppConfig.gotoPageName through gotoPage), and the scene's UI Root, CommonDialog, BtnManager, PnlScreenCover
-	/// and PnlLoadingShort.
-	/// </summary>
-	public static void UseMenuScene()
-	{
-		Resources.SetAsset("Prefabs/AssetBundleUnloader", Prefab<AssetBundleUnloader>("AssetBundleUnloader", null));
-		Resources.SetAsset("Prefabs/Common/PnlLoading_Long", Prefab<PnlLoading>("PnlLoading_Long", p => Give(p, "alphaObg", typeof(UISprite), typeof(TweenAlpha))));
-		Resources.SetAsset("Prefabs/SceneMenu/Common/DiaPurchaseDialog", Prefab<DiaPurchaseDialog>("DiaPurchaseDialog",
-			d => Boot.SetField(d, "diaPurchaseBanner", Prefab<WgtDiaPurchase>("WgtDiaPurchase", null))));
-		EngineHost.SceneBuilders["Menu"] = () =>
-		{
-			GameObject root = new GameObject("UI Root");
-			root.SetActive(false);
-			root.AddComponent<UIRoot>();
-			root.AddComponent<NGUIUtilScalableUIRoot>();
-			MenuControl menu = Child(root, "Controller").AddComponent<MenuControl>();
-			Boot.SetField(menu, "m_Header", Child(root, "Header"));
-			Wire(menu, "m_InfoWebView", "uiRootScale");
-			Give(menu, "m_Header", typeof(HeaderControl));
-			Give(menu, "m_Footer", typeof(FooterControl));
-			Give(menu, "wgtHeader", typeof(TweenPosition));
-			Give(menu, "wgtFooter", typeof(TweenPosition));
-			Give((TutorialControl)Give(menu, "obj_TutorialDialog", typeof(TutorialControl))[0], "spr_TutorialBg", typeof(TweenScale));
-			CommonDialog dialog = Child(root, "CommonDialog").AddComponent<CommonDialog>();
-			Boot.SetField(dialog, "wgtGetItemDialog", Prefab<WgtDialogGetItem>("WgtDialogGetItem", null));
-			Wire(dialog);
-			Give(dialog, "dialogWindow", typeof(UISprite));
-			Child(root, "BtnManager").AddComponent<BtnManager>();
-			Wire(Child(root, "PnlScreenCover").AddComponent<PnlScreenCover>());
-			PnlLoadingShort loading = Child(root, "PnlLoadingShort").AddComponent<PnlLoadingShort>();
-			Wire(loading);
-			Give(loading, "alphaObg", typeof(UISprite), typeof(TweenAlpha));
-			root.SetActive(true);
-		};
-	}
 
 	/// <summary>The roulette page (with its curtain) and the counter prefab it loads.</summary>
 	public static void UseRoulettePage()
@@ -65,7 +27,7 @@ public static class RoulettePieceScene
 				Give(wheel, "sprRouletteBoard", typeof(UISprite));
 				for (int i = 0; i < 8; i++)
 				{
-					GameObject cover = Child(wheel.gameObject, "SprItemCover" + i);
+					GameObject cover = MenuScene.Child(wheel.gameObject, "SprItemCover" + i);
 					cover.AddComponent<UISprite>();
 					cover.AddComponent<SprItemCover>();
 				}
@@ -77,7 +39,7 @@ public static class RoulettePieceScene
 			Give(page, "flashEffectObj", typeof(UISprite));
 			Give(page, "finishEffectObj", typeof(ParticleSystem));
 			((TweenAlpha)Give(page, "fadeEffectObj", typeof(TweenAlpha), typeof(UISprite))[0]).onFinished.Add(new EventDelegate(page, "OnFinishedFade"));
-			PnlCurtainManager curtain = Child(page.gameObject, "PnlCurtain").AddComponent<PnlCurtainManager>();
+			PnlCurtainManager curtain = MenuScene.Child(page.gameObject, "PnlCurtain").AddComponent<PnlCurtainManager>();
 			Wire(curtain);
 			Give(curtain, "starParticleObj", typeof(ParticleSystem));
 		}));
@@ -115,21 +77,13 @@ public static class RoulettePieceScene
 		return go;
 	}
 
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = (bool)typeof(GameObject).GetField("m_IsAsset", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(parent)
-			? Resources.CreatePrefab(name) : new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
-	}
-
 	/// <summary>Fills each empty serialized field (or array slot) of an object type with a child carrying that type.</summary>
-	static void Wire(Component c, params string[] skip)
+	static void Wire(Component c)
 	{
 		for (Type t = c.GetType(); t != null && t.Assembly == App; t = t.BaseType)
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
-				if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || skip.Contains(f.Name) || f.IsDefined(typeof(HideInInspector))) continue;
+				if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsDefined(typeof(HideInInspector))) continue;
 				if (!f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
 				if (f.FieldType.IsArray && f.GetValue(c) is Array a)
 				{
@@ -143,9 +97,9 @@ public static class RoulettePieceScene
 
 	static object Make(GameObject parent, string name, Type type)
 	{
-		if (type == typeof(GameObject)) return Child(parent, name);
+		if (type == typeof(GameObject)) return MenuScene.Child(parent, name);
 		if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
-		Component c = Child(parent, name).AddComponent(type);
+		Component c = MenuScene.Child(parent, name).AddComponent(type);
 		if (type.Assembly == App) Wire(c);
 		return c;
 	}

@@ -5,28 +5,16 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Issue 10 (roulette and pieces): the footer's Roulette and Piece pages, opened by MenuControl.</summary>
-public class RoulettePieceTests : AppTest, IDisposable
+public class RoulettePieceTests : AppTest
 {
-	public void Dispose()
-	{
-		EngineHost.SceneBuilders.Remove("Menu");
-		// The tutorial marks its page as shown in this shared table.
-		AppConfig.tutorialDic[AppConfig.TUTORIAL_ID.ROULETTE] = "Roulette";
-		AppConfig.tutorialDic[AppConfig.TUTORIAL_ID.PIECE] = "PIece";
-	}
-
 	/// <summary>Boots, enters the Menu scene with the page as its first page, and returns the page once it is open.</summary>
 	T Open<T>(string page) where T : PageBaseControl
 	{
 		BootApp();
-		RoulettePieceScene.UseMenuScene();
 		if (page == "Roulette") RoulettePieceScene.UseRoulettePage();
 		else RoulettePieceScene.UsePiecePage();
 		AppConfig.gotoPageName = page;
-		Application.LoadLevel("Menu");
-		T pnl = null;
-		Assert.True(RunUntil(() => (pnl = GameObject.Find("Pnl" + page)?.GetComponent<T>()) != null), "page did not open");
-		return pnl;
+		return MenuScene.Enter(true, AppConfig.TUTORIAL_ID.ROULETTE, AppConfig.TUTORIAL_ID.PIECE).GetPnlActive().GetComponent<T>();
 	}
 
 	static T F<T>(object o, string field) { return (T)GetField(o, field); }
