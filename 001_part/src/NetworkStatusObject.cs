@@ -7,7 +7,6 @@ using System.Collections;
 public enum ReachabilityStatus {
 	NotReachable,	// 接続なし
 	WIFI,			// 無線LAN
-	WWAN,			// モバイル回線
 }
 
 /// <summary>

@@ -58,19 +58,12 @@ public class PlatformUtilObject : MonoBehaviour {
 	public string launchURL = string.Empty;
 
 	/// <summary>
-	/// 最後に OpenBrowser で開いたURL.
-	/// </summary>
-	public string browserURL = string.Empty;
-
-	/// <summary>
 	/// 表示中のスピナー.
 	/// </summary>
 	public List<PLATFORM_PROGRESS_INDEX> progressList = new List<PLATFORM_PROGRESS_INDEX>();
 
 	// フェード
 	public bool isFadeOn = false;
-	public Color fadeColor = Color.white;
-	public float fadeAlpha = 0.0f;
 	private bool isFading = false;
 	private Coroutine fadeCoroutine = null;
 
@@ -78,15 +71,9 @@ public class PlatformUtilObject : MonoBehaviour {
 	public string dialogTitle;
 	public string dialogMessage;
 	public string dialogButton1;
-	public string dialogButton2;
-	public PLATFORM_DIALOG_STATUS dialogResult = PLATFORM_DIALOG_STATUS.NONE;	// 最後の回答
 	private PLATFORM_DIALOG_STATUS dialogStatus = PLATFORM_DIALOG_STATUS.CLOSE;
 	private DialogCallback dialogCallback = null;
 	private int dialogAnsweredFrame = 0;
-
-	// 通知
-	public int badge = 0;
-	public bool isRegisteredRemoteNotification = false;
 
 	// バックボタン
 	private BackButtonCallback backButtonCallback = null;
@@ -127,7 +114,6 @@ public class PlatformUtilObject : MonoBehaviour {
 	/// ブラウザで開く.
 	/// </summary>
 	public void OpenBrowser(string url) {
-		browserURL = url;
 		Application.OpenURL(url);
 	}
 
@@ -174,8 +160,6 @@ public class PlatformUtilObject : MonoBehaviour {
 	public void FadeOn(Color col, float fromAlpha, float toAlpha, float d, FadeCallback cb) {
 		StopFade();
 		isFadeOn = true;
-		fadeColor = col;
-		fadeAlpha = fromAlpha;
 		isFading = true;
 		Coroutine c = StartCoroutine(FadeProc(fromAlpha, toAlpha, d, cb));
 		// d が 0 以下なら既に終わっている
@@ -187,9 +171,7 @@ public class PlatformUtilObject : MonoBehaviour {
 		while (time < d) {
 			yield return null;
 			time += Time.deltaTime;
-			fadeAlpha = Mathf.Lerp(fromAlpha, toAlpha, time / d);
 		}
-		fadeAlpha = toAlpha;
 		isFading = false;
 		fadeCoroutine = null;
 		if (cb != null) {
@@ -203,7 +185,6 @@ public class PlatformUtilObject : MonoBehaviour {
 	public void FadeOff() {
 		StopFade();
 		isFadeOn = false;
-		fadeAlpha = 0.0f;
 	}
 
 	private void StopFade() {
@@ -232,7 +213,6 @@ public class PlatformUtilObject : MonoBehaviour {
 		dialogTitle = title;
 		dialogMessage = msg;
 		dialogButton1 = btn1;
-		dialogButton2 = btn2;
 		dialogStatus = PLATFORM_DIALOG_STATUS.OPEN;
 		Debug.Log("PlatformUtilObject.OpenDialog: " + title + " / " + msg);
 	}
@@ -247,7 +227,6 @@ public class PlatformUtilObject : MonoBehaviour {
 		}
 		DialogCallback cb = dialogCallback;
 		dialogCallback = null;
-		dialogResult = answer;
 		SetDialogAnswered();
 		if (cb != null) {
 			cb(answer);
@@ -280,7 +259,6 @@ public class PlatformUtilObject : MonoBehaviour {
 	/// バッジの数.
 	/// </summary>
 	public void SetBadge(int num) {
-		badge = num;
 	}
 
 	/// <summary>
@@ -294,7 +272,6 @@ public class PlatformUtilObject : MonoBehaviour {
 	/// プッシュ通知の登録.
 	/// </summary>
 	public void RegisterForRemoteNotification() {
-		isRegisteredRemoteNotification = true;
 	}
 
 	/// <summary>
