@@ -185,7 +185,11 @@ public class DiaryListBase : MonoBehaviour {
 	}
 
 	// NGUIのボタン (onClick) から呼ぶ用
+	public void OnClick_Event0() { OnClick_Event(0); }
 	public void OnClick_Event1() { OnClick_Event(1); }
+	public void OnClick_Event2() { OnClick_Event(2); }
+	public void OnClick_Event3() { OnClick_Event(3); }
+	public void OnClick_Event4() { OnClick_Event(4); }
 
 	//GET,SET
 	/// <summary>
