@@ -44,9 +44,7 @@ public class NetworkStatusObject : MonoBehaviour {
 	/// 初期化.
 	/// </summary>
 	public void Init() {
-		isWatching = false;
-		errorCallback = null;
-		isErrorNotified = false;
+		GetReachabilityStatusStop();
 	}
 
 	/// <summary>
