@@ -72,6 +72,25 @@ public class MenuTests : AppTest
 	static void Click(GameObject root, string path) { Obj(root, path).SendMessage("OnClick"); }
 
 	[Fact]
+	public void NewPlayersMyPageShowsTutorialThenLoginBonusThenInformationInTurn()
+	{
+		BootApp();
+		MenuScene.Enter(false, AppConfig.TUTORIAL_ID.MYPAGE);
+		AppConfig.myPage_Info = AppConfig.MYPAGE_INFO_ACTIVE.ACTIVE;
+		GameObject tutorial = (GameObject)GetField(MenuControl.self, "obj_TutorialDialog");
+		GameObject dialog = (GameObject)GetField(CommonDialog.self, "dialogWindow");
+
+		Assert.True(RunUntil(() => tutorial.activeSelf));
+		Assert.False(dialog.activeSelf);
+		tutorial.GetComponent<TutorialControl>().CloseTutorialDialog();
+		Assert.True(RunUntil(() => dialog.activeSelf));
+		Assert.Equal("ログインボーナス", Lbl(dialog, "lblTitle").text);
+		Assert.False(MenuScene.InfoDialog.activeSelf);
+		DialogOk();
+		Assert.True(RunUntil(() => MenuScene.InfoDialog.activeSelf));
+	}
+
+	[Fact]
 	public void FooterTabOpensItsPageHighlightsItAndIgnoresTheSameTab()
 	{
 		BootApp();

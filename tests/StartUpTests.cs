@@ -25,7 +25,7 @@ public class StartUpTests : AppTest
 	}
 
 	[Fact]
-	public void DeviceIdIsMadeOnceAndKeptAcrossStarts()
+	public void DeviceIdIsMadeOnceAndTheStoredOneIsSentAtTheNextStart()
 	{
 		BootApp();
 		string id = UserConfig.GetUDID();
@@ -33,13 +33,19 @@ public class StartUpTests : AppTest
 		Assert.False(string.IsNullOrEmpty(id));
 		Assert.Equal(id, PlayerPrefs.GetString("UDID"));
 
-		// The next start: the engine again on the same data folder, with a device that reports another id.
+		// The next start: the engine again on the same data folder, whose stored id is not the device's.
+		PlayerPrefs.SetString("UDID", "stored-" + id);
 		string root = EngineHost.RootPath;
 		EngineHost.Reset(root);
 		Resources.SetAsset("Prefabs/Common/Singleton", Boot.BuildSingletonPrefab());
 		SetStatic(typeof(UserConfig), "udid", null);
-		BootApp();
-		Assert.Equal(id, UserConfig.GetUDID());
+		LoginScene.Register();
+		try {
+			BootApp();
+			Assert.Equal("stored-" + id, RunUntilRequest("Members/login_user").Form["udid"]);
+		} finally {
+			LoginScene.Unregister();
+		}
 	}
 
 	[Fact]

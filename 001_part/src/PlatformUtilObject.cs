@@ -75,10 +75,6 @@ public class PlatformUtilObject : MonoBehaviour {
 	private DialogCallback dialogCallback = null;
 	private int dialogAnsweredFrame = 0;
 
-	// 通知
-	public int badge = 0;
-	public bool isRegisteredRemoteNotification = false;
-
 	// バックボタン
 	private BackButtonCallback backButtonCallback = null;
 	private bool isEnableBackButton = true;
@@ -263,7 +259,6 @@ public class PlatformUtilObject : MonoBehaviour {
 	/// バッジの数.
 	/// </summary>
 	public void SetBadge(int num) {
-		badge = num;
 	}
 
 	/// <summary>
@@ -277,7 +272,6 @@ public class PlatformUtilObject : MonoBehaviour {
 	/// プッシュ通知の登録.
 	/// </summary>
 	public void RegisterForRemoteNotification() {
-		isRegisteredRemoteNotification = true;
 	}
 
 	/// <summary>

@@ -35,8 +35,6 @@ namespace GameServerStub
 		public IReadOnlyDictionary<string, string> Form { get; internal set; }
 		/// <summary>The body bytes (empty for a GET).</summary>
 		public byte[] Body { get; internal set; }
-		/// <summary>The HTTP status the server chose for it (sent after any delay or stall).</summary>
-		public int Status { get; internal set; }
 		/// <summary>When it arrived (UTC).</summary>
 		public DateTime Time { get; internal set; }
 
@@ -558,7 +556,6 @@ namespace GameServerStub
 						? "text/html; charset=utf-8" : "application/json; charset=utf-8";
 				}
 			}
-			rec.Status = status;
 
 			TimeSpan delay = TimeSpan.Zero;
 			Task<bool> gate = null;

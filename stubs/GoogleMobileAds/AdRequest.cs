@@ -1,30 +1,18 @@
-// Stand-in for the Google Mobile Ads SDK's AdRequest (no ad network here): it keeps the test devices it was built with.
-using System.Collections.Generic;
-
+// Stand-in for the Google Mobile Ads SDK's AdRequest (no ad network here): a request with nothing in it, as no ad ever fills.
 namespace GoogleMobileAds.Api
 {
 	public class AdRequest
 	{
-		public List<string> TestDevices { get; private set; }
-
-		AdRequest(List<string> testDevices)
-		{
-			TestDevices = testDevices;
-		}
-
 		public class Builder
 		{
-			readonly List<string> testDevices = new List<string>();
-
 			public Builder AddTestDevice(string deviceId)
 			{
-				testDevices.Add(deviceId);
 				return this;
 			}
 
 			public AdRequest Build()
 			{
-				return new AdRequest(new List<string>(testDevices));
+				return new AdRequest();
 			}
 		}
 	}

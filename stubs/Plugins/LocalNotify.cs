@@ -1,4 +1,4 @@
-// Stand-in for the native local notification and alarm sound plug-in's LocalNotify (no device here): it records the pushes it is asked to schedule and the sound it is asked to play. Nothing rings.
+// Stand-in for the native local notification and alarm sound plug-in's LocalNotify (no device here): it records the pushes it is asked to schedule and the sound playing now. Nothing rings.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -16,15 +16,11 @@ public class LocalNotify : MonoBehaviour
 
 	/// <summary>Pushes scheduled and not cancelled, in order.</summary>
 	public readonly List<Push> ScheduledPushes = new List<Push>();
-	/// <summary>Every sound given to play, in order.</summary>
-	public readonly List<string> PlayedSounds = new List<string>();
 	/// <summary>The sound playing now; null when stopped.</summary>
 	public string PlayingSound { get; private set; }
-	public bool IsInit { get; private set; }
 
 	public void Init()
 	{
-		IsInit = true;
 	}
 
 	public void addLocalPush(DateTime time, string soundPath, string title, string body)
@@ -39,7 +35,6 @@ public class LocalNotify : MonoBehaviour
 
 	public void play(string soundPath)
 	{
-		PlayedSounds.Add(soundPath);
 		PlayingSound = soundPath;
 	}
 

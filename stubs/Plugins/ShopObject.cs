@@ -24,11 +24,6 @@ public class ShopObject : MonoBehaviour
 	/// <summary>The item list JSON given to Init.</summary>
 	public string ItemJson { get; private set; }
 	public string BaseUrl { get; private set; }
-	public string ProductPrefix { get; private set; }
-	public string UserAgent { get; private set; }
-	public string Session { get; private set; }
-	/// <summary>The texts given to SetMessage: success, cancel, error, title.</summary>
-	public string[] Messages { get; private set; }
 	/// <summary>Item codes asked for with Buy, in order.</summary>
 	public readonly List<string> BuyRequests = new List<string>();
 
@@ -40,20 +35,15 @@ public class ShopObject : MonoBehaviour
 	public void SetBaseUrl(string htmlBase, string productPrefix, string userAgent, string session)
 	{
 		BaseUrl = htmlBase;
-		ProductPrefix = productPrefix;
-		UserAgent = userAgent;
-		Session = session;
 	}
 
 	public void SetMessage(string success, string cancel, string error, string title)
 	{
-		Messages = new string[] { success, cancel, error, title };
 	}
 
 	/// <summary>Checks for unfinished purchases: there are none, so it is done at once.</summary>
 	public void VerifyPurchase(string session)
 	{
-		Session = session;
 		verified = true;
 	}
 
@@ -71,7 +61,6 @@ public class ShopObject : MonoBehaviour
 	/// <summary>Asks the store for an item; the store answers unpaid.</summary>
 	public void Buy(string itemCode, string session)
 	{
-		Session = session;
 		BuyRequests.Add(itemCode);
 		Debug.Log("ShopObject: " + itemCode + " not purchased (no store here)");
 		active = UnpaidResult;

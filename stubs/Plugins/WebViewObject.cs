@@ -1,4 +1,4 @@
-// Stand-in for the native web view plug-in's WebViewObject (no web view on this machine): it fetches the page over HTTP (through the engine stand-in's WWW), keeps what the app sets (headers, margins, visibility, background), records the URLs loaded and the scripts run, and hands page messages to the Init callback. Nothing is drawn.
+// Stand-in for the native web view plug-in's WebViewObject (no web view on this machine): it fetches the page over HTTP (through the engine stand-in's WWW), keeps what the app sets (headers, margins, visibility), records the URLs loaded and the scripts run, and hands page messages to the Init callback. Nothing is drawn.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -13,8 +13,6 @@ public class WebViewObject : MonoBehaviour
 	bool pageFinished;
 	WWW pending;
 
-	/// <summary>The transparent flag given to Init.</summary>
-	public bool Transparent { get; private set; }
 	/// <summary>URLs given to AddPermitUrl.</summary>
 	public readonly List<string> PermitUrls = new List<string>();
 	/// <summary>Request headers set with SetHeader, sent with every load.</summary>
@@ -25,14 +23,11 @@ public class WebViewObject : MonoBehaviour
 	public readonly List<string> EvaluatedScripts = new List<string>();
 	/// <summary>The URL of the current page.</summary>
 	public string Url { get; private set; }
-	/// <summary>The body of the current page once it has loaded.</summary>
-	public string PageText { get; private set; }
 	/// <summary>The HTTP status of the current page (0 before an answer).</summary>
 	public int StatusCode { get; private set; }
 	/// <summary>Why the current page could not be loaded (connection failure or bad URL); null when it loaded.</summary>
 	public string LoadError { get; private set; }
 	public bool Visible { get; private set; }
-	public (int r, int g, int b, int a) Background { get; private set; }
 	public (int left, int top, int right, int bottom) Margins { get; private set; }
 
 	public bool isInit()
@@ -42,7 +37,6 @@ public class WebViewObject : MonoBehaviour
 
 	public void Init(bool transparent = false, Action<string> cb = null)
 	{
-		Transparent = transparent;
 		callback = cb;
 		initialized = true;
 	}
@@ -64,7 +58,6 @@ public class WebViewObject : MonoBehaviour
 
 	public void SetBackground(int r, int g, int b, int a)
 	{
-		Background = (r, g, b, a);
 	}
 
 	public void SetVisibility(bool visible)
@@ -86,13 +79,11 @@ public class WebViewObject : MonoBehaviour
 		}
 		Url = url;
 		LoadedUrls.Add(url);
-		PageText = null;
 		StatusCode = 0;
 		LoadError = null;
 		pageFinished = false;
 
 		if (string.IsNullOrEmpty(url) || url == "about:blank") {
-			PageText = string.Empty;
 			pageFinished = true;
 			return;
 		}
@@ -149,11 +140,8 @@ public class WebViewObject : MonoBehaviour
 			if (parts.Length > 1 && int.TryParse(parts[1], out code)) {
 				StatusCode = code;
 			}
-			PageText = done.text;
 		} else if (done.error != null) {
 			LoadError = done.error;
-		} else {
-			PageText = done.text;
 		}
 		done.Dispose();
 		pageFinished = true;
