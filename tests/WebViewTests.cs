@@ -109,10 +109,8 @@ public class WebViewTests : AppTest
 
 		Send("{\"cmd\":\"loading\",\"val\":\"on\"}");
 		Assert.Contains(PLATFORM_PROGRESS_INDEX.WEBVIEW_LOADING, progress);
-		Assert.True(Platform.NetworkStatus.IsWatching);
 		Send("{\"cmd\":\"loading\",\"val\":\"off\"}");
 		Assert.DoesNotContain(PLATFORM_PROGRESS_INDEX.WEBVIEW_LOADING, progress);
-		Assert.False(Platform.NetworkStatus.IsWatching);
 
 		Send("{\"cmd\":\"resize\",\"response\":\"{\\\"h\\\":'1'}\"}");
 		Assert.Equal("Util.unityApiOnResizeWindow('{\\\"h\\\":\\'1\\'}');", Page.EvaluatedScripts.Last());
@@ -146,6 +144,28 @@ public class WebViewTests : AppTest
 
 		Send("{\"cmd\":\"webview\"}");
 		Assert.Equal(Localization.Get("Dialog.ConnectErrorTitle"), Platform.PlatformUtil.dialogTitle);
+	}
+
+	[Fact]
+	public void NetworkLostWhileAPageIsLoadingShowsTheErrorDialog()
+	{
+		BootWebView();
+		OpenInfo();
+
+		// Loaded ("loading off"): the device going offline is not watched.
+		Send("{\"cmd\":\"loading\",\"val\":\"on\"}");
+		Send("{\"cmd\":\"loading\",\"val\":\"off\"}");
+		Application.internetReachability = NetworkReachability.NotReachable;
+		Frames(2);
+		Assert.Null(Platform.PlatformUtil.dialogTitle);
+
+		Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+		Send("{\"cmd\":\"loading\",\"val\":\"on\"}");
+		Assert.Null(Platform.PlatformUtil.dialogTitle);
+		Application.internetReachability = NetworkReachability.NotReachable;
+		Frames(2);
+		Assert.Equal(Localization.Get("Dialog.ConnectErrorTitle"), Platform.PlatformUtil.dialogTitle);
+		Assert.DoesNotContain(PLATFORM_PROGRESS_INDEX.WEBVIEW_LOADING, Platform.PlatformUtil.progressList);
 	}
 
 	[Fact]

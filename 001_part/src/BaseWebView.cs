@@ -161,34 +161,17 @@ public abstract class BaseWebView : MonoBehaviour
 	/// <summary>
 	/// 閉じる準備をする. 閉じたら callback に CLOSED が通知される.
 	/// </summary>
-	public virtual void SetClose(WebViewCallback callback = null)
-	{
-		close = true;
-		closeCallback = callback;
-		webViewCallback = null;
-	}
+	public abstract void SetClose(WebViewCallback callback = null);
 
 	/// <summary>
 	/// すぐに閉じる.
 	/// </summary>
-	public virtual void Close()
-	{
-		SetVisible(false);
-		IsActiveWebView = false;
-		jsWebViewElapsedTime = -1;
-		currentUrlID = WebViewConfig.URLID.MAX;
-	}
+	public abstract void Close();
 
 	/// <summary>
 	/// アプリ側から閉じる. 読み込み中ならそれを取りやめる.
 	/// </summary>
-	public virtual void CloseWebViewFromClient()
-	{
-		webViewLoadCancel = true;
-		if (!close) {
-			SetClose();
-		}
-	}
+	public abstract void CloseWebViewFromClient();
 
 	/// <summary>
 	/// ページの読み込みが終わっているか.

@@ -7,6 +7,7 @@ using System.Collections;
 public enum ReachabilityStatus {
 	NotReachable,	// 接続なし
 	WIFI,			// 無線LAN
+	CARRIER,		// 携帯回線
 }
 
 /// <summary>
@@ -22,6 +23,7 @@ public delegate void ReachabilityErrorCallback();
 public class NetworkStatusObject : MonoBehaviour {
 
 	private ReachabilityStatus reachabilityStatus = ReachabilityStatus.WIFI;
+	private bool isDebugReachability = false;
 	private ReachabilityErrorCallback errorCallback = null;
 	private bool isWatching = false;
 	private bool isErrorNotified = false;
@@ -31,13 +33,6 @@ public class NetworkStatusObject : MonoBehaviour {
 	/// </summary>
 	public ReachabilityStatus currentReachabilityStatus {
 		get { return reachabilityStatus; }
-	}
-
-	/// <summary>
-	/// 監視中か.
-	/// </summary>
-	public bool IsWatching {
-		get { return isWatching; }
 	}
 
 	/// <summary>
@@ -66,15 +61,22 @@ public class NetworkStatusObject : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// デバッグ用に接続状態を変更する.
+	/// デバッグ用に接続状態を変更する. 以後は端末の接続状態より優先する.
 	/// </summary>
 	public void SetDebugReachability(ReachabilityStatus stat) {
 		reachabilityStatus = stat;
+		isDebugReachability = true;
 	}
 
 	void Update() {
 		if (!isWatching) {
 			return;
+		}
+		if (!isDebugReachability) {
+			// 端末の接続状態を読む
+			NetworkReachability net = Application.internetReachability;
+			reachabilityStatus = (net == NetworkReachability.NotReachable) ? ReachabilityStatus.NotReachable
+				: (net == NetworkReachability.ReachableViaCarrierDataNetwork) ? ReachabilityStatus.CARRIER : ReachabilityStatus.WIFI;
 		}
 		if (reachabilityStatus == ReachabilityStatus.NotReachable) {
 			// 切れた時に一度だけ知らせる（つながり直したらまた知らせる）

@@ -8,6 +8,8 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform { OSXEditor, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
 
+	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
 	public static class Application
 	{
 		/// <summary>URLs the app asked the phone to open, in order.</summary>
@@ -19,6 +21,9 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static string version { get; set; } = "1.0.0";
+
+		/// <summary>The device's network state; reachable by local area network until the host or a test says otherwise.</summary>
+		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
 		public static string persistentDataPath { get { return Folder("persistent"); } }
 		public static string temporaryCachePath { get { return Folder("cache"); } }

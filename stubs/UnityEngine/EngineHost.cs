@@ -60,6 +60,7 @@ namespace UnityEngine
 			Time.Reset();
 			Caching.CleanCache();
 			Application.loadedLevelName = BuildScenes[0];
+			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			RootPath = rootPath;
 		}
 
