@@ -7,7 +7,6 @@ using System.Collections;
 public enum ReachabilityStatus {
 	NotReachable,	// 接続なし
 	WIFI,			// 無線LAN
-	CARRIER,		// 携帯回線
 }
 
 /// <summary>
@@ -74,9 +73,7 @@ public class NetworkStatusObject : MonoBehaviour {
 		}
 		if (!isDebugReachability) {
 			// 端末の接続状態を読む
-			NetworkReachability net = Application.internetReachability;
-			reachabilityStatus = (net == NetworkReachability.NotReachable) ? ReachabilityStatus.NotReachable
-				: (net == NetworkReachability.ReachableViaCarrierDataNetwork) ? ReachabilityStatus.CARRIER : ReachabilityStatus.WIFI;
+			reachabilityStatus = (Application.internetReachability == NetworkReachability.NotReachable) ? ReachabilityStatus.NotReachable : ReachabilityStatus.WIFI;
 		}
 		if (reachabilityStatus == ReachabilityStatus.NotReachable) {
 			// 切れた時に一度だけ知らせる（つながり直したらまた知らせる）
