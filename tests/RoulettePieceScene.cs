@@ -52,7 +52,9 @@ public static class RoulettePieceScene
 		{
 			page.gameObject.AddComponent<UIPanel>();
 			page.gameObject.AddComponent<TimeLeftCounter>();
-			Give(page, "obj_scrollView", typeof(UIPanel));
+			// The card holder sits inside the scroll view, so centring on a card moves the view.
+			Component view = Give(page, "obj_scrollView", typeof(UIPanel))[0];
+			Give(page, "centerOn_ScrollView", typeof(UICenterOnChild))[0].transform.parent = view.transform;
 			Give(page, "ObjSlider_Left", typeof(UISprite));
 			Give(page, "ObjSlider_Right", typeof(UISprite));
 			Give(page, "sprGpiece", typeof(UIButton));

@@ -105,17 +105,37 @@ public class RoulettePieceTests : AppTest
 	}
 
 	[Fact]
-	public void ResultDialogListsThePrizeWithTheNormalResultSound()
+	public void ResultListsThePrizeWithTheNormalSoundBeforeAndAfterSpecialTimeWhoseEndResetsTheWheel()
 	{
+		// The roulette after the spin is special for one second.
+		Server.SetReply("Gachas/get_next_gacha_data", Reply("Gachas/get_next_gacha_data").Replace("2016-01-15 12:05:00", "2016-01-15 12:00:01"));
 		OpenRoulette();
-		SpinNormal();
 		var se = (Dictionary<string, AudioClip>)GetField(roulette, "seDic_");
 		AudioSource seSrc = F<AudioSource>(Service<SoundManager>(), "seSrc");
-
-		WaitForResult();
+		void NormalResultSound()
+		{
+			WaitForResult();
+			Assert.Contains(se["s_073"], seSrc.oneShotLog);
+			Assert.DoesNotContain(se["s_075"], seSrc.oneShotLog);
+			seSrc.oneShotLog.Clear();
+		}
+		SpinNormal();
+		NormalResultSound();
 		Assert.EndsWith("アイテムGET!", DialogText("lblText"));
-		Assert.Contains(se["s_073"], seSrc.oneShotLog);
-		Assert.DoesNotContain(se["s_075"], seSrc.oneShotLog);
+		Dialog.OnClickOk();
+		Assert.True(RunUntil(() => Server.Last("Gachas/get_next_gacha_data") != null && !PnlCurtainManager.self.GetPlayCurtain()));
+		Assert.True(Wheel(0).GetSpecialMode());
+		Assert.True(F<UILabel[]>(roulette, "lblSellTime")[0].gameObject.activeSelf);
+		Server.ClearRequests();
+
+		System.Threading.Thread.Sleep(2100);
+		Assert.True(RunUntil(() => Server.Last("Gachas/get_gacha_data") != null && !PnlCurtainManager.self.GetPlayCurtain()));
+		Assert.False(Wheel(0).GetSpecialMode());
+		Assert.False(F<UILabel[]>(roulette, "lblSellTime")[0].gameObject.activeSelf);
+		Assert.Equal("normal_l_01", F<GameObject[]>(Wheel(0), "sprRouletteBoard")[0].GetComponent<UISprite>().spriteName);
+
+		SpinNormal();
+		NormalResultSound();
 	}
 
 	[Fact]
@@ -139,26 +159,6 @@ public class RoulettePieceTests : AppTest
 		Assert.Equal("normal_l_02", F<GameObject[]>(Wheel(0), "sprRouletteBoard")[0].GetComponent<UISprite>().spriteName);
 		Assert.True(F<UILabel[]>(roulette, "lblSellTime")[0].gameObject.activeSelf);
 		Assert.False(BtnManager.self.GetUsedBtn());
-	}
-
-	[Fact]
-	public void SpecialTimeEndsThenTheWheelReturnsToNormal()
-	{
-		string data = Reply("Gachas/get_gacha_data");
-		Server.SetReply("Gachas/get_gacha_data", data.Replace("\"time\":null", "\"time\":\"2016-01-15 12:00:01\""));
-		OpenRoulette();
-		Assert.True(Wheel(0).GetSpecialMode());
-		Assert.True(F<UILabel[]>(roulette, "lblSellTime")[0].gameObject.activeSelf);
-		Server.SetReply("Gachas/get_gacha_data", data);
-		Server.ClearRequests();
-
-		System.Threading.Thread.Sleep(2100);
-		Assert.True(RunUntil(() => Server.Last("Gachas/get_gacha_data") != null));
-		Assert.True(RunUntil(() => !PnlCurtainManager.self.GetPlayCurtain()));
-
-		Assert.False(Wheel(0).GetSpecialMode());
-		Assert.False(F<UILabel[]>(roulette, "lblSellTime")[0].gameObject.activeSelf);
-		Assert.Equal("normal_l_01", F<GameObject[]>(Wheel(0), "sprRouletteBoard")[0].GetComponent<UISprite>().spriteName);
 	}
 
 	[Fact]
@@ -190,31 +190,6 @@ public class RoulettePieceTests : AppTest
 			Assert.Equal(outer, (float)GetField(Ring(w, 0), "stopAngle"));
 			Assert.Equal(inner, (float)GetField(Ring(w, 1), "stopAngle"));
 		}
-	}
-
-	[Fact]
-	public void AfterTheSpecialTimeEndsASpinPlaysTheNormalResultSoundAgain()
-	{
-		Server.SetReply("Gachas/get_next_gacha_data", Reply("Gachas/get_next_gacha_data").Replace("2016-01-15 12:05:00", "2016-01-15 12:00:01"));
-		OpenRoulette();
-		SpinNormal();
-		WaitForResult();
-		Dialog.OnClickOk();
-		Assert.True(RunUntil(() => Server.Last("Gachas/get_next_gacha_data") != null && !PnlCurtainManager.self.GetPlayCurtain()));
-		Assert.True(Wheel(0).GetSpecialMode());
-		System.Threading.Thread.Sleep(2100);
-		Server.ClearRequests();
-		Assert.True(RunUntil(() => Server.Last("Gachas/get_gacha_data") != null && !PnlCurtainManager.self.GetPlayCurtain()));
-		Assert.False(Wheel(0).GetSpecialMode());
-		AudioSource seSrc = F<AudioSource>(Service<SoundManager>(), "seSrc");
-		seSrc.oneShotLog.Clear();
-
-		SpinNormal();
-
-		var se = (Dictionary<string, AudioClip>)GetField(roulette, "seDic_");
-		WaitForResult();
-		Assert.Contains(se["s_073"], seSrc.oneShotLog);
-		Assert.DoesNotContain(se["s_075"], seSrc.oneShotLog);
 	}
 
 	// ---------------------------------------------------------------- pieces
@@ -322,6 +297,29 @@ public class RoulettePieceTests : AppTest
 		Assert.Equal(Zeros, Shown(Slots(card)));
 		Assert.Equal("2", F<UILabel>(piece, "LblResultNow").text);
 		Assert.Null(GameObject.Find("EffectGetR(Clone)"));
+	}
+
+	[Fact]
+	public void ACompletedCardWithNoneLeftToReplaceItIsRemovedAndTapsStillWork()
+	{
+		string data = Reply("Pieces/get_piece_data");
+		Server.SetReply("Pieces/get_piece_data", data.Replace(Card201, Last23));
+		// Two cards shown, one left to do (5 - 4): the completed card goes and no new card comes.
+		Server.SetReply("Pieces/use_piece", System.Text.RegularExpressions.Regex.Replace(data, @"\{[^{}]*""pcid"":201\},\s*", "")
+			.Replace("\"card_count\":2", "\"card_count\":1").Replace("\"card_comp_num\":1", "\"card_comp_num\":4"));
+		OpenPieces();
+		GameObject done = Card(0).gameObject;
+
+		Slots(Card(0))[23].OnClick_ChangeShader();
+
+		RunUntilRequest("Pieces/use_piece");
+		Server.ClearRequests();
+		Assert.True(RunUntil(() => !done && piece.GetEventF(), 5f), "the page stayed in " + GetField(piece, "action"));
+		Assert.Equal(new[] { 202 }, F<GameObject[]>(piece, "managerObj").Select(g => g.GetComponent<PieceManager>().GetPieceData().GetPc_ID()));
+		Assert.True(Card(0).gameObject.activeSelf);
+		Slots(Card(0))[5].OnClick_ChangeShader();
+		var form = RunUntilRequest("Pieces/use_piece").Form;
+		Assert.Equal(("202", "5"), (form["pcid"], form["pid"]));
 	}
 
 	[Fact]
