@@ -105,7 +105,7 @@ public class RoulettePieceTests : AppTest
 	}
 
 	[Fact]
-	public void ResultListsThePrizeWithTheNormalSoundBeforeAndAfterSpecialTimeWhoseEndResetsTheWheel()
+	public void ResultOkBringsTheNextRouletteBehindTheCurtainWhoseSpecialTimeEndsAndBothResultsPlayTheNormalSound()
 	{
 		// The roulette after the spin is special for one second.
 		Server.SetReply("Gachas/get_next_gacha_data", Reply("Gachas/get_next_gacha_data").Replace("2016-01-15 12:05:00", "2016-01-15 12:00:01"));
@@ -122,32 +122,8 @@ public class RoulettePieceTests : AppTest
 		SpinNormal();
 		NormalResultSound();
 		Assert.EndsWith("アイテムGET!", DialogText("lblText"));
-		Dialog.OnClickOk();
-		Assert.True(RunUntil(() => Server.Last("Gachas/get_next_gacha_data") != null && !PnlCurtainManager.self.GetPlayCurtain()));
-		Assert.True(Wheel(0).GetSpecialMode());
-		Assert.True(F<UILabel[]>(roulette, "lblSellTime")[0].gameObject.activeSelf);
-		Server.ClearRequests();
-
-		System.Threading.Thread.Sleep(2100);
-		Assert.True(RunUntil(() => Server.Last("Gachas/get_gacha_data") != null && !PnlCurtainManager.self.GetPlayCurtain()));
-		Assert.False(Wheel(0).GetSpecialMode());
-		Assert.False(F<UILabel[]>(roulette, "lblSellTime")[0].gameObject.activeSelf);
-		Assert.Equal("normal_l_01", F<GameObject[]>(Wheel(0), "sprRouletteBoard")[0].GetComponent<UISprite>().spriteName);
-
-		SpinNormal();
-		NormalResultSound();
-	}
-
-	[Fact]
-	public void OkOnTheResultBringsTheNextRouletteBehindTheCurtain()
-	{
-		OpenRoulette();
-		SpinNormal();
-		WaitForResult();
 		GameObject curtain = F<GameObject>(PnlCurtainManager.self, "curtainObj");
-
 		Dialog.OnClickOk();
-
 		Assert.True(PnlCurtainManager.self.GetPlayCurtain());
 		Assert.True(RunUntil(() => Server.Last("Gachas/get_next_gacha_data") != null));
 		Assert.True(curtain.transform.localPosition.y <= 80f, "the curtain was not down before the next roulette");
@@ -159,6 +135,16 @@ public class RoulettePieceTests : AppTest
 		Assert.Equal("normal_l_02", F<GameObject[]>(Wheel(0), "sprRouletteBoard")[0].GetComponent<UISprite>().spriteName);
 		Assert.True(F<UILabel[]>(roulette, "lblSellTime")[0].gameObject.activeSelf);
 		Assert.False(BtnManager.self.GetUsedBtn());
+		Server.ClearRequests();
+
+		System.Threading.Thread.Sleep(2100);
+		Assert.True(RunUntil(() => Server.Last("Gachas/get_gacha_data") != null && !PnlCurtainManager.self.GetPlayCurtain()));
+		Assert.False(Wheel(0).GetSpecialMode());
+		Assert.False(F<UILabel[]>(roulette, "lblSellTime")[0].gameObject.activeSelf);
+		Assert.Equal("normal_l_01", F<GameObject[]>(Wheel(0), "sprRouletteBoard")[0].GetComponent<UISprite>().spriteName);
+
+		SpinNormal();
+		NormalResultSound();
 	}
 
 	[Fact]
