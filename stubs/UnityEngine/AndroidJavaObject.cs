@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.AndroidJavaObject (no Java runtime here): it keeps the class name, and every call does
-// nothing and answers default (null for a string), unless the host installs a responder.
+// Stand-in for UnityEngine.AndroidJavaObject (no Java runtime here): every call does nothing and answers default
+// (null for a string), unless the host installs a responder.
 using System;
 
 namespace UnityEngine
@@ -12,10 +12,7 @@ namespace UnityEngine
 		/// </summary>
 		public static Func<AndroidJavaObject, string, object[], object> responder;
 
-		/// <summary>The Java class named at construction.</summary>
-		public string className { get; private set; }
-
-		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+		public AndroidJavaObject(string className, params object[] args) { }
 
 		public void Call(string methodName, params object[] args)
 		{
