@@ -564,9 +564,9 @@ public class LoginControl : AppBaseControl {
 				yield break;
 			}
 			bool isCheck = getUserData (con.www.text);
+			clickButton = isCheck;
 			if (isCheck) {
 				Debug.Log ("----- OK -----");
-				clickButton = true;
 			}
 		} 
 		// login
@@ -574,7 +574,7 @@ public class LoginControl : AppBaseControl {
 			clickButton = true;
 		}
 
-		// When creating a player yields no user data, clickButton stays false and no scene change
+		// When creating a player yields no user data, clickButton is false and no scene change
 		// happens. It is reset below either way.
 		if (clickButton) {
 			AppConfig.gotoPageName = "MyPage";
