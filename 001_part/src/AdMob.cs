@@ -80,12 +80,16 @@ public class AdMob : MonoBehaviour {
     }
 
     /// <summary>
-    /// Waits every frame until the ad has loaded, with no time limit.
+    /// Waits every frame until the ad has loaded, with no time limit. Ends quietly once a failed
+    /// load has dropped the ad.
     /// </summary>
     private IEnumerator InterstitialShow() {
         if (interstitial != null) {
-            while (!interstitial.IsLoaded()) {
+            while (interstitial != null && !interstitial.IsLoaded()) {
                 yield return null;
+            }
+            if (interstitial == null) {
+                yield break;
             }
 
 
