@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's Social API and UnityEngine.SocialPlatforms.ILocalUser (no game service here):
-// sign-in is refused (each request is counted), the achievements screen shows nothing, and reported progress is kept in a list and accepted.
+// sign-in is refused (each request is counted), the achievements screen shows nothing, and reported progress is kept in a list and refused (not signed in).
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
@@ -16,11 +16,11 @@ namespace UnityEngine
 		/// <summary>No screen here; does nothing.</summary>
 		public static void ShowAchievementsUI() { }
 
-		/// <summary>Keeps (id, progress) and answers success.</summary>
+		/// <summary>Keeps (id, progress) and answers failure: no one is signed in.</summary>
 		public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
 		{
 			s_Reported.Add(new KeyValuePair<string, double>(achievementID, progress));
-			if (callback != null) callback(true);
+			if (callback != null) callback(false);
 		}
 
 		/// <summary>How many times sign-in has been asked for so far (host and tests).</summary>
