@@ -57,6 +57,7 @@ public static class LoginScene
 		menu.SetActive(false);
 		Set(login, "m_MenuDialogObj", menu);
 		GameObject qa = Child(panel, "QADialog");
+		Button(qa, "CancelButton", login, "OnClickQACancelButton");
 		qa.SetActive(false);
 		Set(login, "m_QADialogObj", qa);
 		GameObject transfer = Child(panel, "TransferDialog");

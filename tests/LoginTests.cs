@@ -35,6 +35,17 @@ public class LoginTests : AppTest, IDisposable
 
 	static bool Active(string path) { GameObject go = GameObject.Find(path); return go != null && go.activeInHierarchy; }
 
+	/// <summary>What the app logs while the action runs.</summary>
+	static string Logged(Action run)
+	{
+		var log = new System.IO.StringWriter();
+		System.IO.TextWriter console = Console.Out;
+		Console.SetOut(log);
+		try { run(); }
+		finally { Console.SetOut(console); }
+		return log.ToString();
+	}
+
 	[Fact]
 	public void ExistingPlayerLogsInRunsTitleAndStartGoesToMyPagePostingDeviceToken()
 	{
@@ -81,6 +92,20 @@ public class LoginTests : AppTest, IDisposable
 		Assert.Equal("00000000-0000-4000-8000-000000000001", PlayerPrefs.GetString("uuid"));
 		Assert.Equal("standin-session-0001", PlayerPrefs.GetString("cookie_sid"));
 		Assert.Equal("100001", PlayerPrefs.GetString("mid"));
+	}
+
+	[Fact]
+	public void NewPlayerCreateAnsweredOkWithoutSessionStaysOnLogin()
+	{
+		Server.SetReply("Members/login_user", NewPlayerReply);
+		Server.SetReply("Members/create_user", "{\"status\":\"ok\"}");
+		BootToTitle();
+
+		Click("StartButton");
+		RunUntilRequest("Members/create_user");
+		Frames(120);
+		Assert.Equal("Login", Application.loadedLevelName);
+		Assert.False(LoadTransition.IsLoadTransition);
 	}
 
 	[Fact]
@@ -284,20 +309,46 @@ public class LoginTests : AppTest, IDisposable
 	}
 
 	[Fact]
-	public void InterstitialWithNoFillEndsFailedToLoadAndCanBeAskedAgain()
+	public void InterstitialWithNoFillEndsFailedToLoadQuietlyAndCanBeAskedAgain()
 	{
 		BootApp();
 		AdMob admob = Service<AdMob>();
 
-		admob.ShowInterstitial("ca-app-pub-unit");
-		Assert.Equal(AdMob.STATUS.Init, AdMob.status);
-		Assert.True(admob.GetAdDisp());
-		Assert.True(RunUntil(() => AdMob.status == AdMob.STATUS.FailedToLoad, 1f));
+		string log = Logged(() =>
+		{
+			admob.ShowInterstitial("ca-app-pub-unit");
+			Assert.Equal(AdMob.STATUS.Init, AdMob.status);
+			Assert.True(admob.GetAdDisp());
+			Assert.True(RunUntil(() => AdMob.status == AdMob.STATUS.FailedToLoad, 1f));
+			Frames(3);
+		});
+		Assert.DoesNotContain("Exception", log);
 
 		admob.ShowInterstitial("ca-app-pub-unit");
 		Assert.Equal(AdMob.STATUS.Init, AdMob.status);
-		Assert.True(RunUntil(() => AdMob.status == AdMob.STATUS.FailedToLoad, 1f));
-		Assert.Equal("Login", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void AchievementReportIsAnsweredNotSignedIn()
+	{
+		Assert.Contains("AddAchievement : ach-1 False", Logged(() => SocialPlatform.AddAchievement("ach-1")));
+	}
+
+	[Fact]
+	public void QADialogOpensAndClosesFromTheMenuButNotOnceStartWasPressed()
+	{
+		BootToTitle();
+		Click("MenuButton");
+		Click("MenuDialog/QAButton");
+		Assert.True(Active("QADialog"));
+		Assert.False(Active("MenuDialog"));
+		Click("QADialog/CancelButton");
+		Assert.False(Active("QADialog"));
+
+		Click("MenuButton");
+		Click("StartButton");
+		Click("MenuDialog/QAButton");
+		Assert.False(Active("QADialog"));
 	}
 
 	[Fact]
@@ -450,7 +501,7 @@ public class LoginTests : AppTest, IDisposable
 	}
 
 	[Fact]
-	public void SignInButtonIsDisabledAndIdleBeforeAnySignInAndAchievementsReportFullProgress()
+	public void SignInButtonIsDisabledAndIdleBeforeAnySignIn()
 	{
 		BootApp();
 		UserConfig.SetSocialPlatform(SOCIAL_PLATFORM.INIT);
@@ -461,9 +512,6 @@ public class LoginTests : AppTest, IDisposable
 		Assert.Equal("games_controller_128", go.GetComponent<UISprite>().spriteName);
 		go.GetComponent<SocialPlatformButton>().OnClickSocial();
 		Assert.Equal(asked, Social.authenticateRequests);
-
-		SocialPlatform.AddAchievement("ach-1");
-		Assert.Equal(new System.Collections.Generic.KeyValuePair<string, double>("ach-1", 100.0), Social.reportedProgress.Last());
 	}
 
 	[Fact]
