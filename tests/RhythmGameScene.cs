@@ -45,7 +45,9 @@ public static class RhythmGameScene
 		combo.gameObject.AddComponent<UIWidget>();
 		Wire(combo);
 		Wire(Add<TensionManager>(root, "TensionManager"));
-		Wire(Add<ThreeBackManager>(root, "ThreeBackManager"));
+		ThreeBackManager three = Add<ThreeBackManager>(root, "ThreeBackManager");
+		Wire(three);
+		Boot.SetField(three, "endPos", CameraEnd);
 		Wire(Add<CenterChar3D>(root, "CenterChar3D"));
 		Wire(Add<LightManager>(root, "LightManager"));
 		BackManager back = Add<BackManager>(root, "BackManager");
@@ -79,6 +81,9 @@ public static class RhythmGameScene
 		if (s_OldGame != null) EngineHost.SceneBuilders["RhythmGame"] = s_OldGame;
 		if (s_OldMenu != null) EngineHost.SceneBuilders["Menu"] = s_OldMenu;
 	}
+
+	/// <summary>Where the stage camera ends after the intro (the scene's ThreeBackManager.endPos).</summary>
+	public static readonly Vector3 CameraEnd = new Vector3(0f, 1.5f, -6f);
 
 	/// <summary>A lane's tap button (0 top, 1 center, 2 bottom).</summary>
 	public static GameObject LaneButton(int lane) { return GameObject.Find("TapButton" + lane); }
@@ -137,17 +142,34 @@ public static class RhythmGameScene
 		Child(result, "scoreObj4").AddComponent<TweenPosition>().duration = 0.2f;
 		foreach (GameObject go in (GameObject[])AppTest.GetField(control, "scoreObj")) go.SetActive(false);
 		foreach (string hidden in new[] { "BtnNext", "sprNewRecord", "sprComboStatus" }) Child(result, hidden).SetActive(false);
-		Wire(Add<WgtLevelPage>(result, "WgtLevelPage"), ("levelObj", typeof(UITexture)), ("levelObj", typeof(TweenPosition)), ("levelObj", typeof(TweenAlpha)),
-			("levelObj", typeof(WgtScore)));
+		OnClick(Child(result, "BtnNext"), control, "OnClickNextBtn");
+		WgtLevelPage level = Add<WgtLevelPage>(result, "WgtLevelPage");
+		Wire(level, ("levelObj", typeof(UITexture)), ("levelObj", typeof(TweenPosition)), ("levelObj", typeof(TweenAlpha)),
+			("levelObj", typeof(WgtScore)), ("level_FlashEffect", typeof(TweenAlpha)), ("levelName_FlashEffect", typeof(TweenAlpha)),
+			("levelParticleEffect", typeof(ParticleSystem)));
+		GameObject replayButton = Child(level.gameObject, "BtnGoMusicList");
+		replayButton.SetActive(false);
+		OnClick(replayButton, level, "OnClickRePlayDialogBtn");
 		foreach (WgtScore score in result.GetComponentsInChildren<WgtScore>(true)) Wire(score);
 		PnlRePlayDialog replay = Add<PnlRePlayDialog>(result, "PnlRePlayDialog");
 		Wire(replay, ("sprRePlayDialogObj", typeof(TweenScale)));
+		GameObject window = Child(replay.gameObject, "sprRePlayDialogObj");
+		window.SetActive(false);
+		MenuScene.Button(window, "BtnOk", replay, "OnClickRePlayOK", false);
+		MenuScene.Button(window, "BtnCancel", replay, "OnClickRePlayCancel", false);
 		Resources.SetAsset("Prefabs/SceneMenu/Result/PnlResult", result);
 	}
 
 	// ------------------------------------------------------------------ helpers
 
 	static T Add<T>(GameObject parent, string name) where T : Component { return MenuScene.Add<T>(parent, name); }
+
+	/// <summary>Makes the object a button whose click runs target.method, as its onClick in the prefab.</summary>
+	static void OnClick(GameObject go, MonoBehaviour target, string method)
+	{
+		go.AddComponent<UISprite>();
+		go.AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
+	}
 
 	static GameObject Child(GameObject parent, string name)
 	{

@@ -198,6 +198,34 @@ public class RhythmGameTests : AppTest, IDisposable
 		Assert.Equal(new[] { 13636, 9545, 1363 }, data.tapScoreData_fever);
 	}
 
+	static ThreeBackManager.CAMERA CameraState() { return (ThreeBackManager.CAMERA)GetField(ThreeBackManager.self, "cameraState"); }
+
+	[Fact]
+	public void IntroMovesTheCameraPlaysTheStartVoiceAndSlidesTheGaugeIn()
+	{
+		BootApp();
+		Server.SetAsset("m_001_l", GameServer.SilentWav(10f));
+		Application.LoadLevel("RhythmGame");
+		Assert.True(RunUntil(() => ThreeBackManager.self != null && CameraState() != ThreeBackManager.CAMERA.NONE, 30f), "the camera did not move");
+		Transform camera = (Transform)GetField(ThreeBackManager.self, "trsCamera");
+		Transform gauge = (Transform)GetField(TensionManager.self, "trsGauge");
+		Assert.Equal(ThreeBackManager.CAMERA.END, CameraState());
+		Assert.Equal(new Vector3(-300f, 0f, 0f), gauge.localPosition);
+		Assert.NotEqual("s_088_1", Voice);
+
+		Assert.True(RunUntil(() => Voice == "s_088_1", 1f), "no start voice");
+		Assert.Equal(ThreeBackManager.CAMERA.END, CameraState());
+		Assert.InRange(camera.localPosition.z, RhythmGameScene.CameraEnd.z + 0.01f, -0.01f);
+		Assert.True(RunUntil(() => CameraState() == ThreeBackManager.CAMERA.END_MAX, 1f));
+		Assert.Equal(RhythmGameScene.CameraEnd, camera.localPosition);
+
+		Frames(15);
+		Assert.InRange(gauge.localPosition.x, -250f, -50f);
+		Assert.True(RunUntil(() => NotesManager.self.GetPlayBGM(), 5f), "the notes did not start");
+		Assert.Equal(Vector3.zero, gauge.localPosition);
+		Assert.Equal(ThreeBackManager.CAMERA.NONE, CameraState());
+	}
+
 	[Fact]
 	public void PerfectTapKeepsTheMusicPlaying()
 	{
@@ -269,7 +297,6 @@ public class RhythmGameTests : AppTest, IDisposable
 		// 9 perfects in the fever window (13636) and 2 after it (9090); a leading zero is the blank digit 10.
 		Assert.Equal(140904, score);
 		Assert.Equal("10,1,4,0,9,0,4", string.Join(",", Array.ConvertAll(digits, d => d.spriteName.Substring("number_s_".Length))));
-		Assert.Equal("s", Sprite(WgtLevelPage.self, "sprLevel"));
 	}
 
 	[Fact]
@@ -325,16 +352,74 @@ public class RhythmGameTests : AppTest, IDisposable
 		Assert.Equal("MusicList", AppConfig.gotoPageName);
 	}
 
-	[Fact]
-	public void ReplayOkPostsGamePlayWithResultMsidAndLoadsRhythmGame()
+	static string DialogTitle { get { return Text(CommonDialog.self, "lblTitle"); } }
+
+	/// <summary>The texts of the open dialog's item rows, once their pictures are in.</summary>
+	static string[] DialogItems()
 	{
-		PnlResultControl page = ResultPage();
-		Server.ClearRequests();
+		GameObject grid = ((UIGrid)GetField(CommonDialog.self, "gridDialog")).gameObject;
+		string[] texts = null;
+		Assert.True(RunUntil(() => (texts = Array.ConvertAll(grid.GetComponentsInChildren<WgtDialogGetItem>(), i => Text(i, "lblText"))).Length > 0
+			&& Array.TrueForAll(texts, t => !string.IsNullOrEmpty(t)), 5f), "no item rows");
+		return texts;
+	}
 
-		page.OpenRePlayDialog();
+	/// <summary>Taps a button as a player can: only while it is shown.</summary>
+	static void Click(GameObject button)
+	{
+		Assert.True(button.activeInHierarchy, button.name + " is not shown");
+		button.SendMessage("OnClick");
+	}
+
+	static void TapDialogOk() { Click(((UIWidget)GetField(CommonDialog.self, "wgtOneButton")).transform.Find("BtnOk").gameObject); }
+
+	/// <summary>Taps the result page's Next and runs until the level page has counted its bars and put up the item dialog.</summary>
+	static void TapNext(PnlResultControl page)
+	{
+		Click((GameObject)GetField(page, "BtnNext"));
+		Assert.True(RunUntil(() => DialogTitle == "アイテムGET！", 10f), "no item dialog");
+	}
+
+	/// <summary>Taps the level page's button and waits until the replay dialog that it opens takes taps.</summary>
+	static GameObject TapReplayButton(PnlResultControl page)
+	{
+		Click((GameObject)GetField(WgtLevelPage.self, "BtnGoMusicList"));
+		GameObject window = (GameObject)GetField(page.GetComponentInChildren<PnlRePlayDialog>(), "sprRePlayDialogObj");
+		Assert.True(window.activeSelf);
 		Assert.True(RunUntil(() => !BtnManager.self.GetUsedBtn(), 2f));
-		page.GetComponentInChildren<PnlRePlayDialog>().OnClickRePlayOK();
+		return window;
+	}
 
+	[Fact]
+	public void LevelPageShowsRankBarsRewardAndUnlockedSongThenReplayOkStartsTheSongAgain()
+	{
+		// Ten times the base score (1409085): 29 bars by score, capped at 20; the S reward was won and a song unlocked.
+		Server.SetReply("RhythmGames/get_game_data", Reply("RhythmGames/get_game_data").Replace("\"GAME_MAX_BASE_SCORE\":100000", "\"GAME_MAX_BASE_SCORE\":1000000"));
+		Server.SetReply("RhythmGames/set_game_result", Reply("RhythmGames/set_game_result").Replace("\"item_num\":3,\"get_flag\":0", "\"item_num\":3,\"get_flag\":1")
+			.Replace("\"new_music\":null", "\"new_music\":{\"title\":\"つぎのうた\",\"difficulty\":1}"));
+		PnlResultControl page = ResultPage();
+		GameObject replayButton = (GameObject)GetField(WgtLevelPage.self, "BtnGoMusicList");
+		Assert.False(replayButton.activeSelf);
+
+		TapNext(page);
+
+		UISprite rank = (UISprite)GetField(WgtLevelPage.self, "sprLevel");
+		Assert.True(rank.gameObject.activeSelf);
+		Assert.Equal("s", rank.spriteName);
+		string[] bars = Array.ConvertAll((UISprite[])GetField(WgtLevelPage.self, "sprLevelBar"), b => b.spriteName);
+		Assert.Equal("b,b,b,b,b,b,b,b,b,b,g,g,g,g,g,g,r,r,r,rainbow", string.Join(",", Array.ConvertAll(bars, b => b.Split('_')[1])));
+		Assert.Equal("x3", Text(WgtLevelPage.self, "lblGetItemNum_S"));
+		Assert.Equal("s_098_1", Voice);
+		Assert.Equal(new[] { "レベル報酬\nLEVEL:S\nピースx3" }, DialogItems());
+
+		TapDialogOk();
+		Assert.Equal("曲が解放されました！", DialogTitle);
+		Assert.Equal(new[] { "つぎのうた\nNORMAL" }, DialogItems());
+		TapDialogOk();
+		Assert.False(((GameObject)GetField(CommonDialog.self, "dialogWindow")).activeSelf);
+
+		Server.ClearRequests();
+		Click(TapReplayButton(page).transform.Find("BtnOk").gameObject);
 		Assert.Equal("101", RunUntilRequest("RhythmGames/set_game_play").Form["mid"]);
 		Assert.True(RunUntil(() => Application.loadedLevelName == "RhythmGame", 5f));
 	}
@@ -343,10 +428,11 @@ public class RhythmGameTests : AppTest, IDisposable
 	public void ReplayCancelShowsTheAdThenMusicList()
 	{
 		PnlResultControl page = ResultPage();
+		TapNext(page);
+		TapDialogOk();
+		Assert.False(((GameObject)GetField(CommonDialog.self, "dialogWindow")).activeSelf, "a dialog followed with no song unlocked");
 
-		page.OpenRePlayDialog();
-		Assert.True(RunUntil(() => !BtnManager.self.GetUsedBtn(), 2f));
-		page.GetComponentInChildren<PnlRePlayDialog>().OnClickRePlayCancel();
+		Click(TapReplayButton(page).transform.Find("BtnCancel").gameObject);
 
 		Assert.NotNull(GetField(Service<AdMob>(), "interstitial"));
 		Assert.True(RunUntil(() => GameObject.Find("PnlMusicList") != null, 5f));
