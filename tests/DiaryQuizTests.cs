@@ -319,19 +319,15 @@ public class DiaryQuizTests : AppTest
 		string user = ",\"user_data\":{\"piece\":30,\"star\":5,\"diamond\":100,\"ndate\":\"2016-01-15 12:00:00\"}}";
 		Server.SetReply("Quizs/start_quiz", "{\"response_code\":1,\"data\":{\"quiz_count\":3,\"quiz_data\":[" + q + "," + q + "," + q + "]}" + user);
 		Server.SetReply("Quizs/set_quiz_data", "{\"response_code\":7,\"data\":{\"normal_item_count\":0,\"perfect_item_count\":0}" + user);
-		var log = new System.IO.StringWriter();
-		System.IO.TextWriter console = Console.Out;
-		Console.SetOut(log);
-		try
+		string log = Logged(() =>
 		{
 			quiz.OnClick_QuizStartButton();
 			Play(quiz, 0, 2, 0);
-		}
-		finally { Console.SetOut(console); }
+		});
 
 		Assert.Equal("MCwyLDA=", Server.Last("Quizs/set_quiz_data").Form["score"]);
 		Assert.Equal(new[] { "第1問 時間切れ", "第2問 正解", "第3問 時間切れ" }, Rows(quiz));
-		Assert.Contains("CB_QUIZ_DATA() code = 7", log.ToString());
+		Assert.Contains("CB_QUIZ_DATA() code = 7", log);
 		// No reward items: Next straight away.
 		Assert.True(RunUntil(() => ((GameObject)GetField(quiz, "btnNext")).activeSelf, 3f));
 	}

@@ -35,17 +35,6 @@ public class LoginTests : AppTest, IDisposable
 
 	static bool Active(string path) { GameObject go = GameObject.Find(path); return go != null && go.activeInHierarchy; }
 
-	/// <summary>What the app logs while the action runs.</summary>
-	static string Logged(Action run)
-	{
-		var log = new System.IO.StringWriter();
-		System.IO.TextWriter console = Console.Out;
-		Console.SetOut(log);
-		try { run(); }
-		finally { Console.SetOut(console); }
-		return log.ToString();
-	}
-
 	[Fact]
 	public void ExistingPlayerLogsInRunsTitleAndStartGoesToMyPagePostingDeviceToken()
 	{
@@ -326,12 +315,6 @@ public class LoginTests : AppTest, IDisposable
 
 		admob.ShowInterstitial("ca-app-pub-unit");
 		Assert.Equal(AdMob.STATUS.Init, AdMob.status);
-	}
-
-	[Fact]
-	public void AchievementReportIsAnsweredNotSignedIn()
-	{
-		Assert.Contains("AddAchievement : ach-1 False", Logged(() => SocialPlatform.AddAchievement("ach-1")));
 	}
 
 	[Fact]

@@ -126,7 +126,8 @@ public class WebViewTests : AppTest
 		Send("{\"cmd\":\"debug_remove_cookie\"}");
 		Assert.Equal("", PlayerPrefs.GetString("uuid", "x"));
 
-		Send("{\"cmd\":\"add_achievement\",\"aid\":\"ach-web-1\"}");
+		// Nobody is signed in: the report is made and answered false.
+		Assert.Contains("AddAchievement : ach-web-1 False", Logged(() => Send("{\"cmd\":\"add_achievement\",\"aid\":\"ach-web-1\"}")));
 		Assert.Contains(new KeyValuePair<string, double>("ach-web-1", 100.0), Social.reportedProgress);
 
 		var bundles = (Dictionary<string, AssetBundle>)GetField(Service<AssetBundleControl>(), "assetBundles");
