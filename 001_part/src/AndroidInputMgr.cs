@@ -14,6 +14,8 @@ public class AndroidInputMgr : MonoBehaviour {
 				GameObject obj2 = Instantiate(prefab) as GameObject;
 				obj2.name = "AndroidInputEditor";
 				edit = obj2.GetComponentInChildren<AndroidInputEditor>();
+			} else {
+				edit = obj.GetComponentInChildren<AndroidInputEditor>(true);
 			}
 		}
 		if(edit != null){
