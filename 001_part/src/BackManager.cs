@@ -168,6 +168,8 @@ public class BackManager : MonoBehaviour
 		//現在の時間管理
 		nowTime = Time.time - initTime;
 
+		ActionCamera();
+
 	}
 	#endregion
 
