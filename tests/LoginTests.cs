@@ -175,6 +175,30 @@ public class LoginTests : AppTest, IDisposable
 	}
 
 	[Fact]
+	public void DialogCallbacksEndWithTheirDialog()
+	{
+		BootToTitle();
+		CommonDialog dialog = CommonDialog.self;
+		int ok = 0, cancel = 0;
+
+		dialog.OpenDialog(AppConfig.DialogType.DIALOG_TYPE_TWO_BUTTON, "a", "confirmed");
+		dialog.SetOkBtn(() => ok++);
+		dialog.SetCancelBtn(() => cancel++);
+		dialog.OnClickOk();
+		dialog.OpenDialog(AppConfig.DialogType.DIALOG_TYPE_TWO_BUTTON, "b", "no callbacks");
+		dialog.OnClickCancel();
+		Assert.Equal((1, 0), (ok, cancel));
+
+		dialog.OpenDialog(AppConfig.DialogType.DIALOG_TYPE_TWO_BUTTON, "c", "cancelled");
+		dialog.SetOkBtn(() => ok++);
+		dialog.SetCancelBtn(() => cancel++);
+		dialog.OnClickCancel();
+		dialog.OpenDialog(AppConfig.DialogType.DIALOG_TYPE_ONE_BUTTON, "d", "no callbacks");
+		dialog.OnClickOk();
+		Assert.Equal((1, 1), (ok, cancel));
+	}
+
+	[Fact]
 	public void TutorialFlagsBlankSeenPagesAndTutorialWritesItsFlagAndCallsBackOnce()
 	{
 		Server.SetReply("Members/login_user", NewPlayerReply);

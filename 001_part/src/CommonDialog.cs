@@ -289,6 +289,7 @@ public class CommonDialog : MonoBehaviour {
 		wgtScrollBar.SetActive( false);
 		lblTitle.text = string.Empty;
 		lblText.text = string.Empty;
+		cancelCallback = null;
 
         // コールバックはやることが終わってから実行しないとバグる
         if (okCallback != null)
@@ -310,6 +311,7 @@ public class CommonDialog : MonoBehaviour {
 			soundManager.PlaySE( SoundManager.SE.BTN_CANCEL );
 		}
         DestroyItemList();
+        okCallback = null;
         if (cancelCallback != null)
         {
             // The cancel callback runs before the labels are cleared, unlike OK.
