@@ -123,6 +123,22 @@ public class ServerClientTests : AppTest, IDisposable
 	}
 
 	[Fact]
+	public void SessionTimeoutReplyReachesTheCallbackAsSuchAndOpensNoErrorDialog()
+	{
+		BootApp();
+		Server.SetReply(TestJson, "{\"status\":\"ng\",\"response_code\":901}");
+		var types = new List<Connect.ErrorTypeID>();
+
+		ConnectContainer con = Conn.Post(ConnectConfig.ApiType.TEST_CONNECT, Connect.ResultType.JSON, true, true,
+			(ConnectStatus stat, ref ConnectContainer c) => { if (stat == ConnectStatus.ERROR) types.Add(c.errorType); });
+		Assert.True(RunUntil(() => !con.isActive));
+
+		Assert.Equal(new[] { Connect.ErrorTypeID.SessionTimeOut }, types);
+		Assert.NotEqual(PLATFORM_DIALOG_STATUS.OPEN, Platform.GetDialogStatus());
+		Assert.Single(Server.RequestsTo(TestJson));
+	}
+
+	[Fact]
 	public void StalledRequestTimesOutOpensErrorDialogAndRetryPostsAgain()
 	{
 		BootApp();

@@ -409,11 +409,13 @@ public class Connect : MonoBehaviour {
 		con.www = www;
 
 		// Any non-empty errorMessage counts as an error even when isError was never set. When this
-		// happens, errorType is forced to Other.
+		// happens and no type was set yet, errorType becomes Other.
 		con.isError |= con.errorMessage.Length > 0;
 		if(con.isError) {
 			string wellanex_error = string.Empty;
-			con.errorType = ErrorTypeID.Other;
+			if(con.errorType == ErrorTypeID.None) {
+				con.errorType = ErrorTypeID.Other;
+			}
 			try {
 				wellanex_error = www.responseHeaders["UNITY-ERROR"] + "\n";
 			} catch (System.Exception) {}
@@ -563,9 +565,8 @@ public class Connect : MonoBehaviour {
 			string obj = (string)container.userObject;
 			System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding ();
 			container.sessionID.Add ("Content-Type", "text/json");
-			// Content-Length here is the character count, not the UTF-8 byte count. These differ
-			// for any text that is not ASCII.
-			container.sessionID.Add ("Content-Length", string.Empty + obj.Length);
+			// Content-Length here is the UTF-8 byte count of the body.
+			container.sessionID.Add ("Content-Length", string.Empty + encoding.GetByteCount (obj));
 			container.data = encoding.GetBytes (obj);
 			break;
 		case ConnectStatus.VALIDATE:
