@@ -314,6 +314,8 @@ public class DebugControl : AppBaseControl
 			);
 			CommonDialog.self.SetOkBtn(OkDialog);
 		}
+		// Wait one frame so the handle stored by the caller is set before it is cleared here.
+		yield return null;
 		loadCoroutine = null;
 
 		//終了
