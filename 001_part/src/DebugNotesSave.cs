@@ -34,9 +34,9 @@ public class DebugNotesSave : MonoBehaviour {
 		BinaryWriter writer = new BinaryWriter(fileStream);
 
 		string json = LitJson.JsonMapper.ToJson(saveNotes);
-		// BinaryWriter.Write(string) puts a length prefix before the UTF-8 text, so the file does
-		// not start with the JSON itself.
-		writer.Write(json);
+		// Writing the raw UTF-8 bytes keeps BinaryWriter from adding a length prefix, so the file
+		// starts with the JSON itself.
+		writer.Write(System.Text.Encoding.UTF8.GetBytes(json));
 		writer.Close();
 
 		yield return null;
