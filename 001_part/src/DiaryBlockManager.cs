@@ -456,22 +456,22 @@ private GameObject Obj_BlockBase;
 	}
 
 	/// <summary>
-	/// listBaseDay_ is 1-based. It writes day N of the managed month into cell N-1, with no offset
-	/// for leading previous-month cells.
+	/// listBaseDay_ is 1-based. It writes day N of the managed month into cell N-1, offset by the
+	/// leading previous-month cells.
 	/// </summary>
 	public void UpdataBlockBase(int listBaseDay_)
 	{
-		GameObject gameObj_ = Obj_Block[listBaseDay_ - 1];
-
 		int year		= diary_Control.GetConvert_Int(PnlDiaryControl.CALENDAR.YEAR, GetManagerDay());
 		int month		= diary_Control.GetConvert_Int(PnlDiaryControl.CALENDAR.MONTH, GetManagerDay());
 		int weekOfDay	= diary_Control.GetCalcDayOfTheWeek(year, month, 1);
+
+		GameObject gameObj_ = Obj_Block[listBaseDay_ - 1 + weekOfDay];
 		int dayBukuro	= diary_Control.GetCalcDayOfTheWeek( year , month, listBaseDay_);
 
 		string day      = year.ToString()+ month.ToString("D2") + listBaseDay_.ToString("D2");
 
 		gameObj_.GetComponent<DiaryBlockBase>().SetBlockDay (day);
-		gameObj_.GetComponent<DiaryBlockBase>().Init(diary_Control, this.GetComponent<DiaryBlockManager>(), scrollView, dayBukuro, listBaseDay_ - 1);
+		gameObj_.GetComponent<DiaryBlockBase>().Init(diary_Control, this.GetComponent<DiaryBlockManager>(), scrollView, dayBukuro, listBaseDay_ - 1 + weekOfDay);
 	}
 
 	//==============================
