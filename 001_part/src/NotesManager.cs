@@ -287,7 +287,7 @@ public class NotesManager : MonoBehaviour {
 		//コリジョン判定箇所　**************************************************
 		float insMinTime = 100.0f;
 		float workTime;
-		int removeId = 0;
+		pushedNotesObj = null;
 
 		effectPos = UIEventTrigger.current.transform.localPosition;
 
@@ -301,7 +301,7 @@ public class NotesManager : MonoBehaviour {
 					if (workTime < insMinTime && BAD_TIME_RANGE_BACK < workTime) {
 						insMinTime = workTime;
 						pushedNotesObj = noteList [i];
-						removeNotesID = removeId;
+						removeNotesID = i;
 					}
 
 					Lbl_DebugLog.text =
@@ -312,8 +312,6 @@ public class NotesManager : MonoBehaviour {
 						"work::" + workTime.ToString () + "\n" ;
 					Debug.Log(Lbl_DebugLog.text);
 				}
-				removeId++;
-
 			}
 		}
 
