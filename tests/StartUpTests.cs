@@ -77,6 +77,6 @@ public class StartUpTests : AppTest
 		Assert.Equal(1452826801L, Platform.ToUnixTime(t));
 		Assert.Equal(t, Platform.FromUnixTime(1452826801L));
 		Assert.Equal("A9993E364706816ABA3E25717850C26C9CD0D89D", Platform.GenerateSHA1("abc"));
-		Assert.Equal("%E3%81%82%2F+b", Platform.EscapeURL_RFC3986("あ/ b"));
+		Assert.Equal("%E3%81%82%2F%20b", Platform.EscapeURL_RFC3986("あ/ b"));
 	}
 }

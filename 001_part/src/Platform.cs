@@ -213,6 +213,12 @@ public static class Platform {
 				// %に続く16進表記を大文字にそろえる
 				sb.Append(hex.ToString().ToUpper());
 			}
+			else if (r == '+') {
+				sb.Append("%20");
+			}
+			else if (!(char.IsLetterOrDigit((char)r) || "-._~".IndexOf((char)r) >= 0)) {
+				sb.Append('%').Append(r.ToString("X2"));
+			}
 			else {
 				sb.Append(Convert.ToChar(r));
 			}
