@@ -32,7 +32,7 @@ public class PlaybackWindowSizer : MonoBehaviour {
 			float r2 = kPair.Value;
 			// Difference between the real height and the height this ratio implies for the current
 			// width. Example: 1280 wide at 16:9 implies 720, so 1280x720 gives 0.
-			heightDiff.Add(kPair.Key, Screen.height - (int)(Screen.width/kPair.Value*kPair.Key));
+			heightDiff.Add(kPair.Key, Screen.height - (int)(Screen.width/kPair.Key*kPair.Value));
 		}
 
 		int minDif = 999999;
