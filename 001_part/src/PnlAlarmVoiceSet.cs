@@ -368,6 +368,9 @@ public class PnlAlarmVoiceSet : MonoBehaviour
 				// Text wider than its clip panel scrolls left until its right edge meets the panel
 				// edge. For example, panel 400 and text 700 give end.x = start.x − 300.
 				if (NowVoiceText.width >= NowVoiceText.transform.parent.GetComponent<UIPanel> ().width) {
+						if (tween != null) {
+								tween.ResetToBeginning();
+						}
 						tween = NowVoiceText.GetComponent<TweenPosition>();
 						
 						tween.from = NowVoiceText.transform.localPosition;
