@@ -779,6 +779,7 @@ public class PnlAlbumVoiceList : MonoBehaviour {
 		// ScrollView リセットポジション
 		NowVoiceText.transform.parent.GetComponent<UIScrollView> ().ResetPosition ();
 		tween = NowVoiceText.GetComponent<TweenPosition>();
+		NowVoiceText.transform.position = TextPos.position;
 
 		// ウィスジェットの幅よりテキストの幅が大きければ作動
 		if (NowVoiceText.width >= NowVoiceText.transform.parent.GetComponent<UIPanel>().width) {
