@@ -148,6 +148,21 @@ public class RoulettePieceTests : AppTest
 	}
 
 	[Fact]
+	public void NextRouletteWithoutAnEventStillComesBehindTheCurtain()
+	{
+		Server.SetReply("Gachas/get_next_gacha_data", System.Text.RegularExpressions.Regex.Replace(Reply("Gachas/get_next_gacha_data"), "\"event\":{[^}]*},", ""));
+		OpenRoulette();
+		SpinNormal();
+		WaitForResult();
+		Dialog.OnClickOk();
+
+		Assert.True(RunUntil(() => Server.Last("Gachas/get_next_gacha_data") != null));
+		Assert.True(RunUntil(() => !PnlCurtainManager.self.GetPlayCurtain()));
+		Assert.False(Wheel(0).GetPlayRoulette());
+		Assert.False(BtnManager.self.GetUsedBtn());
+	}
+
+	[Fact]
 	public void TooFewDiamondsOpensThePurchaseDialogInsteadOfSpinning()
 	{
 		string data = Reply("Gachas/get_gacha_data");

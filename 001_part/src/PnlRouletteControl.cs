@@ -468,10 +468,11 @@ public class PnlRouletteControl : PageBaseControl
 				itemCategory[i] = int.Parse(jsonData["data"][rouletteCnt]["items"][i]["item_category"].ToString());
 				heddenId[i] = int.Parse(jsonData["data"][rouletteCnt]["items"][i]["hedden_flag"].ToString());
 
-				// char_id is optional per item; when it is absent the slot keeps the value already
-				// in the array, which is 0 in a freshly created array.
+				// char_id is optional per item; when it is absent the slot is set to 0.
 				if (((IDictionary)jsonData["data"][rouletteCnt]["items"][i]).Contains("char_id") && jsonData["data"][rouletteCnt]["items"][i]["char_id"] != null) {
 					charId[i] = int.Parse(jsonData["data"][rouletteCnt]["items"][i]["char_id"].ToString());
+				} else {
+					charId[i] = 0;
 				}
 
 				if (rouletteCnt == 0) {
@@ -539,12 +540,14 @@ public class PnlRouletteControl : PageBaseControl
 		fadeEffectObj.GetComponent<UISprite>().alpha = 0;
 
 		//イベント
-		int event_id = int.Parse(jsonData["data"]["single"]["event"]["show_flag"].ToString());
-		//イベント中ならば
-		if ( event_id == 1) {
-			wgtEventInfo_Normal.SetActive(true);
-			lblEventName_Normal.text = jsonData["data"]["single"]["event"]["title"].ToString();
-			lblEventTime_Normal.text = jsonData["data"]["single"]["event"]["event_time"].ToString();
+		if (((IDictionary)jsonData["data"]["single"]).Contains("event") && jsonData["data"]["single"]["event"] != null) {
+			int event_id = int.Parse(jsonData["data"]["single"]["event"]["show_flag"].ToString());
+			//イベント中ならば
+			if ( event_id == 1) {
+				wgtEventInfo_Normal.SetActive(true);
+				lblEventName_Normal.text = jsonData["data"]["single"]["event"]["title"].ToString();
+				lblEventTime_Normal.text = jsonData["data"]["single"]["event"]["event_time"].ToString();
+			}
 		}
 
 		for (int rouletteCnt = 0; rouletteCnt < 2; ++rouletteCnt) {
@@ -582,6 +585,8 @@ public class PnlRouletteControl : PageBaseControl
 				
 				if (((IDictionary)jsonData["data"][rouletteCnt]["items"][i]).Contains("char_id") && jsonData["data"][rouletteCnt]["items"][i]["char_id"] != null) {
 					charId[i] = int.Parse(jsonData["data"][rouletteCnt]["items"][i]["char_id"].ToString());
+				} else {
+					charId[i] = 0;
 				}
 
 				if (rouletteCnt == 0) {
