@@ -165,7 +165,7 @@ public class RainbowNotes : MonoBehaviour
 					-10 + t * t * endPos.z);
 
 				transform.localPosition = notesPos;
-				GetComponent<UIWidget>().depth += (int)(notesPos.z / 10);
+				GetComponent<UIWidget>().depth = 500 + (int)(notesPos.z / 10);
 				Debug.Log("ID::" + notesData.id.ToString() + "widget::" + GetComponent<UIWidget>().depth.ToString());
 
 
