@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using GameServerStub;
 using UnityEngine;
@@ -466,6 +467,9 @@ public class RhythmGameTests : AppTest, IDisposable
 
 		Assert.True(NotesManager.self.GetFeverMode());
 		Assert.Equal(10000 + 9 * 15000, ScoreManager.self.GetScore());
+		// Digit sprites from the ones up lie right to left, with a gap before each group of three.
+		UISprite[] digits = (UISprite[])GetField(ScoreManager.self, "sprScore");
+		Assert.Equal(new[] { 190f, 150f, 110f, 60f, 20f, -20f, -70f }, digits.Take(7).Select(d => d.transform.localPosition.x));
 		Assert.Equal(10, ComboManager.self.GetCombo());
 		Assert.Equal(10, ComboManager.self.GetBestCombo());
 		Assert.Equal("s_089_1", Voice);

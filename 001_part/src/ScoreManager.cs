@@ -95,8 +95,8 @@ public class ScoreManager : MonoBehaviour {
 			
 			actionStartTime[ i ]	= nowTime;
 			
-			// Index MAX-1-i puts higher digits on the left, so the ones digit ends up rightmost.
-			sprScore[ (int)SCORE.MAX - 1 - i ].transform.localPosition = new Vector3( -70f + i * 40.0f + baseX, 0, 0 );
+			// Index MAX-2-i puts higher digits on the left, so the ones digit ends up rightmost.
+			sprScore[ (int)SCORE.MAX - 2 - i ].transform.localPosition = new Vector3( -70f + i * 40.0f + baseX, 0, 0 );
 		}
 	}
 	
