@@ -129,6 +129,13 @@ public class AssetsSoundTests : AppTest
 		Assert.True(voice.isPlaying && bgm.isPlaying);
 		Assert.True(RunUntil(() => !bgm.isPlaying && voice.clip == null, 2f));
 		Assert.False(sm.isPlayBgm);
+
+		// A line played while the last one fades out is not cut off by that fade.
+		sm.PlayVoice(v);
+		sm.VoiceStop(0.5f);
+		sm.PlayVoice(v);
+		Frames(20);
+		Assert.True(voice.isPlaying && voice.clip == v);
 	}
 
 	[Fact]

@@ -38,6 +38,7 @@ public class SoundManager : MonoBehaviour {
 	private AudioSource longSeSrc;	//リズムゲーム用。
 
 	private Coroutine voiceCorotine;
+	private Coroutine voiceFadeCoroutine;
 	
 	/// <summary>
 	/// Filled only through AddSoundList; string lookups throw KeyNotFoundException for keys never
@@ -283,6 +284,10 @@ public class SoundManager : MonoBehaviour {
 	public float PlayVoice( AudioClip clip, float vol = -1f, float pitch = 1f, float fade = 2.5f ){
 		float OptionSE = UserConfig.GetOptionSe();
 
+		if (voiceFadeCoroutine != null) {
+			StopCoroutine ( voiceFadeCoroutine);
+			voiceFadeCoroutine = null;
+		}
         playVoice = true;
 		return _PlayVoice( voiceSrc, clip, voicevol, pitch );
 	}
@@ -339,7 +344,10 @@ public class SoundManager : MonoBehaviour {
 		// Zero fade stops at once; otherwise the fade coroutine clears the clip when it finishes.
 		if( fade != 0 )
 		{
-			StartCoroutine( _voiceFade( fade ));
+			if (voiceFadeCoroutine != null) {
+				StopCoroutine ( voiceFadeCoroutine);
+			}
+			voiceFadeCoroutine = StartCoroutine( _voiceFade( fade ));
 		}
 		else
 		{
