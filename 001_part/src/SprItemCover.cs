@@ -61,6 +61,7 @@ public class SprItemCover : MonoBehaviour {
             // alpha, ready for the next round.
             transform.localPosition = startPos;
             speedMoveVol = 0.0f;
+            alphaMoveVol = 0.005f;
             spriteAlpha = 1.0f;
             transform.GetComponent<UISprite>().alpha = spriteAlpha;
         }
