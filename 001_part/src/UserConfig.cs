@@ -109,9 +109,9 @@ public static class UserConfig {
 		{
 			Match m_ver = regVer.Match(ver);
 			if(m_ver.Success){
-				// Convert.ToInt32 throws on any part that is not purely digits, for example
-				// "8.1.0-r1".
-				version =  System.Array.ConvertAll(ver.Split('.'), v => System.Convert.ToInt32(v));
+				// Only the leading digits of each part are used, for example "8.1.0-r1" gives
+				// {8,1,0}; a part without leading digits gives 0.
+				version =  System.Array.ConvertAll(ver.Split('.'), v => { int n; int.TryParse(Regex.Match(v, "^[0-9]+").Value, out n); return n; });
 				break;
 			}
 		}
@@ -306,9 +306,8 @@ public static class UserConfig {
 		if(PlayerPrefs.HasKey(key)){
 			vol = PlayerPrefs.GetFloat(key);
 		}else{
-			// For every key this writes the SE setting, not the one asked for, so the bgm and
-			// voice keys stay unset and keep defaulting to 1.
-			SetOptionSe(1f);
+			// The missing key is stored with the default value.
+			PlayerPrefs.SetFloat(key, vol);
 		}
 		return vol;
 	}
