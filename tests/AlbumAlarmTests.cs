@@ -5,7 +5,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 8: the album (cards, details, voices) and the alarm (settings, voice sets, scheduled pushes).</summary>
+/// <summary>The album (cards, details, voices) and the alarm (settings, voice sets, scheduled pushes).</summary>
 public class AlbumAlarmTests : AppTest
 {
 	// ---------------------------------------------------------------- helpers

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using SIZE = DownLoadManager.SIZE;
 
-/// <summary>Issue 4: asset versions, bundle downloads, named resources, sound, cache clear, screen tap effect.</summary>
+/// <summary>Asset versions, bundle downloads, named resources, sound, cache clear, screen tap effect.</summary>
 public class AssetsSoundTests : AppTest
 {
 	static string Url(string folder, string key) { return UserConfig.html_base + "res/assetbundles/" + folder + "/" + UserConfig.assetBundle + key + ".unitydata"; }

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 10 (diary and quiz): the pages as MenuControl opens them, and the rules they rest on.</summary>
+/// <summary>The diary and quiz: the pages as MenuControl opens them, and the rules they rest on.</summary>
 public class DiaryQuizTests : AppTest
 {
 	// The server's clock (ndate), today but never the 1st, so that a day before it lies in the same month.

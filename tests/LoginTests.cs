@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 6: the Login scene, common dialog, loading panels, tutorial flags, ads, sign-in and the version display.</summary>
+/// <summary>The Login scene, common dialog, loading panels, tutorial flags, ads, sign-in and the version display.</summary>
 public class LoginTests : AppTest, IDisposable
 {
 	const string NewPlayerReply = "{\"status\":\"ng\",\"response_code\":\"5\"}";

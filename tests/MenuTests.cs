@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 7: the Menu scene (header, footer, my page, global menu and settings), present box, diamond purchase, shop page.</summary>
+/// <summary>The Menu scene (header, footer, my page, global menu and settings), present box, diamond purchase, shop page.</summary>
 public class MenuTests : AppTest
 {
 	static UILabel Lbl(GameObject root, string name) { return root.GetComponentsInChildren<UILabel>(true).First(l => l.name == name); }

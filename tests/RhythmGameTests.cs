@@ -6,7 +6,7 @@ using GameServerStub;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 9: the rhythm game (scene "RhythmGame") and its pages (MusicList, Result) in "Menu".</summary>
+/// <summary>The rhythm game (scene "RhythmGame") and its pages (MusicList, Result) in "Menu".</summary>
 public class RhythmGameTests : AppTest, IDisposable
 {
 	public RhythmGameTests()

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 10 (roulette and pieces): the footer's Roulette and Piece pages, opened by MenuControl.</summary>
+/// <summary>The roulette and pieces: the footer's Roulette and Piece pages, opened by MenuControl.</summary>
 public class RoulettePieceTests : AppTest
 {
 	/// <summary>Boots, enters the Menu scene with the page as its first page, and returns the page once it is open.</summary>

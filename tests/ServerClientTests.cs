@@ -5,7 +5,7 @@ using GameServerStub;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 3: the server client (Connect), its error and maintenance screens, session keep-alive, push token, file cache.</summary>
+/// <summary>The server client (Connect), its error and maintenance screens, session keep-alive, push token, file cache.</summary>
 public class ServerClientTests : AppTest, IDisposable
 {
 	const string TestJson = "Develops/test_json";

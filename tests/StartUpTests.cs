@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 2: boot, device identity, scene change with fade, Platform helpers.</summary>
+/// <summary>Boot, device identity, scene change with fade, Platform helpers.</summary>
 public class StartUpTests : AppTest
 {
 	[Fact]

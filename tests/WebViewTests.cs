@@ -8,7 +8,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 5: the web view (MainWebView on BaseWebView), its page commands, the debug server switch, page text input, the debug API menu.</summary>
+/// <summary>The web view (MainWebView on BaseWebView), its page commands, the debug server switch, page text input, the debug API menu.</summary>
 public class WebViewTests : AppTest
 {
 	static MainWebView View { get { return Service<MainWebView>(); } }
