@@ -51,8 +51,8 @@ public class FooterControl : MonoBehaviour
             // kept.
             buttonName = "BtnMypage";
             actionStartTime_ = Time.realtimeSinceStartup;
-            UpdateUI();
         }
+        UpdateUI();
 
         yield return null;
     }
