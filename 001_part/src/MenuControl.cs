@@ -200,15 +200,15 @@ public class MenuControl : AppBaseControl
             while (con.isActive)
                 yield return null;
 
-            // On a failed request Start ends here and no page is opened.
-            if (Connect.ErrorTypeID.None != con.errorType)
-                yield break;
-
-            ResSerialCodeData resData = JsonMapper.ToObject<ResSerialCodeData>(con.responseString);
-
-            if ("ok" == resData.status)
+            // A failed request skips only the serial code; the page below still opens.
+            if (Connect.ErrorTypeID.None == con.errorType)
             {
-                Debug.Log("<color=#0F0>*** Get Serial Code Item</color>");
+                ResSerialCodeData resData = JsonMapper.ToObject<ResSerialCodeData>(con.responseString);
+
+                if ("ok" == resData.status)
+                {
+                    Debug.Log("<color=#0F0>*** Get Serial Code Item</color>");
+                }
             }
         }
 
