@@ -226,7 +226,7 @@ public class DiaryBlockBase : MonoBehaviour {
 		}
 		
 		// ビット演算しときます
-		int tmpInt = (tmp_data["comp_flag"] == null)?0:int.Parse(tmp_data["comp_flag"].ToString());
+		int tmpInt = (!tmp_data.ContainsKey("comp_flag") || tmp_data["comp_flag"] == null)?0:int.Parse(tmp_data["comp_flag"].ToString());
 		// A comp_flag of 1 means the whole day is complete, shown as all four task bits (1+2+4+8 =
 		// 15); otherwise each task flag adds its bit, e.g. login and gacha give 1+4 = 5.
 		if ( tmpInt == 1) {

@@ -679,7 +679,7 @@ public class PnlDiaryControl : PageBaseControl
 					int quiz = int.Parse(dataJson["quiz"].ToString());
 
 					//--Jsonに"comp_flag"が存在するなら--
-					int comp_flag = dataJson["comp_flag"] == null ? 0 : int.Parse(dataJson["comp_flag"].ToString());
+					int comp_flag = !dataJson.ContainsKey("comp_flag") || dataJson["comp_flag"] == null ? 0 : int.Parse(dataJson["comp_flag"].ToString());
 					
 					// A comp_flag other than 0 counts as a complete day whatever the four task
 					// values are.
@@ -1793,7 +1793,7 @@ public class PnlDiaryControl : PageBaseControl
 				read_Flag[i] = int.Parse(json["read_flag"].ToString());
 				
 				//--見つからなかった場合--
-				if(json["title"] != null)
+				if(json.ContainsKey("title") && json["title"] != null)
 				{
 					title[i] = json["title"].ToString();
 				}
@@ -1803,7 +1803,7 @@ public class PnlDiaryControl : PageBaseControl
 				}
 				
 				//--見つからなかった場合--
-				if(json["link_url"] != null)
+				if(json.ContainsKey("link_url") && json["link_url"] != null)
 				{
 					url[i] = json["link_url"].ToString();
 				}
@@ -1995,7 +1995,7 @@ public class PnlDiaryControl : PageBaseControl
 			string link_url = null;
 			
 			//--見つからなかった場合--
-			if(listJson["is_read"] != null)
+			if(listJson.ContainsKey("is_read") && listJson["is_read"] != null)
 			{
 				is_read = int.Parse(listJson["is_read"].ToString());
 			}
@@ -2004,7 +2004,7 @@ public class PnlDiaryControl : PageBaseControl
 				is_read = 0;
 			}
 			
-			if(listJson["read_flag"] != null)
+			if(listJson.ContainsKey("read_flag") && listJson["read_flag"] != null)
 			{
 				read_Flag = int.Parse(listJson["read_flag"].ToString());
 			}
@@ -2013,7 +2013,7 @@ public class PnlDiaryControl : PageBaseControl
 				read_Flag = 0;
 			}
 			
-			if(listJson["link_url"] != null)
+			if(listJson.ContainsKey("link_url") && listJson["link_url"] != null)
 			{
 				link_url = listJson["link_url"].ToString();
 			}
