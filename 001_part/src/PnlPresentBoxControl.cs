@@ -592,6 +592,7 @@ public class PnlPresentBoxControl : MonoBehaviour
                 this.all = 0;
                 this.boxData = null;
                 this.loadCoroutine = null;
+                PnlLoadingShort.self.LoadEnd();
                 CommonDialog.self.SetOkBtn(OnClick_DialogOkButton);
                 break;
 
@@ -784,10 +785,10 @@ public class PnlPresentBoxControl : MonoBehaviour
         {
             loadCoroutine = null;
             int n = 0;
-            // Number of items the claim removed: 1 for a single gift, 10 for a page, 0 if it was
-            // already claimed. Counts come from the stale response, so they are corrected by this
-            // amount.
-            int pageCorrection = (all == 0) ? 1 : pageNateMax;
+            // Number of items the claim removed: 1 for a single gift, the page's items for a page,
+            // 0 if it was already claimed. Counts come from the stale response, so they are
+            // corrected by this amount.
+            int pageCorrection = (all == 0) ? 1 : GetJsonData(pageNateNum)["data"]["item_list"].Count;
             if (all == 0 && boxData == null)
             {
                 pageCorrection = 0;
