@@ -143,7 +143,10 @@ public class DiaryQuizTests : AppTest
 	{
 		string yesterday = Day(Today.AddDays(-1)), today = Day(Today);
 		PlayerPrefs.SetString("PnlDiaryControl", yesterday);
-		PnlDiaryControl diary = OpenDiary(DiaryReply(today, rows: new[] { yesterday + ":1,1,1,1", today + ":1,1,1,1" }), DiaryReply(Month(-1)), DiaryReply(Month(1)));
+		// Rows without the optional comp_flag, and an event without its title and link.
+		string reply = DiaryReply(today, rows: new[] { yesterday + ":1,1,1,1", today + ":1,1,1,1" }, events: Event(today, 1, 1, 11, 1, "x"))
+			.Replace(",\"comp_flag\":null", "").Replace(",\"title\":\"x\",\"link_url\":\"https://a.gameapp.example/news/11\"", "");
+		PnlDiaryControl diary = OpenDiary(reply, DiaryReply(Month(-1)), DiaryReply(Month(1)));
 
 		Transform gem = ((UISprite[])GetField(Cell(diary, today), "sprDayBounus"))[4].transform;
 		Assert.Equal(today, PlayerPrefs.GetString("PnlDiaryControl"));

@@ -43,6 +43,10 @@ public class MenuTests : AppTest
 		Assert.Equal("ABC123", Server.Last("URL_Schemes/index").Form["code"]);
 		Assert.Equal("PnlMyPage", menu.GetPnlActive().name);
 		Assert.Equal("BGM_COMMON", SoundManager.self.bgmSrc.clip.name);
+
+		// A launch link whose request fails still opens My page.
+		Server.SetReply("URL_Schemes/index", "", 500);
+		Assert.Equal("PnlMyPage", MenuScene.Enter().GetPnlActive().name);
 	}
 
 	[Fact]
@@ -108,6 +112,11 @@ public class MenuTests : AppTest
 		Frames(3);
 		Assert.True(page);
 		Assert.Same(page, MenuControl.self.GetPnlActive());
+
+		// A footer told its tab before its Start still draws its tabs before its first Update.
+		FooterControl early = ((GameObject)UnityEngine.Object.Instantiate(MenuScene.Footer)).GetComponent<FooterControl>();
+		early.SetButtonName("BtnKaraoke");
+		Assert.DoesNotContain("Exception", Logged(() => Frames(2)));
 	}
 
 	/// <summary>Opens the global menu and waits for its account data.</summary>
@@ -298,11 +307,15 @@ public class MenuTests : AppTest
 	public void PresentClaimAnswerCodesAreReadFromTheClaimReply()
 	{
 		GameObject box = OpenPresentBox();
+		GameObject spinner = (GameObject)GetField(PnlLoadingShort.self, "alphaObg");
+		Assert.True(RunUntil(() => !spinner.activeSelf));
 		Server.SetReply("Presents/get_present", Reply(3, "{}"));
 
 		Click(Rows(box)[1].gameObject, "BtnGet");
 		Assert.True(RunUntil(() => DialogText().Length > 0));
 		Assert.Contains("このアイテムはすでに受け取っています", DialogText());
+		// The claim's spinner ends before the dialog, as it does for a received item.
+		Assert.True(RunUntil(() => !spinner.activeSelf, 3f));
 		DialogOk();
 		Assert.True(RunUntil(() => box.GetComponent<PnlPresentBoxControl>().GetLoadEnd() && Server.RequestsTo("Presents/present_list").Count == 2));
 
@@ -448,6 +461,24 @@ public class MenuTests : AppTest
 		DialogOk();
 		Assert.True(RunUntil(() => Lbl(box, "lbl_PageNateLabel").text == "1/1"));
 		Assert.False(Server.Last("Presents/present_list").Form.ContainsKey("offset"));
+		Assert.Equal("9", Lbl(MenuControl.self.GetPnlActive(), "lbl_PresentNum").text);
+	}
+
+	[Fact]
+	public void PresentPageClaimOnAShortLastPageRemovesOnlyThatPagesItems()
+	{
+		Server.SetReply("Presents/present_list", ListReply(13, 10, 13));
+		GameObject box = OpenPresentBox();
+		Server.SetReply("Presents/present_list", ListReply(13, 3, 3));
+		Click(box, "BtnRight");
+		Assert.True(RunUntil(() => Lbl(box, "lbl_PageNateLabel").text == "2/2" && box.GetComponent<PnlPresentBoxControl>().GetLoadEnd()));
+
+		Server.SetReply("Presents/present_list", ListReply(10, 10, 13));
+		Click(box, "BtnAll");
+		Assert.True(RunUntil(() => DialogText().Contains("アイテムGet!")));
+		DialogOk();
+		Assert.True(RunUntil(() => Lbl(box, "lbl_PageNateLabel").text == "1/1"));
+		// Ten left: the badge shows 9 and the "more" mark.
 		Assert.Equal("9", Lbl(MenuControl.self.GetPnlActive(), "lbl_PresentNum").text);
 	}
 }
